@@ -1,0 +1,12 @@
+namespace BrateVik.Core.Units.Distance
+{
+
+    public class Feet : Meter
+    {
+
+        /// <summary>
+        /// One foot is 0.3048 m.
+        /// </summary>
+        public override double UnitToSIConversionRate => 0.3048;
+    }
+}

@@ -1,0 +1,11 @@
+namespace BrateVik.Core.Units.Distance
+{
+    public class Inch : Meter
+    {
+
+        /// <summary>
+        /// One inch is 0.0254 m.
+        /// </summary>
+        public override double UnitToSIConversionRate => 0.0254;
+    }
+}

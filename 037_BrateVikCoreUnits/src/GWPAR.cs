@@ -1,0 +1,12 @@
+namespace BrateVik.Core.Units
+{
+    /// <summary>
+    /// Append new members at the end so existing numeric values are kept.
+    /// </summary>
+    public enum GWPAR
+    {
+        AR4,
+        AR5,
+        AR6
+    }
+}

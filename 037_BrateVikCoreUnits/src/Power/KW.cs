@@ -1,0 +1,10 @@
+namespace BrateVik.Core.Units.Power
+{
+    public class KW : Unit<PowerUnitDescriberAttribute>
+    {
+        /// <summary>
+        /// One kilowatt is 1000 W.
+        /// </summary>
+        public override double UnitToSIConversionRate => 1000;
+    }
+}

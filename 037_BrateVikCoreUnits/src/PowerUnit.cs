@@ -1,0 +1,16 @@
+namespace BrateVik.Core.Units
+{
+    /// <summary>
+    /// Append new members at the end so existing numeric values are kept.
+    /// </summary>
+    public enum PowerUnit
+    {
+        W,
+        KW,
+        MW,
+        HP,
+        BTUpH,
+        TR
+    }
+
+}

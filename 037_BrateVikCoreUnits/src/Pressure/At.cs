@@ -1,0 +1,10 @@
+namespace BrateVik.Core.Units.Pressure
+{
+    public class At : Pascal
+    {
+        /// <summary>
+        /// One technical atmosphere is 98066.5 Pa.
+        /// </summary>
+        public override double UnitToSIConversionRate => 98066.5;
+    }
+}

@@ -1,0 +1,12 @@
+namespace BrateVik.Core.Units.Pressure
+{
+    public class Atm : Pascal
+    {
+
+        /// <summary>
+        /// One standard atmosphere is 101325 Pa.
+        /// </summary>
+        public override double UnitToSIConversionRate => 101_325.0;
+
+    }
+}

@@ -1,0 +1,11 @@
+namespace BrateVik.Core.Units.Pressure
+{
+    public class KPa : Pascal
+    {
+        /// <summary>
+        /// One kilopascal is 1000 Pa.
+        /// </summary>
+        public override double UnitToSIConversionRate => 1000.0;
+
+    }
+}

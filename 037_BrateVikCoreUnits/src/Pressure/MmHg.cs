@@ -1,0 +1,11 @@
+namespace BrateVik.Core.Units.Pressure
+{
+    public class MmHg : Pascal
+    {
+        /// <summary>
+        /// One millimetre of mercury is about 133.32 Pa.
+        /// </summary>
+        public override double UnitToSIConversionRate => 133.32239;
+
+    }
+}

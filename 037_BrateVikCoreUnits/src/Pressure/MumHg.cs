@@ -1,0 +1,10 @@
+namespace BrateVik.Core.Units.Pressure
+{
+    public class MumHg : Pascal
+    {
+        /// <summary>
+        /// One micrometre of mercury is a thousandth of the mmHg figure.
+        /// </summary>
+        public override double UnitToSIConversionRate => 0.133322387415;
+    }
+}

@@ -1,0 +1,11 @@
+namespace BrateVik.Core.Units
+{
+    /// <summary>
+    /// Append new members at the end so existing numeric values are kept.
+    /// </summary>
+    public enum PressureReferencePoint
+    {
+        Absolute,
+        Gauge
+    }
+}

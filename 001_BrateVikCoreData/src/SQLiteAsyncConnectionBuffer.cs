@@ -9,7 +9,7 @@ namespace BrateVik.Core.Data {
     /// Shares one connection among overlapping operations: it is created on first use and closed
     /// when the count of running operations drops to zero.
     /// </summary>
-    public class SQLiteAsyncConnectionBuffer {
+    public class SQLiteAsyncConnectionBuffer : ISQLiteAsyncConnectionBuffer {
         private readonly Func<SQLiteAsyncConnection> getAsyncDbConnection;
 
         private int currentAsyncOperationsCount = 0;

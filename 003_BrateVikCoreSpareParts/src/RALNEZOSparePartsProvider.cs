@@ -88,8 +88,8 @@ namespace BrateVik.Core.SpareParts
                 item = x,
                 hit = hits.First(y => y.Value.Id == x.Id)
             })
-            .OrderByDescending(x => x.item.Title.Contains(keyword))
-            .ThenByDescending(x => x.item.Description?.Contains(keyword) ?? false)
+            .OrderByDescending(x => x.item.Title.Contains(keyword, StringComparison.OrdinalIgnoreCase))
+            .ThenByDescending(x => x.item.Description?.Contains(keyword, StringComparison.OrdinalIgnoreCase) ?? false)
             .ThenByDescending(x => x.hit.Value.Text.Contains(keyword))
             .ThenByDescending(x => x.hit.Score)
             .Select(x => x.item)

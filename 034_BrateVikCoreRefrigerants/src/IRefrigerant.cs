@@ -49,8 +49,8 @@ namespace BrateVik.Core.Refrigerants
         /// By default this works on the saturated vapour side with pressure taken relative to
         /// atmospheric, so pass PressureReferencePoint for any other reference.
         /// </summary>
-        bool GetTemperature(double pressureInPascal, out double temperatureInKelvin, PressureCalculationPoint pressureCalculationPoint = PressureCalculationPoint.SATURATED_VAPOUR, PressureReferencePoint pressureReferencePoint = PressureReferencePoint.ATMOSPHERIC);
-        bool GetPressure(double temperatureInKelvin, out double pressureInPascal, PressureCalculationPoint pressureCalculationPoint = PressureCalculationPoint.SATURATED_VAPOUR, PressureReferencePoint pressureReferencePoint = PressureReferencePoint.ATMOSPHERIC);
+        bool GetTemperature(double pressureInPascal, out double temperatureInKelvin, PressureCalculationPoint pressureCalculationPoint = PressureCalculationPoint.Dew, PressureReferencePoint pressureReferencePoint = PressureReferencePoint.Atmospheric);
+        bool GetPressure(double temperatureInKelvin, out double pressureInPascal, PressureCalculationPoint pressureCalculationPoint = PressureCalculationPoint.Dew, PressureReferencePoint pressureReferencePoint = PressureReferencePoint.Atmospheric);
         bool GetTemperature(TemperatureQuery query, out double temperature);
         bool GetPressure(PressureQuery query, out double pressure);
 

@@ -1,4 +1,3 @@
-using BrateVik.Core.Entities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +10,7 @@ namespace BrateVik.Core.Refrigerants
     /// Base for all refrigerants; subclasses supply the fluid constants and the dew/bubble
     /// saturation curves, this class handles units, gauge offsets and the transcritical fallback.
     /// </summary>
-    public abstract class Refrigerant : DescribedEntity<RefrigerantDescriberAttribute>, IDisposable
+    public abstract class Refrigerant : DescribedEntity<RefrigerantDescriberAttribute>, IRefrigerant, IDisposable
     {
         /// <summary>
         /// Molar gas constant in J/(mol·K); divided by get_const_R to give the molar mass.
@@ -147,7 +146,7 @@ namespace BrateVik.Core.Refrigerants
             return GetTemperature(pressureInPascal, out temperatureInKelvin, pressureCalculationPoint);
         }
 
-        public bool GetTemperature(double pressureInPascal, out double temperatureInKelvin, Units.PressureCalculationPoint pressureCalculationPoint = Units.PressureCalculationPoint.DewPoint)
+        public bool GetTemperature(double pressureInPascal, out double temperatureInKelvin, Units.PressureCalculationPoint pressureCalculationPoint = Units.PressureCalculationPoint.Dew)
         {
             // Below the critical limit the saturation curves apply; at or above it the linear
             // transcritical line is used instead.
@@ -155,7 +154,7 @@ namespace BrateVik.Core.Refrigerants
             {
                 // Bubble point is used only when the fluid allows it and bubble point is
                 // requested; otherwise dew point.
-                if (!BubbleCalculationPointEnabled || pressureCalculationPoint == Units.PressureCalculationPoint.DewPoint)
+                if (!BubbleCalculationPointEnabled || pressureCalculationPoint == Units.PressureCalculationPoint.Dew)
                 {
                     return T_D_p(ref pressureInPascal, out temperatureInKelvin);
                 }
@@ -222,7 +221,7 @@ namespace BrateVik.Core.Refrigerants
             // Tcr_aserep_limit.
             if (Tcr_aserep_limit > temperatureInKelvin)
             {
-                if (!BubbleCalculationPointEnabled || pressureCalculationPoint == Units.PressureCalculationPoint.DewPoint)
+                if (!BubbleCalculationPointEnabled || pressureCalculationPoint == Units.PressureCalculationPoint.Dew)
                 {
                     ret = bnd_p_T_D(temperatureInKelvin, out pressureInPascal);
                 }

@@ -1,4 +1,3 @@
-using BrateVik.Core.Attributes;
 using System;
 
 namespace BrateVik.Core.Refrigerants

@@ -6,6 +6,6 @@ namespace BrateVik.Core.Units
     public enum PressureReferencePoint
     {
         Absolute,
-        Gauge
+        Atmospheric
     }
 }

@@ -1,4 +1,3 @@
-using BrateVik.Core.Refrigerants.Logic;
 using System.Collections.Generic;
 
 namespace BrateVik.Core.Refrigerants.Fluids

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BrateVik.Core.Refrigerants.Attributes;
 
 namespace BrateVik.Core.Refrigerants.Fluids
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BrateVik.Core.Refrigerants.Util;
 
 namespace BrateVik.Core.Refrigerants.Fluids
 {

@@ -1,16 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BrateVik.Core.Dto;
 using Newtonsoft.Json;
 using BrateVik.Core.Units;
-using BrateVik.Core.Services;
-using BrateVik.Core.Dto.Refrigerant;
 using Newtonsoft.Json.Serialization;
 using BrateVik.Core.Extensions;
-using static BrateVik.Core.Extensions.DoubleExtensions;
-using BrateVik.Core.Refrigerants.Enums;
-using UnitBase = BrateVik.Core.Units.UnitBase;
 
 namespace BrateVik.Core.Refrigerants.Fluids
 {

@@ -2,9 +2,7 @@ using BrateVik.Core.Units;
 using System;
 using System.Collections.Generic;
 using BrateVik.Core.Refrigerants;
-using BrateVik.Core.Utility;
 using BrateVik.Core.Refrigerants.Equations;
-using static BrateVik.Core.Units.Units;
 
 namespace BrateVik.Core.Refrigerants.Fluids
 {

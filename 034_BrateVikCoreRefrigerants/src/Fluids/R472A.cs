@@ -1,6 +1,5 @@
 using System;
 using BrateVik.Core.Refrigerants.Equations;
-using static BrateVik.Core.Units.Units;
 
 namespace BrateVik.Core.Refrigerants.Fluids
 {

@@ -2,12 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BrateVik.Core.Units;
-using BrateVik.Core.Units.Utility;
-using BrateVik.Core.Units.Measurements;
-using BrateVik.Core.Units.Measurements.Base;
-using BrateVik.Core.Units.Measurements.Pressure;
-using BrateVik.Core.Units.Measurements.DensityVolumeWeight;
-using BrateVik.Core.Units.Measurements.Temperatures;
 using Newtonsoft.Json;
 
 namespace BrateVik.Core.Refrigerants.Fluids

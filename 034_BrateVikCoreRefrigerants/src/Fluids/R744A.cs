@@ -44,7 +44,7 @@ namespace BrateVik.Core.Refrigerants.Fluids
         private const double mh_href = 0.0;
         private const double mh_sref = -1306.7449553442102;
 
-        public override string Fluid => "R744a";
+        public override string Fluid => "R744A";
 
         public override double get_const_pcr => pcr;
 

@@ -127,11 +127,11 @@ namespace BrateVik.Core.Refrigerants.Models
                 // 11325, and a mechanical gauge scales it to 2265, giving a relative pressure of
                 // 99060 Pa.
                 this.GaugePressureCompensationInPascal = Math.Round(101325 - this.AmbientPressureInPascal);
-                if (GaugeType == GaugeType.Manual)
+                if (GaugeType == GaugeType.Dry)
                 {
                     //Nothing
                 }
-                else if (GaugeType == GaugeType.Mechanical)
+                else if (GaugeType == GaugeType.Wet)
                 {
                     this.GaugePressureCompensationInPascal *= 0.2;
                 }

@@ -101,7 +101,7 @@ namespace BrateVik.Core.RefSlider
                     BoilTemperature = MathHelper.Round(temperatureUnit.FromSI(refrigerant.GetBoilTemperature()), 5),
                     CriticalTemperature = MathHelper.Round(temperatureUnit.FromSI(refrigerant.HintCriticalTemperature), 5),
                     CriticalPressure = MathHelper.Round(pressureUnit.FromSI(refrigerant.HintCriticalPressure), 5),
-                    MolarMass = !double.IsNaN(refrigerant.const_molar_mass) ? MathHelper.Round(refrigerant.const_molar_mass * 1000, 5) : null,
+                    MolarMass = !double.IsNaN(refrigerant.get_const_molar_mass) ? MathHelper.Round(refrigerant.get_const_molar_mass * 1000, 5) : null,
                     HasBubbleCalculation = refrigerant.BubbleCalculationPointEnabled,
                     SliderCriticalTemperature = MathHelper.Round(temperatureUnit.FromSI(refrigerant.Tcr_aserep_limit), 5),
                     SliderCriticalTemperaturePx = query.SliderHeight,
@@ -200,11 +200,11 @@ namespace BrateVik.Core.RefSlider
                 // gauge reference is subtracted in Pascal.
                 if (refrigerant.HintUseActualMinAndMaxPressureAndTempreture)
                 {
-                    data.MinPressure = pressureUnit.FromSI(refrigerant.const_pmin - pressureReferenceInPascal);
-                    data.MaxPressure = pressureUnit.FromSI(refrigerant.const_pmax - pressureReferenceInPascal);
+                    data.MinPressure = pressureUnit.FromSI(refrigerant.get_const_pmin - pressureReferenceInPascal);
+                    data.MaxPressure = pressureUnit.FromSI(refrigerant.get_const_pmax - pressureReferenceInPascal);
 
-                    data.MinTemperature = temperatureUnit.FromSI(refrigerant.const_Tmin);
-                    data.MaxTemperature = temperatureUnit.FromSI(refrigerant.const_Tmax);
+                    data.MinTemperature = temperatureUnit.FromSI(refrigerant.get_const_Tmin);
+                    data.MaxTemperature = temperatureUnit.FromSI(refrigerant.get_const_Tmax);
                 }
                 else
                 {
@@ -295,7 +295,7 @@ namespace BrateVik.Core.RefSlider
         /// </summary>
         public bool GetTemperature(double pressureInPascal, out double temperatureInKelvin)
         {
-            var result = refrigerant.GetTemperature(pressureInPascal, out temperatureInKelvin, query.PressureCalculationPoint);
+            var result = refrigerant.GetTemperature(pressureInPascal, out temperatureInKelvin, query.PressureCalculationPoint, PressureReferencePoint.Absolute);
             if (!result)
                 throw new SliderPlottingException(refrigerant.Fluid, query, null, pressureInPascal);
             return true;
@@ -303,7 +303,7 @@ namespace BrateVik.Core.RefSlider
 
         public bool GetPressure(double temperatureInKelvin, out double pressureInPascal)
         {
-            var result = refrigerant.GetPressure(temperatureInKelvin, out pressureInPascal, query.PressureCalculationPoint);
+            var result = refrigerant.GetPressure(temperatureInKelvin, out pressureInPascal, query.PressureCalculationPoint, PressureReferencePoint.Absolute);
             if (!result)
                 throw new SliderPlottingException(refrigerant.Fluid, query, temperatureInKelvin, null);
             return true;
@@ -468,7 +468,7 @@ namespace BrateVik.Core.RefSlider
 
                     // The fifth inner tick (i == 5) is medium-sized and becomes labeled only when
                     // the outer pair is more than twice the labeled spacing apart.
-                    var tick = getNewTick(v, i == divider / 2 ? SliderTickSizes.Medium : SliderTickSizes.Minimum);
+                    var tick = getNewTick(v, i == divider / 2 ? SliderTickSizes.Medium : SliderTickSizes.Small);
 
                     if (tick.Size == SliderTickSizes.Medium && maxMinPxDiff > minPxDiff * 2)
                     {
@@ -593,7 +593,7 @@ namespace BrateVik.Core.RefSlider
         /// </summary>
         private List<T> PopulateRange<T>(List<T> result, double minValue, double maxValue, Func<double, SliderTickSizes?, T> getNewTick, bool reduceGaps, CancellationToken cancellationToken) where T : SliderTick
         {
-            var minRoundValue = MathHelper.RoundTo10th(minValue);
+            var minRoundValue = MathHelper.RoundTo10th(minValue, false);
             var maxRoundValue = MathHelper.RoundTo10th(maxValue, true);
 
             if (minRoundValue < 0)

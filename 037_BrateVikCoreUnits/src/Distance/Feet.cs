@@ -1,6 +1,7 @@
 namespace BrateVik.Core.Units.Distance
 {
 
+    [DistanceUnitDescriber(DistanceUnit.Feet)]
     public class Feet : Meter
     {
 

@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Distance
 {
+    [DistanceUnitDescriber(DistanceUnit.Inch)]
     public class Inch : Meter
     {
 

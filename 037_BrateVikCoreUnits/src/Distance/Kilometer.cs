@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Distance
 {
+    [DistanceUnitDescriber(DistanceUnit.Kilometer)]
     public class Kilometer : Meter
     {
         /// <summary>

@@ -3,6 +3,7 @@ namespace BrateVik.Core.Units.Distance
     /// <summary>
     /// The metre is the distance base unit. Other distance units derive from it.
     /// </summary>
+    [DistanceUnitDescriber(DistanceUnit.Meter)]
     public class Meter : Unit<DistanceUnitDescriberAttribute>
     {
         public override double UnitToSIConversionRate => 1.0;

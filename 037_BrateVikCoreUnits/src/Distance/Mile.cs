@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Distance
 {
+    [DistanceUnitDescriber(DistanceUnit.Mile)]
     public class Mile : Meter
     {
         /// <summary>

@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Distance
 {
+    [DistanceUnitDescriber(DistanceUnit.Millimeter)]
     public class Millimeter : Meter
     {
         /// <summary>

@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Flow
 {
+    [FlowUnitDescriber(FlowUnit.LpH)]
     public class LpH : M3pH
     {
         /// <summary>

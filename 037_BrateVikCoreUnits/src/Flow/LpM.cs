@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Flow
 {
+    [FlowUnitDescriber(FlowUnit.LpM)]
     public class LpM : M3pH
     {
         /// <summary>

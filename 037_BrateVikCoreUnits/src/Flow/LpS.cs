@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Flow
 {
+    [FlowUnitDescriber(FlowUnit.LpS)]
     public class LpS : M3pH
     {
         /// <summary>

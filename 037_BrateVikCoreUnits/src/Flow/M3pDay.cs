@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Flow
 {
+    [FlowUnitDescriber(FlowUnit.M3pDay)]
     public class M3pDay : M3pH
     {
         /// <summary>

@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Flow
 {
+    [FlowUnitDescriber(FlowUnit.M3pM)]
     public class M3pM : M3pH
     {
         /// <summary>

@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Flow
 {
+    [FlowUnitDescriber(FlowUnit.M3pS)]
     public class M3pS : M3pH
     {
         /// <summary>

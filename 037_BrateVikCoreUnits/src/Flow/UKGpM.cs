@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Flow
 {
+    [FlowUnitDescriber(FlowUnit.UKGpM)]
     public class UKGpM : M3pH
     {
         /// <summary>

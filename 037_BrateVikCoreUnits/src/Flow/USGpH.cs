@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Flow
 {
+    [FlowUnitDescriber(FlowUnit.USGpH)]
     public class USGpH : M3pH
     {
         /// <summary>

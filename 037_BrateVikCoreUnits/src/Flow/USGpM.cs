@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Flow
 {
+    [FlowUnitDescriber(FlowUnit.USGpM)]
     public class USGpM : M3pH
     {
         /// <summary>

@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.PartsPerNotation
 {
+    [PartsPerNotationUnitDescriber(PartsPerNotationUnit.PpM)]
     public class PpM : Unit<PartsPerNotationUnitDescriberAttribute>
     {
         /// <summary>

@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Power
 {
+    [PowerUnitDescriber(PowerUnit.BTUpH)]
     public class BTUpH : Unit<PowerUnitDescriberAttribute>
     {
         /// <summary>

@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Power
 {
+    [PowerUnitDescriber(PowerUnit.HP)]
     public class HP : Unit<PowerUnitDescriberAttribute>
     {
         /// <summary>

@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Power
 {
+    [PowerUnitDescriber(PowerUnit.KW)]
     public class KW : Unit<PowerUnitDescriberAttribute>
     {
         /// <summary>

@@ -2,6 +2,7 @@ namespace BrateVik.Core.Units.Power
 {
 
 
+    [PowerUnitDescriber(PowerUnit.MW)]
     public class MW : Unit<PowerUnitDescriberAttribute>
     {
         /// <summary>

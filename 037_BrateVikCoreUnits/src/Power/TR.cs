@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Power
 {
+    [PowerUnitDescriber(PowerUnit.TR)]
     public class TR : Unit<PowerUnitDescriberAttribute>
     {
         /// <summary>

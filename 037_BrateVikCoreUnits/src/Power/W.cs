@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Power
 {
+    [PowerUnitDescriber(PowerUnit.W)]
     public class W : Unit<PowerUnitDescriberAttribute>
     {
         // in Watt

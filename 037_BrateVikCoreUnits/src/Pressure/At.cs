@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Pressure
 {
+    [PressureUnitDescriber(PressureUnit.At)]
     public class At : Pascal
     {
         /// <summary>

@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Pressure
 {
+    [PressureUnitDescriber(PressureUnit.Bar)]
     public class Bar : Pascal
     {
         /// <summary>

@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Pressure
 {
+    [PressureUnitDescriber(PressureUnit.KPa)]
     public class KPa : Pascal
     {
         /// <summary>

@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Pressure
 {
+    [PressureUnitDescriber(PressureUnit.MPa)]
     public class MPa : Pascal
     {
         /// <summary>

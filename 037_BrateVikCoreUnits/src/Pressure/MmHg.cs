@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Pressure
 {
+    [PressureUnitDescriber(PressureUnit.MmHg)]
     public class MmHg : Pascal
     {
         /// <summary>

@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Pressure
 {
+    [PressureUnitDescriber(PressureUnit.MumHg)]
     public class MumHg : Pascal
     {
         /// <summary>

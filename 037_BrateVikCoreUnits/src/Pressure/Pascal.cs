@@ -4,6 +4,7 @@ namespace BrateVik.Core.Units.Pressure
     /// Pascal is the pressure base unit. Every other pressure unit derives from it and only
     /// overrides the rate.
     /// </summary>
+    [PressureUnitDescriber(PressureUnit.Pascal)]
     public class Pascal : Unit<PressureUnitDescriberAttribute>
     {
         /// <summary>

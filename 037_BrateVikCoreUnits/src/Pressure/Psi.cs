@@ -1,5 +1,6 @@
 namespace BrateVik.Core.Units.Pressure
 {
+    [PressureUnitDescriber(PressureUnit.Psi)]
     public class Psi : Pascal
     {
 

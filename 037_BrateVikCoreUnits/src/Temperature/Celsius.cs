@@ -2,6 +2,7 @@ using System;
 
 namespace BrateVik.Core.Units.Temperature
 {
+    [TemperatureUnitDescriber(TemperatureUnit.Celsius)]
     public class Celsius : Kelvin
     {
         /// <summary>

@@ -4,6 +4,7 @@ namespace BrateVik.Core.Units.Temperature
     /// Kelvin is the temperature base unit. ToSI and FromSI route through the virtual Kelvin
     /// methods so that subclasses can apply offsets.
     /// </summary>
+    [TemperatureUnitDescriber(TemperatureUnit.Kelvin)]
     public class Kelvin : Unit<TemperatureUnitDescriberAttribute>
     {
         public override double UnitToSIConversionRate => 1;

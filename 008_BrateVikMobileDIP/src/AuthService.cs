@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using BrateVik.Core.Extensions;
 using BrateVik.Core.Helpers;
 using BrateVik.Mobile.DIP.Models;
 using BrateVik.Mobile.Core;

@@ -8,7 +8,7 @@ namespace BrateVik.Mobile.LocalNotification {
     public class CancelLocalNotificationModel
     {
         [JsonProperty("id")]
-        public string Id { get; set; }
+        public int Id { get; set; }
 
         [JsonProperty("referenceId")]
         public string ReferanceId { get; set; }

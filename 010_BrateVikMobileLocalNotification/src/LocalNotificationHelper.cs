@@ -16,7 +16,7 @@ namespace BrateVik.Mobile.LocalNotification
         /// </summary>
         private static Random radnomizer = new Random(Guid.NewGuid().GetHashCode());
 
-        private static readonly string notificationIdKey = "notifications";
+        private static readonly string notificationIdKey = "localNotificationIds";
 
         /// <summary>
         /// Serialises every read-modify-write on the store so concurrent calls can't lose each

@@ -1,4 +1,3 @@
-using BrateVik.Core.Extensions;
 using BrateVik.Mobile.Core;
 using BrateVik.Mobile.Core.Handlers;
 using BrateVik.Mobile.Core.Models.Store;
@@ -17,7 +16,7 @@ namespace BrateVik.Mobile.PushNotification
 			if (checkIfValid)
 				CheckIfCloudMessagingIsValidAsync();
 
-			StoreHandler.OnStoreValuesUpdated += (sender, e) => HandleTopicsChange(e);
+			StoreHandler.OnStoreValuesUpdated += (sender, e) => { if (e.Key == AppConstants.StoreKeys.FcmTopics) HandleTopicsChange(e); };
 			// A culture change re-reads stored topics so the language broadcast topic follows the
 			// new culture.
 			App.OnCultureSet += (sender, cultureIso) => HandleTopicsChange(App.GetRegisteredHandler<IStoreHandler>("store", "app").Get(AppConstants.StoreKeys.FcmTopics), cultureIso);

@@ -45,7 +45,7 @@ namespace BrateVik.Mobile.AudioPlayer.Handlers
         {
             // Reads the whole stored map, updates one entry and writes the map back, keeping
             // positions of other tracks.
-            PlaybackStoreHandler.GetAsync(Constants.PLAYBACK_STORAGE_KEY)
+            PlaybackStoreHandler.GetAsync(PlaybackStoreKey)
                 .ContinueWith(async x =>
                 {
                     // Nothing is saved before the service reports a played item.
@@ -68,7 +68,7 @@ namespace BrateVik.Mobile.AudioPlayer.Handlers
                         store.Add(AudioPlayerService.LastPlayedItem.Id, AudioPlayerService.LastPlayedItem.TimeSec);
                     }
 
-                    await PlaybackStoreHandler.Set(Constants.PLAYBACK_STORAGE_KEY, store);
+                    await PlaybackStoreHandler.Set(PlaybackStoreKey, store);
                 });
         }
 

@@ -9,7 +9,6 @@ using BrateVik.Mobile.Core.Handlers.Http;
 using BrateVik.Mobile.Core.Models;
 using BrateVik.Mobile.Core.Models.Store;
 using BrateVik.Mobile.Core.Providers;
-using BrateVik.Mobile.Core.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;

@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using BrateVik.Mobile.Core.Handlers.Http;
-using BrateVik.Mobile.Core.Handlers.Http.Parsers;
 using BrateVik.Mobile.Core.Models;
 using BrateVik.Mobile.Core.Providers;
 using Newtonsoft.Json;

@@ -1,4 +1,3 @@
-using BrateVik.Mobile.Core.Exceptions;
 using BrateVik.Mobile.Core.Models.Hardware;
 using BrateVik.Mobile.Core.Providers;
 using BrateVik.Mobile.Core.Services;
@@ -28,7 +27,7 @@ namespace BrateVik.Mobile.Core.Handlers
 
         IBarometerService BarometerService => App.Host.Hardware.BarometerService;
 
-        protected virtual SensorSpeed MagneticSensorSpeed => SensorSpeed.UI;
+        protected virtual Microsoft.Maui.Devices.Sensors.SensorSpeed MagneticSensorSpeed => Microsoft.Maui.Devices.Sensors.SensorSpeed.UI;
 
         [HandlerMethod("is-offline")]
         public Task<JToken> IsOffline()

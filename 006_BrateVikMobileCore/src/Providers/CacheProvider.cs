@@ -1,3 +1,4 @@
+using BrateVik.Core.Helpers;
 using BrateVik.Mobile.Core.Helpers;
 using System;
 using System.Threading.Tasks;

@@ -1,0 +1,11 @@
+using System;
+
+namespace BrateVik.Mobile.Core.Handlers.Foundation
+{
+    public class DeviceIsOfflineException : Exception
+    {
+        public DeviceIsOfflineException(string message = null) : base(message ?? "The device is offline.")
+        {
+        }
+    }
+}

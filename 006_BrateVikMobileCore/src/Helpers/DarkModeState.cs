@@ -1,0 +1,9 @@
+namespace BrateVik.Mobile.Core.Helpers
+{
+    public enum DarkModeState
+    {
+        Unspecified,
+        Enabled,
+        Disabled
+    }
+}

@@ -1,0 +1,9 @@
+namespace BrateVik.Mobile.Core.Models
+{
+    public enum KeyboardEvent
+    {
+        UNKNOW,
+        SHOW,
+        HIDE
+    }
+}

@@ -4,6 +4,7 @@ using BrateVik.Mobile.Core.Droid.Services;
 using BrateVik.Mobile.Core.Helpers;
 using BrateVik.Mobile.Core.Services;
 using BrateVik.Mobile.Core.Services.Hardware;
+using GeolocationService = BrateVik.Mobile.Core.Droid.Services.GeolocationService;
 
 namespace BrateVik.Mobile.Core.Droid
 {

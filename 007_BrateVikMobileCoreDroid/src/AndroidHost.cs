@@ -4,9 +4,7 @@ using Android.Content.Res;
 using Android.OS;
 using BrateVik.Mobile.Core.Droid.Services;
 using BrateVik.Mobile.Core.Services;
-using BrateVik.Mobile.Core.Services.Notifications;
 using Xamarin.Essentials;
-using static BrateVik.Mobile.Core.DI.IoC;
 
 namespace BrateVik.Mobile.Core.Droid
 {
@@ -36,6 +34,8 @@ namespace BrateVik.Mobile.Core.Droid
         private IInstabugService _IInstabugService;
         private IHardwareService _Hardware;
         private IBackgroundService _BackgroundService;
+        private IUIService _UIService;
+        private ISecureStorageService _SecureStorageService;
 
         #endregion
 
@@ -94,6 +94,10 @@ namespace BrateVik.Mobile.Core.Droid
         public IHardwareService Hardware => _Hardware ??= new AndroidHardwareService(Context);
 
         public IBackgroundService BackgroundService => _BackgroundService ??= new Services.BackgroundService();
+
+        public override IUIService UIService => _UIService ??= new Services.UIService(Context);
+
+        public ISecureStorageService SecureStorageService => _SecureStorageService ??= new Services.SecureStorageService();
 
         #endregion
 

@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.Maui.Essentials on a machine with no phone: the main thread runs the
 // action at once, app and device information come from the running program, the sensor speed is
 // a plain enum, and SecureStorage keeps its values for real in a JSON file under the app's data
-// folder (ESSENTIALS_APP_DATA, else the user's local application data folder).
+// folder (APP_DATA_DIR, else the user's local application data folder).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -66,7 +66,7 @@ namespace Microsoft.Maui.Storage
 		{
 			get
 			{
-				var dir = Environment.GetEnvironmentVariable("ESSENTIALS_APP_DATA");
+				var dir = Environment.GetEnvironmentVariable("APP_DATA_DIR");
 				if (string.IsNullOrWhiteSpace(dir))
 					dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), System.Reflection.Assembly.GetEntryAssembly()?.GetName().Name ?? "app");
 				Directory.CreateDirectory(Path.Combine(dir, ".essentials"));

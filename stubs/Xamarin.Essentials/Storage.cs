@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials' Preferences, SecureStorage and FileSystem: values are kept for
-// real in JSON files under the app's data folder (ESSENTIALS_APP_DATA, else the user's local
+// real in JSON files under the app's data folder (APP_DATA_DIR, else the user's local
 // application data folder).
 using System;
 using System.Collections.Generic;
@@ -15,7 +15,7 @@ namespace Xamarin.Essentials
 		{
 			get
 			{
-				var dir = Environment.GetEnvironmentVariable("ESSENTIALS_APP_DATA");
+				var dir = Environment.GetEnvironmentVariable("APP_DATA_DIR");
 				if (string.IsNullOrWhiteSpace(dir))
 					dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), System.Reflection.Assembly.GetEntryAssembly()?.GetName().Name ?? "app");
 				Directory.CreateDirectory(dir);

@@ -1,8 +1,6 @@
 using Com.Instabug.Bug;
 using Com.Instabug.Library;
-using Com.Instabug.Library.Internal.Module;
 using Com.Instabug.Library.Invocation;
-using Com.Instabug.Library.Invocation.Invoker;
 using Com.Instabug.Library.Invocation.Util;
 using Com.Instabug.Library.Logging;
 using Com.Instabug.Library.UI.Onboarding;

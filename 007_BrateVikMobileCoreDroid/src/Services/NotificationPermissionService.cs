@@ -8,7 +8,6 @@ using BrateVik.Mobile.Core.Helpers;
 using BrateVik.Mobile.Core.Models;
 using BrateVik.Mobile.Core.Models.Hardware;
 using BrateVik.Mobile.Core.Services.Hardware;
-using Java.Security;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

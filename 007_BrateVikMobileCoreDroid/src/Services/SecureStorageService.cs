@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using BrateVik.Mobile.Core.Services;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Storage;

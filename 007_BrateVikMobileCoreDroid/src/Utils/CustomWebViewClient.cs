@@ -5,7 +5,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Net.Http;
 using Android.Runtime;
-using Android.Util;
 using Android.Views;
 using Android.Webkit;
 using BrateVik.Core.Extensions;

@@ -572,7 +572,7 @@ namespace BrateVik.Mobile.Core.Droid.WebActivity
                 if (this._DarkModeEnabled != null) return this._DarkModeEnabled.Value;
 
                 var prefState = DarkModeHelper.GetDarkModePreference();
-                if (prefState != DarkModeState.Unset)
+                if (prefState != DarkModeState.Unspecified)
                 {
                     this._DarkModeEnabled = prefState == DarkModeState.Enabled;
                     return this._DarkModeEnabled.Value;

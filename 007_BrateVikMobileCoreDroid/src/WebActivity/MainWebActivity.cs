@@ -119,7 +119,7 @@ namespace BrateVik.Mobile.Core.Droid.WebActivity
         Button = "Report issue"
       };
 
-      this.ShowAlert(model, dismissed: this.ShowInstabugForFatalError);
+      this.ShowAlert(model, onDismiss: this.ShowInstabugForFatalError);
     }
 
     protected override void OnWebViewImplementationNotFound()
@@ -130,7 +130,7 @@ namespace BrateVik.Mobile.Core.Droid.WebActivity
         Message = "Required system components are missing.\nThis might be a temporary issue, please try again later.",
         Button = "Close"
       };
-      this.ShowAlert(model, dismissed: this.ShowInstabugForFatalError);
+      this.ShowAlert(model, onDismiss: this.ShowInstabugForFatalError);
     }
 
     protected override void HandleWillBecomeOnline()

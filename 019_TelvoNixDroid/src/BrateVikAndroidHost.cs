@@ -13,7 +13,10 @@ using BrateVik.Mobile.UniversalKeyValueProvider.Droid;
 using TelvoNix.Droid.Activities;
 using TelvoNix.MagneticTool.Droid;
 using TelvoNix.RefSlider.Droid;
-using TelvoNix.Services;
+using BrateVik.Mobile.PushNotification;
+using BrateVik.Mobile.PushNotification.Droid;
+using BrateVik.Mobile.SimpleAudioPlayer;
+using TelvoNix.Droid.Services;
 using Plugin.FirebasePushNotification;
 
 namespace TelvoNix.Droid
@@ -21,12 +24,14 @@ namespace TelvoNix.Droid
     /// <summary>
     /// Base host for Android. Call static method Initialize() at application start.
     /// </summary>
-    public class BrateVikAndroidHost : AndroidHost, IAuthHost, IAudioPlayerHost, ILocalNotificationHost, IUniversalKeyValueProviderHost
+    public class BrateVikAndroidHost : AndroidHost, IAuthHost, IAudioPlayerHost, ILocalNotificationHost, IUniversalKeyValueProviderHost, IPushNotificationHost, ISimpleAudioPlayerHost
     {
         IAuthService _AuthenticationService;
         IAudioPlayerService _AudioPlayerService;
         ILocalNotificationService _LocalNotificationService;
         IUniversalKeyValueProviderService _UniversalKeyValueProviderService;
+        IFirebaseSubscriptionManager _FirebaseSubscriptionManager;
+        ISimpleAudioPlayer _SimpleAudioPlayer;
 
         /// <summary>
         /// Runs the shared host setup before push notification setup, so the push service starts
@@ -60,5 +65,9 @@ namespace TelvoNix.Droid
         /// authority list for sibling tool apps.
         /// </summary>
         public IUniversalKeyValueProviderService UniversalKeyValueProviderService => _UniversalKeyValueProviderService ?? (_UniversalKeyValueProviderService = new AndroidUniversalKeyValueProviderService<UniversalKeyValueProvider>());
+
+        public IFirebaseSubscriptionManager FirebaseSubscriptionManager => _FirebaseSubscriptionManager ?? (_FirebaseSubscriptionManager = new FirebaseSubscriptionManager());
+
+        public ISimpleAudioPlayer SimpleAudioPlayer => _SimpleAudioPlayer ?? (_SimpleAudioPlayer = new DroidSimpleAudioPlayer());
     }
 }

@@ -1,5 +1,5 @@
 using Microsoft.Maui.Devices.Sensors;
-using static TelvoNix.MagneticTool.MagnitudeCalculations;
+using TelvoNix.MagneticTool.MagnitudeCalculations;
 
 namespace TelvoNix.MagneticTool;
 

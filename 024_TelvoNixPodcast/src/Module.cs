@@ -1,5 +1,4 @@
 using BrateVik.Mobile.Core;
-using BrateVik.Mobile.Core.Logs;
 using BrateVik.Mobile.Core.Providers;
 using System;
 using System.Reflection;

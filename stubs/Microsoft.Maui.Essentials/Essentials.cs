@@ -19,6 +19,11 @@ namespace Microsoft.Maui.ApplicationModel
 		public static Task<T> InvokeOnMainThreadAsync<T>(Func<Task<T>> funcTask) => funcTask();
 	}
 
+	public class FeatureNotSupportedException : NotSupportedException
+	{
+		public FeatureNotSupportedException(string message = null) : base(message) { }
+	}
+
 	public interface IAppInfo
 	{
 		string PackageName { get; }

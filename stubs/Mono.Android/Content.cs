@@ -22,6 +22,7 @@ namespace Android.Content
 		public const string NotificationService = "notification";
 		public const string PowerService = "power";
 		public const string LocationService = "location";
+		public const string SensorService = "sensor";
 
 		static readonly ConcurrentDictionary<string, Java.Lang.Object> services = new ConcurrentDictionary<string, Java.Lang.Object>();
 
@@ -52,6 +53,7 @@ namespace Android.Content
 			AlarmService => new App.AlarmManager(),
 			NotificationService => new App.NotificationManager(),
 			PowerService => new PowerManager(),
+			SensorService => new Hardware.SensorManager(),
 			LocationService => new Locations.LocationManager(),
 			_ => null
 		});

@@ -73,10 +73,11 @@ namespace BrateVik.Mobile.Tests
         [InlineData("https://evil.example/api", "Requests to specified hostname are not allowed.")]
         public void Endpoints_must_lie_under_the_api_host(string endpoint, string error)
         {
+            var apiHost = TestApp.ApiHost;
             var handler = App.GetRegisteredHandler<HttptHandler>("http", "global");
 
             Assert.StartsWith(error, Assert.Throws<HandlerException>(() => handler.ValidateEndpoint(endpoint)).HandlerError.ToString());
-            Assert.True(handler.ValidateEndpoint(TestApp.ApiHost + "api/global/parts"));
+            Assert.True(handler.ValidateEndpoint(apiHost + "api/global/parts"));
             Assert.False(handler.ValidateEndpoint("parts"));
         }
 

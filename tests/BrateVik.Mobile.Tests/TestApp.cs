@@ -32,7 +32,7 @@ namespace BrateVik.Mobile.Tests
 
         static TestApp()
         {
-            Environment.SetEnvironmentVariable("ESSENTIALS_APP_DATA", Path.Combine(Path.GetTempPath(), "mobile-tests-" + Guid.NewGuid().ToString("N")));
+            Environment.SetEnvironmentVariable("APP_DATA_DIR", Path.Combine(Path.GetTempPath(), "mobile-tests-" + Guid.NewGuid().ToString("N")));
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             ApiHost = $"http://localhost:{((IPEndPoint)probe.LocalEndpoint).Port}/";

@@ -13,16 +13,16 @@ namespace TelvoNix.EXVSelection.Handlers
         public override EmbeddedResourceProvider Providers => EXVSelectionModule.Providers;
         public override string Scope => EXVSelectionModule.Scope;
         /// <summary>
-        /// Layouts and translations are both fetched with GET and refreshing set to true, and each
-        /// returns the same Send task unchanged.
+        /// Layouts and translations are both fetched with GET and bypassInternalRoutes set to true,
+        /// and each returns the same Send task unchanged.
         /// </summary>
         public override Task<JToken> UI(HttpRequestDataModel request)
         {
-            return Send("get", request, refreshing: true);
+            return Send("get", request, bypassInternalRoutes: true);
         }
         public override Task<JToken> Locale(HttpRequestDataModel request)
         {
-            return Send("get", request, refreshing: true);
+            return Send("get", request, bypassInternalRoutes: true);
         }
     }
 

@@ -1,5 +1,4 @@
 using Autofac;
-using BrateVik.Core.Extensions;
 using BrateVik.Core.Helpers;
 using BrateVik.Mobile.Core;
 using BrateVik.Mobile.Core.Handlers;
@@ -265,7 +264,7 @@ public class MagneticToolHardwareHandler : HardwareHandler
     [HandlerMethod("set-sensitivity")]
     public Task<JToken> SetSenisitivity(SetSensitivityRequest setSensitivityRequest)
     {
-        if (setSensitivityRequest.SensitivityType == SensitivityType.AC)
+        if (setSensitivityRequest.SensitivityType == SensitivityType.Ac)
         {
             acThreshold = setSensitivityRequest.Sensitivity;
 

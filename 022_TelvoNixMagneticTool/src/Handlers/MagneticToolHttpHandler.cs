@@ -29,7 +29,7 @@ public class MagneticToolHttpHandler : HttptHandler
     }
 
     [Route("legacy-tests/export", new[] { "get", "post" })]
-    public JToken DownloadLegacyTests()
+    public async Task<JToken> DownloadLegacyTests()
     {
         if (TryGetLegacyTestPhotosExportService(out var legacyTestPhotosExportService) == false)
         {

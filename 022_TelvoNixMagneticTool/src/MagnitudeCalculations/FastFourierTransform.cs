@@ -79,9 +79,10 @@ public class FastFourierTransform
         int bits = (int)Math.Log(buffer.Length, 2);
 
         // Bit-reversal reorder before the in-place radix-2 butterflies.
-        for (int j = 1; j < buffer.Length / 2; j++)
+        for (int j = 1; j < buffer.Length; j++)
         {
             var swapWith = BitReverse(j, bits);
+            if (swapWith <= j) continue;
             var temp2 = buffer[j];
             buffer[j] = buffer[swapWith];
             buffer[swapWith] = temp2;

@@ -29,12 +29,12 @@ namespace TelvoNix.PartnerPortal.Handlers
         /// </summary>
         public override Task<JToken> UI(HttpRequestDataModel request)
         {
-            return Send("get", request);
+            return Send("get", request, bypassInternalRoutes: true);
         }
 
         public override Task<JToken> Locale(HttpRequestDataModel request)
         {
-            return Send("get", request);
+            return Send("get", request, bypassInternalRoutes: true);
         }
     }
 }

@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using BrateVik.Mobile.Core;
 using Autofac;
 using BrateVik.Mobile.Core.Models;
-using BrateVik.Mobile.Core.Logs;
 
 namespace TelvoNix.Podcast.Handlers
 {

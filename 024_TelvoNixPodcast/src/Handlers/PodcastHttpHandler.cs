@@ -1,7 +1,6 @@
 using Autofac;
 using BrateVik.Mobile.Core;
 using BrateVik.Mobile.Core.Handlers;
-using BrateVik.Mobile.Core.Logs;
 using BrateVik.Mobile.Core.Models;
 using BrateVik.Mobile.Core.Providers;
 using Newtonsoft.Json.Linq;

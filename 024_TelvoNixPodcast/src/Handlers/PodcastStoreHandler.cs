@@ -1,6 +1,5 @@
 using BrateVik.Mobile.Core;
 using BrateVik.Mobile.Core.Handlers;
-using BrateVik.Mobile.Core.Logs;
 using BrateVik.Mobile.Core.Providers;
 
 namespace TelvoNix.Podcast.Handlers

@@ -1,7 +1,6 @@
 using Autofac;
 using BrateVik.Mobile.Core;
 using BrateVik.Mobile.Core.Handlers;
-using BrateVik.Mobile.Core.Interfaces;
 using BrateVik.Mobile.Core.Providers;
 
 namespace TelvoNix.ProductDataTool.Handlers

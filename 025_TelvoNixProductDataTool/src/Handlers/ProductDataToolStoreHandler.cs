@@ -2,9 +2,7 @@ using Autofac;
 using System.Net.Http;
 using BrateVik.Mobile.Core;
 using BrateVik.Mobile.Core.Handlers;
-using BrateVik.Mobile.Core.Interfaces;
 using BrateVik.Mobile.Core.Providers;
-using BrateVik.Mobile.DIP.ViewModels;
 
 namespace TelvoNix.ProductDataTool.Handlers
 {

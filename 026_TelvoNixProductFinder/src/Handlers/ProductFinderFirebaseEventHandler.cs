@@ -7,7 +7,7 @@ namespace TelvoNix.ProductFinder.Handlers
     /// The attribute scope and the Scope property must agree; this handler shares the module's
     /// resource provider.
     /// </summary>
-    [Handler(kind: "analytics", scope: "product-finder")]
+    [Handler(name: "analytics", scope: "product-finder")]
     public class ProductFinderFirebaseEventHandler : FirebaseEventHandler
     {
         public override string Scope => "product-finder";

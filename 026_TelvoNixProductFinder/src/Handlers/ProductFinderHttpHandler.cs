@@ -8,7 +8,7 @@ using Newtonsoft.Json.Linq;
 
 namespace TelvoNix.ProductFinder.Handlers
 {
-    [Handler(kind: "http", scope: "product-finder")]
+    [Handler(name: "http", scope: "product-finder")]
     public class ProductFinderHttpHandler : HttptHandler
     {
         public override string Scope => "product-finder";
@@ -20,12 +20,12 @@ namespace TelvoNix.ProductFinder.Handlers
         /// </summary>
         public override Task<JToken?> UI(HttpRequestDataModel request)
         {
-            return Send("get", request);
+            return Send("get", request, bypassInternalRoutes: true);
         }
 
         public override Task<JToken?> Locale(HttpRequestDataModel request)
         {
-            return Send("get", request);
+            return Send("get", request, bypassInternalRoutes: true);
         }
 
         /// <summary>
@@ -38,14 +38,14 @@ namespace TelvoNix.ProductFinder.Handlers
             CheckTroubleshooterItemExists = checkTroubleshooterItemExists;
         }
 
-        [Route(pathname: "troubleshooter/exists")]
+        [Route(endpoint: "troubleshooter/exists")]
         public async Task<JToken?> TroubleshooterItemExists(HttpRequestDataModel request)
         {
             // With no configured check, the request is forwarded as a plain GET instead of being
             // answered locally.
             if (CheckTroubleshooterItemExists == null)
             {
-                return await Send("get", request);
+                return await Send("get", request, bypassInternalRoutes: true);
             }
             // The bool result is returned as a JSON true or false token.
             return (JToken)(await CheckTroubleshooterItemExists(request));

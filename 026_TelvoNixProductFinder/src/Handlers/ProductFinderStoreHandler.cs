@@ -6,7 +6,7 @@ namespace TelvoNix.ProductFinder.Handlers
     /// <summary>
     /// Registers storage for this scope; resources come from the module's shared provider.
     /// </summary>
-    [Handler(kind: "store", scope: "product-finder")]
+    [Handler(name: "store", scope: "product-finder")]
     public class ProductFinderStoreHandler : StoreHandler
     {
         public override string Scope => "product-finder";

@@ -21,7 +21,7 @@ namespace TelvoNix.TXVSelection.Handlers
         /// </summary>
         public override Task<JToken> UI(HttpRequestDataModel request)
         {
-            return Send("get", request);
+            return Send("get", request, bypassInternalRoutes: true);
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace TelvoNix.TXVSelection.Handlers
         /// </summary>
         public override Task<JToken> Locale(HttpRequestDataModel request)
         {
-            return Send("get", request);
+            return Send("get", request, bypassInternalRoutes: true);
         }
     }
 }

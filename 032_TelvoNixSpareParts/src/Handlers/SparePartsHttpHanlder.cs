@@ -90,7 +90,7 @@ namespace TelvoNix.SpareParts.Handlers
             if (CheckTroubleshooterItemExists == null)
             {
                 //fallback, send user to the troubleshooter item url specified on the node if unable to verify node existence
-                return await Send("get", request);
+                return await Send("get", request, bypassInternalRoutes: true);
             }
             
             // The configured check decides the result; its bool is returned as the JSON response.

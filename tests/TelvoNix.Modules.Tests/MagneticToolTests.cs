@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Numerics;
+using System.Threading.Tasks;
+using BrateVik.Mobile.Core.Handlers;
+using Newtonsoft.Json.Linq;
+using TelvoNix.MagneticTool.Handlers;
+using TelvoNix.MagneticTool.MagnitudeCalculations;
+using TelvoNix.MagneticTool.Models;
+using Xunit;
+
+namespace TelvoNix.Modules.Tests
+{
+    /// <summary>Stands for the page's bridge: keeps the threshold events the handler dispatches.</summary>
+    class RecordingJs : IJsRequestHandler
+    {
+        public List<string> Thresholds { get; } = new List<string>();
+        public IWebViewWrapper WebViewWrapper { get; set; }
+        public Task Respond(string request) => Task.CompletedTask;
+        public void DispatchJsMessage(string eventName) { }
+        public void DispatchJsMessage<T>(string eventName, T data = default)
+        {
+            if (data is MagnetometerThresholdReached x) Thresholds.Add($"dc:{x.IsDcThresholdReached} ac:{x.IsAcThresholdReached}");
+        }
+        public void ExecuteRawJs(string js) { }
+    }
+
+    public class MagneticToolTests
+    {
+        // The tool's settings: 64 readings a second, a 64-reading window padded 16 times.
+        static double[] Sine(double amplitude) => Enumerable.Range(0, 64).Select(n => 50 + amplitude * Math.Sin(2 * Math.PI * 4 * n / 64)).ToArray();
+
+        [Fact]
+        public void Fft_magnitudes_equal_a_direct_dft_of_the_packed_windowed_samples()
+        {
+            var random = new Random(1);
+            var x = Enumerable.Range(0, 64).Select(_ => random.NextDouble() * 20 - 10).ToArray();
+            var v = x.Select((a, n) => (a - x.Average()) * 0.5 * (1 - Math.Cos(2 * Math.PI * (n + 1) / 63))).Concat(new double[960]).ToArray();
+            var z = Enumerable.Range(0, 512).Select(m => new Complex(v[2 * m], v[2 * m + 1])).ToArray();
+
+            var magnitudes = new FastFourierTransform(64, 16).Magnitude(x).ToArray();
+
+            Assert.Equal(512, magnitudes.Length);
+            for (int k = 0; k < 512; k++)
+            {
+                var dft = Complex.Abs(Enumerable.Range(0, 512).Aggregate(Complex.Zero, (s, m) => s + z[m] * Complex.FromPolarCoordinates(1, -2 * Math.PI * k * m / 512))) / 128;
+                Assert.Equal(dft, magnitudes[k], 9);
+            }
+        }
+
+        [Fact]
+        public void A_4_hz_sine_peaks_at_4_hz_and_the_filter_reports_the_peak_of_the_2_to_32_hz_band()
+        {
+            var magnitudes = new FastFourierTransform(64, 16).Magnitude(Sine(10)).ToArray();
+            // bins are 64 / 1024 Hz apart; the packed transform covers 0 to 16 Hz in its first half
+            Assert.InRange(Array.IndexOf(magnitudes, magnitudes.Take(256).Max()), 63, 65);
+
+            var filter = new MagneticFrequencyFilter(64, 16, 64, 2, 32);
+            var results = Sine(10).Concat(Enumerable.Repeat(50.0, 64)).Select(s => filter.Process(new MagneticField(s, 0, 0, MagneticFieldCalibrationAccuracy.High))).ToArray();
+
+            Assert.All(results.Take(63), Assert.Null);
+            Assert.Equal(magnitudes[32..511].Max(), results[63].Magnitude, 9);
+            Assert.Equal(0, results[127].Magnitude, 9);
+        }
+
+        static async Task<(MagneticToolHardwareHandler, RecordingJs)> Start(bool advanced, double ac, double dc)
+        {
+            var handler = ModulesApp.New<MagneticToolHardwareHandler>();
+            var js = new RecordingJs();
+            await handler.Respond("set-hapticfeedback", JToken.Parse("{isVibrationEnabled: false}"), js);
+            await handler.Respond("set-sensitivity", JToken.FromObject(new { sensitivityType = "Ac", sensitivity = ac }), js);
+            await handler.Respond("set-sensitivity", JToken.FromObject(new { sensitivityType = "Dc", sensitivity = dc }), js);
+            await handler.Respond("set-advanced-options", JToken.FromObject(new { enabled = advanced }), js);
+            Assert.True((bool)await handler.Respond("start-magnetometer", null, js));
+            return (handler, js);
+        }
+
+        [Theory]
+        [InlineData(false, 119, 120)]
+        [InlineData(true, 49, 50)]
+        public async Task Dc_threshold_is_the_set_one_only_with_advanced_options_and_reported_on_change(bool advanced, double below, double at)
+        {
+            var (handler, js) = await Start(advanced, 3, 50);
+
+            foreach (var emf in new[] { below, at, at + 10, below })
+                handler.Magnetometer_ReadingChanged(null, new MagneticField(0, 0, emf, MagneticFieldCalibrationAccuracy.High));
+
+            Assert.Equal(new[] { "dc:True ac:False", "dc:False ac:False" }, js.Thresholds);
+        }
+
+        [Theory]
+        [InlineData(false, 20, 40)]
+        [InlineData(true, 3, 20)]
+        public async Task Ac_threshold_applies_to_the_filtered_magnitude(bool advanced, double weak, double strong)
+        {
+            foreach (var (amplitude, reached) in new[] { (weak, false), (strong, true) })
+            {
+                var (handler, js) = await Start(advanced, 1, 120);
+
+                foreach (var emf in Sine(amplitude))
+                    handler.Magnetometer_ReadingChanged(null, new MagneticField(emf, 0, 0, MagneticFieldCalibrationAccuracy.High));
+
+                Assert.Equal(reached ? new[] { "dc:False ac:True" } : new string[0], js.Thresholds);
+            }
+        }
+    }
+}

@@ -180,6 +180,7 @@ namespace Android.App
 			var ctor = type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, new[] { typeof(IntPtr), typeof(Runtime.JniHandleOwnership) });
 			var application = (Application)(ctor != null ? ctor.Invoke(new object[] { IntPtr.Zero, Runtime.JniHandleOwnership.DoNotTransfer }) : Activator.CreateInstance(type, true));
 			Application.Context = application;
+			ContentResolver.Instance.InstallProviders();
 			return application;
 		}
 

@@ -250,6 +250,9 @@ namespace Android.Content
 		readonly Dictionary<string, ContentProvider> providers = new Dictionary<string, ContentProvider>();
 		bool scanned;
 
+		/// <summary>Creates and starts the app's providers, as Android does before the application's OnCreate.</summary>
+		internal void InstallProviders() => Provider(null);
+
 		ContentProvider Provider(Net.Uri uri)
 		{
 			lock (providers)

@@ -142,7 +142,15 @@ namespace Android.Content.Res
 		public UiMode UiMode { get; set; } = UiMode.NightNo;
 		public Orientation Orientation { get; set; } = Orientation.Portrait;
 		public float FontScale { get; set; } = 1;
-		public Java.Util.Locale Locale => new Java.Util.Locale(global::System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName, global::System.Globalization.RegionInfo.CurrentRegion.TwoLetterISORegionName);
+		/// <summary>The device's language and country: those of the current culture.</summary>
+		public Java.Util.Locale Locale
+		{
+			get
+			{
+				var culture = global::System.Globalization.CultureInfo.CurrentCulture;
+				return new Java.Util.Locale(culture.TwoLetterISOLanguageName, culture.Name.Contains('-') ? new global::System.Globalization.RegionInfo(culture.Name).TwoLetterISORegionName : "");
+			}
+		}
 		public LocaleList Locales => new LocaleList(Locale);
 	}
 

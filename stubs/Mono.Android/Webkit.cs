@@ -160,6 +160,8 @@ namespace Android.Webkit
 
 		public void SetWebViewClient(WebViewClient client) => this.client = client ?? new WebViewClient();
 
+		public WebViewClient WebViewClient => client;
+
 		public void SetWebChromeClient(WebChromeClient client) => WebChromeClient = client;
 
 		public WebChromeClient WebChromeClient { get; private set; }

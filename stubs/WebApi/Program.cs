@@ -6,8 +6,10 @@
 //                                           with data.info.json) is newer than the "tick" asked
 //   GET  api/<scope>/db                     that package
 //   POST api/<scope>/activity-snapshots     stores the snapshots and answers them as created
-// and for any other path serves the JSON document it was given for it (content/<path>.json), or
-// stores what is posted to it (content/posted/<path>/) and answers it back.
+// and for any other path serves the JSON document it was given for it (content/<path>.json; with
+// ?delayMs=N after N ms, as a slow network would), or stores what is posted to it
+// (content/posted/<path>/) and answers it back. Each request is logged to content/requests.log with
+// the user named by its bearer token ("-" without one).
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -15,6 +17,19 @@ using System.Text.Json.Nodes;
 var builder = WebApplication.CreateBuilder(args);
 var app = builder.Build();
 var content = Path.GetFullPath(builder.Configuration["content"] ?? Path.Combine(AppContext.BaseDirectory, "content"));
+
+app.Use(async (context, next) =>
+{
+	var user = "-";
+	var bearer = context.Request.Headers.Authorization.ToString();
+	if (bearer.StartsWith("Bearer ") && bearer.Split('.') is { Length: 3 } parts)
+	{
+		var payload = parts[1].Replace('-', '+').Replace('_', '/');
+		user = JsonNode.Parse(Convert.FromBase64String(payload.PadRight(payload.Length + (4 - payload.Length % 4) % 4, '=')))?["sub"]?.GetValue<string>() ?? "?";
+	}
+	lock (content) File.AppendAllText(Path.Combine(content, "requests.log"), $"{context.Request.Method} {context.Request.Path}{context.Request.QueryString} user={user}{Environment.NewLine}");
+	await next();
+});
 
 string Local(string path) => Path.GetFullPath(Path.Combine(content, path.Replace('/', Path.DirectorySeparatorChar)));
 bool Inside(string file) => file.StartsWith(content + Path.DirectorySeparatorChar);
@@ -48,8 +63,9 @@ app.MapPost("/api/{scope}/activity-snapshots", async (string scope, HttpRequest 
 	return Results.Json(new { created = ids, updated = Array.Empty<string>(), failed = Array.Empty<string>(), errors = new { } });
 });
 
-app.MapGet("/{**path}", (string path) =>
+app.MapGet("/{**path}", async (string path, int? delayMs, CancellationToken cancellationToken) =>
 {
+	if (delayMs > 0) await Task.Delay(delayMs.Value, cancellationToken);
 	var file = Local(path.TrimEnd('/') + ".json");
 	return Inside(file) && File.Exists(file) ? Results.Text(File.ReadAllText(file), "application/json") : Results.NotFound(new { error = "not found", path });
 });

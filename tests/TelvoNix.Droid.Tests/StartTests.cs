@@ -9,7 +9,7 @@ namespace TelvoNix.Droid.Tests
         [Fact]
         public void Start_registers_every_module_and_loads_the_page()
         {
-            var activity = StartedApp.Activity;
+            var activity = StartedApp.MainScreen;
 
             var scopes = App.RegisteredHandlerScopes;
             foreach (var scope in new[] { "global", "app", "universal", "ambassador", "basket", "campaigns", "exv-selection", "fd-selection", "magnetic-tool", "partner-portal", "podcast", "product-data-tool", "product-finder", "refrigerants", "sv-selection", "txv-selection", "low-gwp", "spare-parts" })
@@ -21,8 +21,8 @@ namespace TelvoNix.Droid.Tests
             Assert.Equal(true, StartedApp.Post("console", "global", "logInfo", new { message = "started" }).Resolved);
 
             var from = StartedApp.WebView.EvaluatedScripts.Count;
-            StartedApp.Instrumentation.CallActivityOnPause(activity);
-            StartedApp.Instrumentation.CallActivityOnResume(activity);
+            StartedApp.Launcher.CallActivityOnPause(activity);
+            StartedApp.Launcher.CallActivityOnResume(activity);
             Assert.Equal(new[] { "paused", "background", "resumed", "foreground" },
                 StartedApp.ScriptsSince(from).Where(x => x.StartsWith("dispatch(\"native.host.ui.")).Select(x => x.Split('"')[1].Substring("native.host.ui.".Length)));
         }

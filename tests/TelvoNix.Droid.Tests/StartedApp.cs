@@ -26,10 +26,10 @@ namespace TelvoNix.Droid.Tests
     {
         public static readonly string DataDirectory = Path.Combine(Path.GetTempPath(), "telvonix-tests-" + Guid.NewGuid().ToString("N"));
         public static readonly string ApiContent = Path.Combine(DataDirectory, "api-content");
-        public static Instrumentation Instrumentation { get; } = new Instrumentation();
-        public static MainApp App { get; }
-        public static MainActivity Activity { get; }
-        public static WebView WebView => Activity.UIWebView;
+        public static Instrumentation Launcher { get; } = new Instrumentation();
+        public static MainApp MainApplication { get; }
+        public static MainActivity MainScreen { get; }
+        public static WebView WebView => MainScreen.UIWebView;
         static int nextId = 1000;
 
         static StartedApp()
@@ -37,14 +37,16 @@ namespace TelvoNix.Droid.Tests
             Environment.SetEnvironmentVariable("APP_DATA_DIR", Path.Combine(DataDirectory, "app"));
             ThreadPool.SetMinThreads(64, 64);
             CopyDirectory(Path.Combine(AppContext.BaseDirectory, "content"), ApiContent);
+            // The server's thread must not read this class's statics while this constructor runs.
+            var apiArgs = new[] { "--urls", "http://localhost:5080", "--content", ApiContent };
             var api = Assembly.Load("WebApi").EntryPoint;
-            new Thread(() => api.Invoke(null, new object[] { new[] { "--urls", "http://localhost:5080", "--content", ApiContent } })) { IsBackground = true }.Start();
+            new Thread(() => api.Invoke(null, new object[] { apiArgs })) { IsBackground = true }.Start();
             using (var client = new System.Net.Http.HttpClient())
                 for (var i = 0; i < 100 && !Try(() => client.GetAsync("http://localhost:5080/api/global/region-info").Result.IsSuccessStatusCode); i++) Thread.Sleep(100);
 
-            App = (MainApp)Instrumentation.NewApplication(typeof(MainApp), null);
-            Instrumentation.CallApplicationOnCreate(App);
-            Activity = (MainActivity)Instrumentation.StartActivitySync(new Intent(App, typeof(MainActivity)));
+            MainApplication = (MainApp)Instrumentation.NewApplication(typeof(MainApp), null);
+            Launcher.CallApplicationOnCreate(MainApplication);
+            MainScreen = (MainActivity)Launcher.StartActivitySync(new Intent(MainApplication, typeof(MainActivity)));
         }
 
         static bool Try(Func<bool> check)

@@ -18,12 +18,24 @@ namespace BrateVik.Mobile.AudioPlayer.Droid
         private MediaPlayer player;
         private List<AudioItem> playlist = new List<AudioItem>();
         private int playlistIndex;
+        private AudioItem playing;
+        private int playedMs;
 
         public event EventHandler<Exception> OnError;
 
         public event EventHandler<bool> OnClosed;
 
-        public LastPlayedAudioPostion LastPlayedItem { get; private set; }
+        /// <summary>The item playing (or played last) and how far it has played.</summary>
+        public LastPlayedAudioPostion LastPlayedItem
+        {
+            get
+            {
+                lock (playerLock)
+                {
+                    return playing == null ? null : new LastPlayedAudioPostion { Id = playing.Id, TimeSec = (player?.CurrentPosition ?? playedMs) / 1000 };
+                }
+            }
+        }
 
         public void PlayAudio(IJsRequestHandler jsRequestHandler, IEnumerable<AudioItem> playlist, int audioIndex, int positionSec = 0)
         {
@@ -59,7 +71,7 @@ namespace BrateVik.Mobile.AudioPlayer.Droid
                     }
                 };
                 player = mediaPlayer;
-                LastPlayedItem = new LastPlayedAudioPostion { Id = item.Id, TimeSec = positionSec };
+                playing = item;
                 mediaPlayer.Start();
             }
             catch (Exception ex)
@@ -72,7 +84,7 @@ namespace BrateVik.Mobile.AudioPlayer.Droid
 
         private void ReleasePlayer()
         {
-            if (player != null && LastPlayedItem != null) LastPlayedItem.TimeSec = player.CurrentPosition / 1000;
+            if (player != null) playedMs = player.CurrentPosition;
             player?.Release();
             player = null;
         }

@@ -64,7 +64,7 @@ namespace Auth0.OidcClient
 			var handler = options.BackchannelHandler ?? new TokenEndpoint();
 			if (handler is DelegatingHandler delegating && delegating.InnerHandler == null) delegating.InnerHandler = new TokenEndpoint();
 			using var client = new HttpClient(handler, false);
-			var request = new RefreshTokenRequest { Address = $"https://{options.Domain}/oauth/token", ClientId = options.ClientId, RefreshToken = refreshToken };
+			var request = new RefreshTokenRequest { Address = $"https://{options.Domain}/oauth/token", ClientId = options.ClientId, ClientCredentialStyle = ClientCredentialStyle.PostBody, RefreshToken = refreshToken };
 			foreach (var property in extraParameters?.GetType().GetProperties() ?? new System.Reflection.PropertyInfo[0])
 				request.Parameters.Add(property.Name, property.GetValue(extraParameters)?.ToString());
 			var response = await client.RequestRefreshTokenAsync(request, cancellationToken);
@@ -99,13 +99,14 @@ namespace Auth0.OidcClient
 			var identity = new JwtSecurityToken("https://sign-in.stand-in/", clientId, new[]
 			{
 				new Claim("sub", "auth0|" + email),
+				new Claim("jti", Guid.NewGuid().ToString()),
 				new Claim(ClaimTypes.NameIdentifier, "auth0|" + email),
 				new Claim(ClaimTypes.Email, email),
 				new Claim(ClaimTypes.GivenName, Setting("SIGNIN_USER_GIVEN_NAME", "Test")),
 				new Claim(ClaimTypes.Surname, Setting("SIGNIN_USER_FAMILY_NAME", "Engineer")),
 				new Claim("https://dorrevia.com/identity_id", email)
 			}, now, now + lifetime, credentials);
-			var access = new JwtSecurityToken("https://sign-in.stand-in/", audience ?? clientId, new[] { new Claim("sub", "auth0|" + email), new Claim("azp", clientId ?? "") }, now, now + lifetime, credentials);
+			var access = new JwtSecurityToken("https://sign-in.stand-in/", audience ?? clientId, new[] { new Claim("sub", "auth0|" + email), new Claim("jti", Guid.NewGuid().ToString()), new Claim("azp", clientId ?? "") }, now, now + lifetime, credentials);
 			var refresh = Guid.NewGuid().ToString("N");
 			refreshTokens[refresh] = (clientId, audience);
 			return (handler.WriteToken(access), handler.WriteToken(identity), refresh);

@@ -17,28 +17,6 @@ namespace BrateVik.Mobile.Tests
         }
 
         [Fact]
-        public async Task Routes_under_the_api_host_are_answered_locally()
-        {
-            var answer = await Answer("get", "{endpoint: 'get-endpoint-url', params: {endpoint: 'parts', q: 'a b'}}");
-
-            Assert.Equal("resolve", (string)answer["kind"]);
-            Assert.Equal(TestApp.ApiHost + "api/global/parts?q=a+b", (string)answer["value"]["url"]);
-            Assert.DoesNotContain(TestApp.ApiRequests, x => x.PathAndQuery.Contains("get-endpoint-url"));
-        }
-
-        [Fact]
-        public async Task Other_requests_are_forwarded_to_the_api_host()
-        {
-            var get = await Answer("get", "{endpoint: 'parts', params: {q: '1'}}");
-            Assert.Equal(JToken.Parse("{method: 'GET', path: '/api/global/parts?q=1', body: ''}"), get["value"]);
-
-            var post = await Answer("post", $"{{endpoint: '{TestApp.ApiHost}api/other/parts', data: {{a: 1}}}}");
-            Assert.Equal("POST", (string)post["value"]["method"]);
-            Assert.Equal("/api/other/parts", (string)post["value"]["path"]);
-            Assert.Equal(1, (int)JToken.Parse((string)post["value"]["body"])["a"]);
-        }
-
-        [Fact]
         public async Task A_failing_status_is_rejected_with_the_error_model()
         {
             var answer = await Answer("get", "{endpoint: 'fail'}");

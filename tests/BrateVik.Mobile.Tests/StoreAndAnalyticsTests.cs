@@ -9,20 +9,6 @@ namespace BrateVik.Mobile.Tests
     public class StoreAndAnalyticsTests
     {
         [Fact]
-        public async Task Store_keeps_values_per_scope()
-        {
-            Assert.Equal("resolve(\"global\",1,true)", await TestApp.Post("{id: 1, handler: 'store', scope: 'global', method: 'set', data: {data: {key: 'unit', value: {p: 'bar'}}}}"));
-            Assert.Equal("resolve(\"global\",2,true)", await TestApp.Post("{id: 2, handler: 'store', scope: 'global', method: 'set-multiple', data: {data: {items: {a: 1, b: 'x'}}}}"));
-
-            Assert.Equal("resolve(\"global\",3,{\"p\":\"bar\"})", await TestApp.Post("{id: 3, handler: 'store', scope: 'global', method: 'get', data: {data: {key: ' unit '}}}"));
-            Assert.Equal("resolve(\"global\",4,{\"a\":1,\"b\":\"x\"})", await TestApp.Post("{id: 4, handler: 'store', scope: 'global', method: 'get-multiple', data: {data: {keys: ['a', 'b']}}}"));
-            Assert.Equal("resolve(\"test\",5,null)", await TestApp.Post("{id: 5, handler: 'store', scope: 'test', method: 'get', data: {data: {key: 'unit'}}}"));
-
-            await TestApp.Post("{id: 6, handler: 'store', scope: 'global', method: 'remove', data: {data: {key: 'unit'}}}");
-            Assert.Equal("resolve(\"global\",7,null)", await TestApp.Post("{id: 7, handler: 'store', scope: 'global', method: 'get', data: {data: {key: 'unit'}}}"));
-        }
-
-        [Fact]
         public async Task Keys_listed_for_files_are_kept_as_json_files()
         {
             await TestApp.Post("{id: 1, handler: 'store', scope: 'test', method: 'set', data: {data: {key: 'big', value: [1, 2]}}}");

@@ -97,8 +97,8 @@ namespace TelvoNix.Droid.Tests
             Assert.Equal("r32", (string)Post("store", "refrigerants", "get", new { data = new { key = "last" } }).Resolved["refId"]);
             Assert.Null((string)Post("store", "low-gwp", "get", new { data = new { key = "last" } }).Resolved);
 
-            Post("store", "podcast", "set", new { data = new { key = "playback", value = new { episode = 7 } } });
-            Assert.Equal(7, (int)JToken.Parse(File.ReadAllText(App.GetFilePath("podcast", "playback.json")))["episode"]);
+            Post("store", "basket", "set", new { data = new { key = "basketState", value = new { items = 7 } } });
+            Assert.Equal(7, (int)JToken.Parse(File.ReadAllText(App.GetFilePath("basket", "basketState.json")))["items"]);
 
             Assert.Equal(true, Post("store", "global", "set", new { data = new { key = "$culture", value = "de" } }).Resolved);
             Assert.Equal("de", App.CurrentCulture);

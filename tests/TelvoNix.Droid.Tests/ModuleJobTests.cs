@@ -1,0 +1,151 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Threading.Tasks;
+using Autofac;
+using BrateVik.Core.RefSlider;
+using BrateVik.Core.RefSlider.Models;
+using BrateVik.Core.Units;
+using BrateVik.Mobile.Core;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using SQLite;
+using Xunit;
+using static TelvoNix.Droid.Tests.StartedApp;
+
+namespace TelvoNix.Droid.Tests
+{
+    /// <summary>The modules' jobs, from the started app.</summary>
+    public class ModuleJobTests
+    {
+        static JToken Get(string scope, string endpoint, object query = null, object data = null)
+            => Post("http", scope, "get", new { endpoint, @params = query, data }).Resolved;
+
+        [Fact]
+        public void Refrigerant_pressure_and_temperature_are_converted()
+        {
+            var query = new { temperatureUnit = "Celsius", pressureUnit = "Bar", pressureReferencePoint = "Absolute" };
+            Assert.Equal(5.83, (double)Get("refrigerants", "pressure", new { refId = "R32" }, new { query.temperatureUnit, query.pressureUnit, query.pressureReferencePoint, temperature = -10 }), 1);
+            Assert.Equal(-10, (double)Get("refrigerants", "temperature", new { refId = "r32" }, new { query.temperatureUnit, query.pressureUnit, query.pressureReferencePoint, pressure = 5.83 }), 0);
+            Assert.Equal("reject", Post("http", "refrigerants", "get", new { endpoint = "pressure", @params = new { refId = "R9000" }, data = query }).Kind);
+        }
+
+        [Fact]
+        public void Low_gwp_selection_reads_the_embedded_data()
+        {
+            Assert.Equal(true, Post("http", "low-gwp", "init").Resolved);
+            Assert.Contains("TXV 5", Get("low-gwp", "ui/valves").Values<JProperty>().Select(x => (string)x.Value["name"]));
+            Assert.Equal("R1234ze(E)", (string)Get("low-gwp", "ui/data", new { valveId = "txv-5", oldRefId = "r134a", newRefId = "r1234ze(e)" })[0]["newRef"]);
+        }
+
+        [Fact]
+        public void Spare_parts_are_navigated_and_searched()
+        {
+            Assert.Equal(true, Post("http", "spare-parts", "init").Resolved);
+            Assert.Equal("Ventile", (string)Get("spare-parts", "node", new { url = "/valves", culture = "de" })["title"]);
+            Assert.Equal("Coils", (string)Get("spare-parts", "search", new { keyword = "coil" })[0]["title"]);
+
+            Directory.CreateDirectory(Path.Combine(ApiContent, "api", "spare-parts", "troubleshooter"));
+            File.WriteAllText(Path.Combine(ApiContent, "api", "spare-parts", "troubleshooter", "exists.json"), "true");
+            Assert.Equal(true, Get("spare-parts", "troubleshooter/exists", new { url = "/valves" }));
+        }
+
+        [Fact]
+        public void A_newer_data_package_is_downloaded_and_swapped_in()
+        {
+            Assert.Equal(true, Post("http", "low-gwp", "init").Resolved);
+            var folder = Path.Combine(ApiContent, "api", "low-gwp", "db");
+            MakeNewerLowGwpPackage(folder);
+
+            var check = Get("low-gwp", "check-for-updates");
+            Assert.True((bool)check["canUpdate"]);
+            Assert.Equal(new FileInfo(Path.Combine(folder, "data.zip")).Length, (long)check["packageSize"]);
+
+            Assert.Equal(true, Post("http", "low-gwp", "post", new { endpoint = "download-update" }).Resolved);
+            Assert.Equal(2, (int)WaitFor(() => Get("low-gwp", "get-update-task-status"), x => (int)x["state"] != 1)["state"]);
+            Assert.Contains("TXV 9", Get("low-gwp", "ui/valves").Values<JProperty>().Select(x => (string)x.Value["name"]));
+            Assert.False((bool)Get("low-gwp", "check-for-updates")["canUpdate"]);
+        }
+
+        /// <summary>The embedded package with one more valve and a later tick, as the web API would hold it.</summary>
+        static void MakeNewerLowGwpPackage(string folder)
+        {
+            var work = Path.Combine(DataDirectory, "package-" + Guid.NewGuid().ToString("N"));
+            using (var embedded = typeof(TelvoNix.LowGwp.LowGwpModule).Assembly.GetEmbededResource("data.zip"))
+                new ZipArchive(embedded).ExtractToDirectory(work);
+            using (var db = new SQLiteConnection(Path.Combine(work, "data_store.db3")))
+                db.Execute("INSERT INTO valves_refs (ValveId, Valve, OldRefId, OldRef, NewRefId, NewRef) VALUES (?, ?, ?, ?, ?, ?)", "txv-9", "TXV 9", "r404a", "R404A", "r448a", "R448A");
+            var info = JsonConvert.SerializeObject(new { UpdateDateTick = DateTime.UtcNow.Ticks });
+            File.WriteAllText(Path.Combine(work, "data_store.db3.json"), info);
+            Directory.CreateDirectory(folder);
+            File.Delete(Path.Combine(folder, "data.zip"));
+            ZipFile.CreateFromDirectory(work, Path.Combine(folder, "data.zip"));
+            File.WriteAllText(Path.Combine(folder, "data.info.json"), info);
+        }
+
+        [Fact]
+        public void Magnetic_tool_reports_field_strength_and_thresholds()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_MAGNETIC_FIELD", "30,40,0");
+            Post("hardware", "magnetic-tool", "set-advanced-options", new { enabled = true });
+            Post("hardware", "magnetic-tool", "set-sensitivity", new { sensitivityType = "Dc", sensitivity = 40 });
+            Assert.Equal(JToken.Parse("{isVolumeOn: true, isVibrationOn: true, acThreshold: 3.0, isAdvancedOptionsOn: true, dcThreshold: 40.0}"), Post("hardware", "magnetic-tool", "preferences").Resolved);
+
+            var from = WebView.EvaluatedScripts.Count;
+            Assert.Equal(true, Post("hardware", "magnetic-tool", "start-magnetometer").Resolved);
+            var scripts = WaitFor(() => ScriptsSince(from).ToList(), x => x.Any(s => s.Contains(".magnetometer\"")) && x.Any(s => s.Contains("threshold")));
+            Assert.Equal(true, Post("hardware", "magnetic-tool", "stop-magnetometer").Resolved);
+            Post("hardware", "magnetic-tool", "set-advanced-options", new { enabled = false });
+
+            Assert.Contains("dispatch(\"native.host.hardware.magnetic-tool.magnetometer-threshold\",{\"isDcThresholdReached\":true,\"isAcThresholdReached\":false})", scripts);
+            Assert.Contains(scripts, x => x.Contains("\"dcMagnitude\":50"));
+            Assert.Equal(false, Get("magnetic-tool", "legacy-tests/is-available"));
+        }
+
+        [Fact]
+        public void Podcast_plays_the_playlist_and_keeps_the_position()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_MEDIA_DURATION_MS", "5600");
+            Directory.CreateDirectory(Path.Combine(ApiContent, "api", "podcast"));
+            File.WriteAllText(Path.Combine(ApiContent, "api", "podcast", "episode-1.json"), "{}");
+
+            var played = Post("podcast-player", "podcast", "play-audio", new { playlist = new[] { new { id = "ep1", url = "http://localhost:5080/api/podcast/episode-1" } }, playlistIndex = 0 });
+
+            Assert.Equal(true, played.Resolved);
+            Assert.Equal(5, (int)JToken.Parse(File.ReadAllText(App.GetFilePath("podcast", "playback.json")))["ep1"]);
+        }
+
+        [Fact]
+        public void Module_pages_come_embedded_or_from_the_web_API_with_the_signed_in_user()
+        {
+            foreach (var scope in new[] { "exv-selection", "fd-selection", "partner-portal", "product-finder", "sv-selection", "txv-selection" })
+            {
+                Directory.CreateDirectory(Path.Combine(ApiContent, "api", scope));
+                File.WriteAllText(Path.Combine(ApiContent, "api", scope, "ui.json"), $"{{\"module\":\"{scope}\"}}");
+                Assert.Equal(scope, (string)Get(scope, "ui")["module"]);
+            }
+            Assert.Equal(new JObject(), Get("ambassador", "ui"));
+            foreach (var scope in new[] { "basket", "campaigns", "product-data-tool" })
+                Assert.Equal("en", (string)Get(scope, "ui")["activeCultures"][0]);
+
+            Post("auth", "global", "login");
+            foreach (var scope in new[] { "basket", "campaigns", "partner-portal", "product-data-tool" })
+                Post("http", scope, "get", new { endpoint = "offers" });
+            Post("auth", "global", "logout");
+            var log = File.ReadAllText(Path.Combine(ApiContent, "requests.log"));
+            foreach (var scope in new[] { "basket", "campaigns", "partner-portal", "product-data-tool" })
+                Assert.Contains($"GET /api/{scope}/offers user=auth0|engineer@example.com", log);
+        }
+
+        [Fact]
+        public async Task Libraries_registered_at_start_answer()
+        {
+            var slider = App.Container.Resolve<IDCSRefSliderProvider>();
+            var data = await slider.GetSlideDate("R744", JsonConvert.DeserializeObject<SliderDataQuery>("{refId: 'r744', temperatureUnit: 'Celsius', pressureUnit: 'Bar', pressureReferencePoint: 'Absolute'}"));
+            Assert.False(data.HasPlottingError, data.PlottingError);
+            Assert.NotEmpty(data.PressureTicks);
+            Assert.Equal(10, App.Container.Resolve<IDCSUnitsProvider>().UIModel.PressureUnits.Count);
+        }
+    }
+}

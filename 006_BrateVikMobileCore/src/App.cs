@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Autofac;
@@ -52,20 +53,20 @@ namespace BrateVik.Mobile.Core
             return Path.Combine(folder, fileName);
         }
 
-        public static string GetIOScope(string scope) => string.Join("_", (scope ?? "").Split(Path.GetInvalidFileNameChars()));
+        public static string GetIOScope(string scope) => Handler.TidyValueForFileSystem(scope);
 
         #endregion
 
         #region Handlers
 
-        static string[] RegisteredHandlerKeys => Container?.ComponentRegistry.Registrations
-            .SelectMany(x => x.Services).OfType<KeyedService>()
-            .Where(x => x.ServiceType == typeof(IHandler)).Select(x => x.ServiceKey as string).ToArray() ?? new string[0];
+        /// <summary>The handlers in the container: their keys and classes.</summary>
+        static IEnumerable<(string Key, Type Type)> RegisteredHandlers => Container?.ComponentRegistry.Registrations
+            .SelectMany(x => x.Services.OfType<KeyedService>().Where(s => s.ServiceType == typeof(IHandler)).Select(s => (s.ServiceKey as string, x.Activator.LimitType)))
+            ?? Enumerable.Empty<(string, Type)>();
 
-        public static string[] RegisteredHandlerScopes => Container?.ComponentRegistry.Registrations
-            .Where(x => x.Services.OfType<KeyedService>().Any(s => s.ServiceType == typeof(IHandler)))
-            .Select(x => (Attribute.GetCustomAttribute(x.Activator.LimitType, typeof(HandlerAttribute)) as HandlerAttribute)?.Scope)
-            .Where(x => x != null).Distinct().ToArray() ?? new string[0];
+        public static string[] RegisteredHandlerScopes => RegisteredHandlers
+            .Select(x => (Attribute.GetCustomAttribute(x.Type, typeof(HandlerAttribute)) as HandlerAttribute)?.Scope)
+            .Where(x => x != null).Distinct().ToArray();
 
         /// <summary>
         /// The handler registered under Handler.GetInjectionKey(name, scope), matched ignoring case.
@@ -73,7 +74,7 @@ namespace BrateVik.Mobile.Core
         public static IHandler GetRegisteredHandler(string name, string scope)
         {
             var key = Handler.GetInjectionKey(name, scope);
-            var registeredKey = RegisteredHandlerKeys.FirstOrDefault(x => string.Equals(x, key, StringComparison.OrdinalIgnoreCase));
+            var registeredKey = RegisteredHandlers.Select(x => x.Key).FirstOrDefault(x => string.Equals(x, key, StringComparison.OrdinalIgnoreCase));
             if (registeredKey == null) throw new Exception($"No handler is registered as '{key}'.");
             return Container.ResolveKeyed<IHandler>(registeredKey);
         }

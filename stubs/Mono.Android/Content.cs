@@ -260,8 +260,7 @@ namespace Android.Content
 				if (!scanned)
 				{
 					scanned = true;
-					var types = AppDomain.CurrentDomain.GetAssemblies()
-						.SelectMany(x => { try { return x.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
+					var types = Resources.LoadedTypes()
 						.Where(x => !x.IsAbstract && typeof(ContentProvider).IsAssignableFrom(x) && x.GetCustomAttribute<ContentProviderAttribute>() != null);
 					foreach (var type in types)
 					{

@@ -79,14 +79,16 @@ namespace Android.Content.Res
 		static Dictionary<int, (string, string)> ScanIds()
 		{
 			var result = new Dictionary<int, (string, string)>();
-			var resourceClasses = AppDomain.CurrentDomain.GetAssemblies()
-				.SelectMany(x => { try { return x.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
-				.Where(x => x.Name == "Resource" && x.IsClass);
+			var resourceClasses = LoadedTypes().Where(x => x.Name == "Resource" && x.IsClass);
 			foreach (var nested in resourceClasses.SelectMany(x => x.GetNestedTypes()))
 				foreach (var field in nested.GetFields(BindingFlags.Public | BindingFlags.Static).Where(x => x.FieldType == typeof(int)))
 					result[(int)field.GetValue(null)] = (nested.Name.ToLowerInvariant(), field.Name);
 			return result;
 		}
+
+		/// <summary>The types of every assembly loaded: the app's classes that the system looks up.</summary>
+		internal static IEnumerable<Type> LoadedTypes() => AppDomain.CurrentDomain.GetAssemblies()
+			.SelectMany(x => { try { return x.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } });
 
 		static Dictionary<(string, string), string> LoadValues()
 		{

@@ -21,7 +21,7 @@ namespace BrateVik.Mobile.Core.Handlers
         /// Stops characters in a string which are invalid for file system.
         /// Useful for creating user scoped folder names
         /// </summary>
-        public string TidyValueForFileSystem(string value)
+        public static string TidyValueForFileSystem(string value)
         {
             // Each invalid character becomes an underscore; null becomes an empty string.
             return string.Join("_", (value ?? "").Split(Path.GetInvalidFileNameChars()));

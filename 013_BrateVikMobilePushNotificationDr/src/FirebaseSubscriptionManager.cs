@@ -23,7 +23,7 @@ namespace BrateVik.Mobile.PushNotification.Droid
         /// <summary>
         /// This returns a copy, so callers cannot change the stored set.
         /// </summary>
-        public string[] SubscribedTopics => _currentTopics.ToArray();
+        public string[] SubscribedTopics { get { lock (_currentTopics) return _currentTopics.ToArray(); } }
 
         public Task SubscribeToTopicsAsync(string[] topics) => Task.WhenAll(topics.Select(t => SubscribeToTopicsAsync(t)));
 
@@ -35,7 +35,7 @@ namespace BrateVik.Mobile.PushNotification.Droid
                 return CrossFirebaseCloudMessaging.Current.SubscribeToTopicAsync(topic)
                     .ContinueWith(t =>
                     {
-                        if (t.IsCompletedSuccessfully)
+                        if (t.IsCompletedSuccessfully) lock (_currentTopics)
                         {
                             _currentTopics.Add(topic);
                             var editor = global::Android.App.Application.Context.GetSharedPreferences(_KEY_GROUP_NAME, FileCreationMode.Private).Edit();
@@ -63,7 +63,7 @@ namespace BrateVik.Mobile.PushNotification.Droid
                 return CrossFirebaseCloudMessaging.Current.UnsubscribeFromTopicAsync(topic)
                     .ContinueWith(t =>
                     {
-                        if (t.IsCompletedSuccessfully)
+                        if (t.IsCompletedSuccessfully) lock (_currentTopics)
                         {
                             _currentTopics.Remove(topic);
                             var editor = global::Android.App.Application.Context.GetSharedPreferences(_KEY_GROUP_NAME, FileCreationMode.Private).Edit();

@@ -201,11 +201,11 @@ namespace TelvoNix.Droid.Tests
         {
             var manager = ((IPushNotificationHost)BrateVik.Mobile.Core.App.Host).FirebaseSubscriptionManager;
             Post("store", "app", "set", new { data = new { key = "$fcmTopics", value = new[] { "alerts" } } });
-            WaitFor(() => manager.SubscribedTopics, x => x.Contains("alerts"));
+            WaitFor(() => manager.SubscribedTopics, x => x.Length == 4);
             Assert.Equal(new[] { "alerts", "broadcast", "broadcast~android", "broadcast~en" }, manager.SubscribedTopics.OrderBy(x => x));
 
             Post("store", "global", "set", new { data = new { key = "$culture", value = "de" } });
-            Assert.Contains("broadcast~de", WaitFor(() => manager.SubscribedTopics, x => x.Contains("broadcast~de")));
+            Assert.Contains("broadcast~de", WaitFor(() => manager.SubscribedTopics, x => x.Contains("broadcast~de") && !x.Contains("broadcast~en")));
             Assert.DoesNotContain("broadcast~en", manager.SubscribedTopics);
             Post("store", "global", "set", new { data = new { key = "$culture", value = "en" } });
 

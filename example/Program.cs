@@ -18,12 +18,20 @@ instrumentation.CallApplicationOnCreate(app);
 var activity = (MainActivity)instrumentation.StartActivitySync(new Intent(app, typeof(MainActivity)));
 var webView = activity.UIWebView;
 
+// The scripts of the start first, then each one as it is evaluated.
 var lastAnswer = DateTime.UtcNow;
+var printedScripts = 0;
+void PrintScripts()
+{
+	lock (Console.Out)
+		for (var scripts = webView.EvaluatedScripts; printedScripts < scripts.Count; printedScripts++) Console.WriteLine("script: " + scripts[printedScripts]);
+}
 webView.ScriptEvaluated += (sender, script) =>
 {
 	lastAnswer = DateTime.UtcNow;
-	lock (Console.Out) Console.WriteLine("script: " + script);
+	PrintScripts();
 };
+PrintScripts();
 
 var printed = new HashSet<object>();
 var notifications = (NotificationManager)app.GetSystemService(Context.NotificationService);

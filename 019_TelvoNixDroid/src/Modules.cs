@@ -21,7 +21,8 @@ namespace TelvoNix
 
     /// <summary>
     /// Starts the modules: the app's config and host, then one container with every handler of
-    /// the framework, the modules and the app, each registered under "name.scope".
+    /// the framework, the modules and the app, each registered under "name.scope"; the culture is
+    /// the stored one.
     /// </summary>
     public static class Modules
     {
@@ -70,6 +71,7 @@ namespace TelvoNix
             }
 
             App.Container = builder.Build();
+            App.CurrentCulture = App.GetRegisteredHandler<IStoreHandler>(Constants.Handlers.STORE, Constants.SCOPE).Get(Constants.StoreKeys.Culture)?.Value?.ToString();
 
             BasketHttpHandler.Configure(AuthorizedHttpClientFactory.GetHttpClient);
         }

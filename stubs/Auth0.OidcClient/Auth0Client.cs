@@ -3,16 +3,18 @@
 // SIGNIN_USER_FAMILY_NAME, and the client's own token endpoint, reached through the client's
 // back-channel handler as the real one is, issues JWTs for the configured client: an identity
 // token carrying the user's claims, an access token for the requested audience, and a refresh
-// token that works until it is used or the user signs out.
+// token that works until it is used or the user signs out, kept in a file under the app's data
+// folder (APP_DATA_DIR) so that it outlives the app.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IdentityModel.Tokens.Jwt;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Security.Claims;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using IdentityModel.Client;
@@ -43,7 +45,7 @@ namespace Auth0.OidcClient
 
 	public class Auth0Client
 	{
-		static readonly ConcurrentDictionary<string, (string ClientId, string Audience)> refreshTokens = new ConcurrentDictionary<string, (string, string)>();
+		static readonly object gate = new object();
 		static readonly SymmetricSecurityKey signingKey = new SymmetricSecurityKey(Guid.NewGuid().ToByteArray().Concat(Guid.NewGuid().ToByteArray()).ToArray());
 		static readonly TimeSpan lifetime = TimeSpan.FromHours(1);
 		readonly Auth0ClientOptions options;
@@ -82,8 +84,21 @@ namespace Auth0.OidcClient
 		public Task<BrowserResultType> LogoutAsync(bool federated = false, object extraParameters = null, CancellationToken cancellationToken = default)
 		{
 			cancellationToken.ThrowIfCancellationRequested();
-			refreshTokens.Clear();
+			RefreshTokens(tokens => tokens.Clear());
 			return Task.FromResult(BrowserResultType.Success);
+		}
+
+		/// <summary>Changes the live refresh tokens (token: client id, audience), kept in their file.</summary>
+		static void RefreshTokens(Action<Dictionary<string, string[]>> change)
+		{
+			lock (gate)
+			{
+				var file = Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, ".sign-in", "refresh-tokens.json");
+				var tokens = File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(file)) : new Dictionary<string, string[]>();
+				change(tokens);
+				Directory.CreateDirectory(Path.GetDirectoryName(file));
+				File.WriteAllText(file, JsonSerializer.Serialize(tokens));
+			}
 		}
 
 		static string Parameter(object parameters, string name) => parameters?.GetType().GetProperty(name)?.GetValue(parameters)?.ToString();
@@ -108,7 +123,7 @@ namespace Auth0.OidcClient
 			}, now, now + lifetime, credentials);
 			var access = new JwtSecurityToken("https://sign-in.stand-in/", audience ?? clientId, new[] { new Claim("sub", "auth0|" + email), new Claim("jti", Guid.NewGuid().ToString()), new Claim("azp", clientId ?? "") }, now, now + lifetime, credentials);
 			var refresh = Guid.NewGuid().ToString("N");
-			refreshTokens[refresh] = (clientId, audience);
+			RefreshTokens(tokens => tokens[refresh] = new[] { clientId, audience });
 			return (handler.WriteToken(access), handler.WriteToken(identity), refresh);
 		}
 
@@ -120,9 +135,11 @@ namespace Auth0.OidcClient
 				var form = (await request.Content.ReadAsStringAsync(cancellationToken)).Split('&', StringSplitOptions.RemoveEmptyEntries)
 					.Select(x => x.Split('=', 2)).ToDictionary(x => WebUtility.UrlDecode(x[0]), x => WebUtility.UrlDecode(x.ElementAtOrDefault(1) ?? ""));
 				form.TryGetValue("client_id", out var clientId);
-				if (form.GetValueOrDefault("grant_type") != "refresh_token" || !refreshTokens.TryRemove(form.GetValueOrDefault("refresh_token") ?? "", out var granted) || granted.ClientId != clientId)
+				string[] granted = null;
+				if (form.GetValueOrDefault("grant_type") == "refresh_token") RefreshTokens(tokens => tokens.Remove(form.GetValueOrDefault("refresh_token") ?? "", out granted));
+				if (granted == null || granted[0] != clientId)
 					return Json(HttpStatusCode.BadRequest, "{\"error\":\"invalid_grant\"}");
-				var tokens = Issue(clientId, form.GetValueOrDefault("audience") ?? granted.Audience);
+				var tokens = Issue(clientId, form.GetValueOrDefault("audience") ?? granted[1]);
 				return Json(HttpStatusCode.OK, $"{{\"access_token\":\"{tokens.Access}\",\"id_token\":\"{tokens.Identity}\",\"refresh_token\":\"{tokens.Refresh}\",\"token_type\":\"Bearer\",\"expires_in\":{(int)lifetime.TotalSeconds},\"scope\":\"{form.GetValueOrDefault("scope")}\"}}");
 			}
 

@@ -109,11 +109,38 @@ namespace AndroidX.Core.Content
 		public static Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
 	}
 
-	/// <summary>Gives a file of the app a content URI under the provider's authority.</summary>
+	/// <summary>
+	/// Gives a file of the app a content URI under the provider's authority, as the manifest declares
+	/// it with its paths resource (res/xml); throws IllegalArgumentException, as Android does, for an
+	/// authority the manifest does not declare and for a file outside the roots of its paths.
+	/// </summary>
 	public class FileProvider : ContentProvider
 	{
+		static readonly System.Xml.Linq.XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
+
 		public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
-			=> Android.Net.Uri.Parse($"content://{authority}/files/{Uri.EscapeDataString(System.IO.Path.GetFileName(file.AbsolutePath))}");
+		{
+			var provider = Android.Content.Res.Resources.Manifest.Element("application")?.Elements("provider")
+				.FirstOrDefault(x => (string)x.Attribute(AndroidNs + "name") == "androidx.core.content.FileProvider" && ((string)x.Attribute(AndroidNs + "authorities")).Split(';').Contains(authority));
+			var paths = (string)provider?.Elements("meta-data").FirstOrDefault(x => (string)x.Attribute(AndroidNs + "name") == "android.support.FILE_PROVIDER_PATHS")?.Attribute(AndroidNs + "resource");
+			if (paths == null) throw new Java.Lang.IllegalArgumentException($"Couldn't find meta-data for provider with authority {authority}");
+			var pathsFile = System.IO.Path.Combine(Android.Content.Res.Resources.ResDirectory, "xml", paths.Split('/').Last() + ".xml");
+			foreach (var root in System.Xml.Linq.XDocument.Load(pathsFile).Root.Elements())
+			{
+				var folder = root.Name.LocalName switch
+				{
+					"files-path" => context.FilesDir,
+					"cache-path" => context.CacheDir,
+					"external-files-path" => context.GetExternalFilesDir(null),
+					_ => null
+				};
+				if (folder == null) continue;
+				var relative = System.IO.Path.GetRelativePath(System.IO.Path.Combine(folder.AbsolutePath, (string)root.Attribute("path") ?? ""), file.AbsolutePath);
+				if (relative != "." && !relative.StartsWith("..") && !System.IO.Path.IsPathRooted(relative))
+					return Android.Net.Uri.Parse($"content://{authority}/{(string)root.Attribute("name")}/{string.Join("/", relative.Split(System.IO.Path.DirectorySeparatorChar).Select(Uri.EscapeDataString))}");
+			}
+			throw new Java.Lang.IllegalArgumentException("Failed to find configured root that contains " + file.AbsolutePath);
+		}
 
 		public override bool OnCreate() => true;
 		public override string GetType(Android.Net.Uri uri) => null;

@@ -2,7 +2,8 @@
 // stand-in system services; permissions are granted unless listed in the setting
 // ANDROID_DENIED_PERMISSIONS (comma separated); shared preferences are kept in JSON files under
 // the app's data folder (APP_DATA_DIR, else the user's local application data folder); content
-// URIs are routed by authority to the app's [ContentProvider] classes.
+// URIs are routed by authority to the app's [ContentProvider] classes; the package name is the
+// manifest's.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -45,8 +46,10 @@ namespace Android.Content
 		public virtual Resources Resources => Resources.System;
 		public virtual ContentResolver ContentResolver => ContentResolver.Instance;
 		public virtual PackageManager PackageManager => PackageManager.Instance;
-		public virtual string PackageName => (Assembly.GetEntryAssembly() ?? typeof(Context).Assembly).GetName().Name.ToLowerInvariant();
-		public virtual Java.IO.File FilesDir => new Java.IO.File(Path.Combine(DataDirectory, "files"));
+		public virtual string PackageName => (string)Resources.Manifest.Attribute("package");
+		/// <summary>The app's data folder itself, which is where Essentials' FileSystem keeps the app's files as well.</summary>
+		public virtual Java.IO.File FilesDir => new Java.IO.File(DataDirectory);
+		public virtual Java.IO.File CacheDir => new Java.IO.File(Path.Combine(DataDirectory, "cache"));
 
 		public virtual Java.Lang.Object GetSystemService(string name) => services.GetOrAdd(name, key => key switch
 		{

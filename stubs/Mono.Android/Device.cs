@@ -15,6 +15,8 @@ namespace Android.Provider
 
 	public static class Settings
 	{
+		public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS";
+
 		public static class Secure
 		{
 			public const string LocationMode = "location_mode";

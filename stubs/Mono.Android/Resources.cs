@@ -1,7 +1,7 @@
 // Stand-in for Android's resource system: the ids are those of the app's generated Resource
 // classes (found by reflection), and their values are read from the app's res/ folder, copied
 // beside the program (res/values/*.xml for strings, colours and styles, res/layout/*.xml for
-// layouts, which are inflated into the stand-in views).
+// layouts, which are inflated into the stand-in views), and the app's AndroidManifest.xml beside it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,8 +19,12 @@ namespace Android.Content.Res
 		static readonly object gate = new object();
 		static Dictionary<int, (string Type, string Name)> ids = new Dictionary<int, (string, string)>();
 		static Dictionary<(string Type, string Name), string> values;
+		static XDocument manifest;
 
 		internal static string ResDirectory => Path.Combine(AppContext.BaseDirectory, "res");
+
+		/// <summary>The app's manifest, copied beside the program.</summary>
+		internal static XElement Manifest => (manifest ??= XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"))).Root;
 
 		public Configuration Configuration { get; } = new Configuration();
 		public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();

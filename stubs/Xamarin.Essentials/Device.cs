@@ -1,9 +1,11 @@
 // Stand-in for Xamarin.Essentials' device APIs on a machine with no phone: the main thread runs the
 // action at once; app and device information come from the running program; permissions answer
 // from the setting ESSENTIALS_PERMISSION_<NAME> or ESSENTIALS_PERMISSIONS (default Granted); the
-// location comes from ESSENTIALS_LOCATION ("latitude,longitude"), else location is not enabled;
-// vibration does nothing; there is no barometer; the network access comes from ESSENTIALS_NETWORK_ACCESS (default
-// Internet) and never changes by itself.
+// location comes from ESSENTIALS_LOCATION ("latitude,longitude"), else location is not enabled,
+// and is refused while the LocationWhenInUse permission is not granted; vibration does nothing; the
+// barometer reads ESSENTIALS_BAROMETER (hPa), else there is none; the app's settings page is
+// started as Android's app-details intent; the network access comes from ESSENTIALS_NETWORK_ACCESS
+// (default Internet) and never changes by itself.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,7 +30,12 @@ namespace Xamarin.Essentials
 		public static string PackageName => Entry.Name.ToLowerInvariant();
 		public static string VersionString => Entry.Version?.ToString(3);
 		public static string BuildString => Entry.Version?.Build.ToString();
-		public static void ShowSettingsUI() { }
+		public static void ShowSettingsUI()
+		{
+			var context = Android.App.Application.Context;
+			var intent = new Android.Content.Intent(Android.Provider.Settings.ActionApplicationDetailsSettings, Android.Net.Uri.Parse("package:" + context.PackageName));
+			context.StartActivity(intent.AddFlags(Android.Content.ActivityFlags.NewTask));
+		}
 	}
 
 	public enum DeviceType { Unknown, Physical, Virtual }
@@ -116,6 +123,7 @@ namespace Xamarin.Essentials
 	{
 		static Location Current()
 		{
+			if (Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>().Result != PermissionStatus.Granted) throw new PermissionException("LocationWhenInUse permission was not granted.");
 			var parts = Environment.GetEnvironmentVariable("ESSENTIALS_LOCATION")?.Split(',');
 			if (parts?.Length != 2) throw new FeatureNotEnabledException("Location services are not enabled on this device.");
 			return new Location(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture));
@@ -177,12 +185,26 @@ namespace Xamarin.Essentials
 		public BarometerData Reading { get; }
 	}
 
-	/// <summary>This machine has no pressure sensor: Start throws FeatureNotSupportedException.</summary>
+	/// <summary>Reads the pressure of ESSENTIALS_BAROMETER at the sensor's rate; without it Start throws FeatureNotSupportedException.</summary>
 	public static class Barometer
 	{
-		public static bool IsMonitoring => false;
-		public static event EventHandler<BarometerChangedEventArgs> ReadingChanged { add { } remove { } }
-		public static void Start(SensorSpeed sensorSpeed) => throw new FeatureNotSupportedException("This device has no barometer.");
-		public static void Stop() { }
+		static Timer timer;
+		public static bool IsMonitoring => timer != null;
+		public static event EventHandler<BarometerChangedEventArgs> ReadingChanged;
+
+		public static void Start(SensorSpeed sensorSpeed)
+		{
+			var setting = Environment.GetEnvironmentVariable("ESSENTIALS_BAROMETER");
+			if (string.IsNullOrWhiteSpace(setting)) throw new FeatureNotSupportedException("This device has no barometer.");
+			if (IsMonitoring) throw new InvalidOperationException("Barometer has already been started.");
+			var reading = new BarometerData(double.Parse(setting, CultureInfo.InvariantCulture));
+			timer = new Timer(_ => ReadingChanged?.Invoke(null, new BarometerChangedEventArgs(reading)), null, 0, sensorSpeed switch { SensorSpeed.Fastest => 5, SensorSpeed.Game => 20, SensorSpeed.UI => 60, _ => 200 });
+		}
+
+		public static void Stop()
+		{
+			timer?.Dispose();
+			timer = null;
+		}
 	}
 }

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Database;
+using Android.Database.Sqlite;
 using Android.Webkit;
 using BrateVik.Mobile.DIP;
 using BrateVik.Mobile.UniversalKeyValueProvider.Droid;
@@ -29,21 +30,24 @@ namespace TelvoNix.Droid.Tests
 
         public override ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
         {
-            var values = new ContentValues();
             if (!Values.TryGetValue(uri.LastPathSegment, out var value)) return null;
+            var rows = SiblingDatabase.Instance.WritableDatabase;
+            rows.Delete("key_values", "key = ?", new[] { uri.LastPathSegment });
+            var values = new ContentValues();
             values.Put("key", uri.LastPathSegment);
             values.Put("value", value.Value);
             values.PutTimestamp("updated", value.Updated);
-            var rows = SiblingDatabase.Instance.WritableDatabase;
-            rows.Delete("key_values", "key = ?", new[] { uri.LastPathSegment });
             rows.Insert("key_values", null, values);
-            return SiblingDatabase.Instance.GetKeyValue(uri.LastPathSegment);
+            return rows.Query(false, "key_values", null, "key = ?", new[] { uri.LastPathSegment }, null, null, null, null);
         }
 
-        class SiblingDatabase : UniversalKeyValueProviderDatabase
+        /// <summary>The sibling app's own database.</summary>
+        class SiblingDatabase : SQLiteOpenHelper
         {
             public static readonly SiblingDatabase Instance = new SiblingDatabase();
-            SiblingDatabase() : base(Application.Context) { }
+            SiblingDatabase() : base(Application.Context, "sibling_settings.db", null, 1) { }
+            public override void OnCreate(SQLiteDatabase db) => db.ExecSQL("CREATE TABLE key_values (key TEXT PRIMARY KEY, value TEXT, updated TEXT)");
+            public override void OnUpgrade(SQLiteDatabase db, int oldVersion, int newVersion) { }
         }
     }
 

@@ -5,6 +5,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using BrateVik.Mobile.Core;
 using Newtonsoft.Json.Linq;
+using TelvoNix.MagneticTool.Droid;
+using TelvoNix.RefSlider.Droid;
 using Xunit;
 using static TelvoNix.Droid.Tests.StartedApp;
 
@@ -101,6 +103,12 @@ namespace TelvoNix.Droid.Tests
             Assert.Equal(7, (int)JToken.Parse(File.ReadAllText(App.GetFilePath("basket", "basketState.json")))["items"]);
 
             Assert.Equal(true, Post("store", "global", "set", new { data = new { key = "$culture", value = "de" } }).Resolved);
+            Assert.Equal("de", App.CurrentCulture);
+
+            // A restart: the start finds the statics of a new process, with the default culture.
+            App.CurrentCulture = App.DefaultCultureIso;
+            typeof(TelvoNix.Refrigerants.RefrigerantsModule).GetProperty("IsInitialized").SetValue(null, false);
+            TelvoNix.Modules.Initialize<BrateVikAndroidHost>(App.Config, new RefSliderModuleInitializer(), new MagneticToolModuleInitializer());
             Assert.Equal("de", App.CurrentCulture);
             Assert.Equal("de", Com.Instabug.Library.Instabug.Locale.Language);
             Post("store", "global", "set", new { data = new { key = "$culture", value = "en" } });

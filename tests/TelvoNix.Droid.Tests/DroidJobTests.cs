@@ -36,7 +36,7 @@ namespace TelvoNix.Droid.Tests
             Assert.Equal(true, Post("hardware", "global", "vibrate", 200).Resolved);
             Assert.Equal(true, (bool)Post("hardware", "global", "permission/notification/check").Resolved["isEnabled"]);
             Assert.Equal(true, (bool)Post("hardware", "global", "permission/camera/check").Resolved["isEnabled"]);
-            Assert.Equal("This device has no barometer.", (string)Post("hardware", "global", "get-relative-pressure", 1).Value);
+            With("ESSENTIALS_BAROMETER", "1013.25", () => Assert.Equal(1013.25, (double)Post("hardware", "global", "get-relative-pressure", 1).Resolved));
 
             With("ANDROID_DENIED_PERMISSIONS", "android.permission.POST_NOTIFICATIONS", () =>
                 Assert.Equal(JToken.Parse("{isEnabled: false, actionRequired: 1}"), Post("hardware", "global", "permission/notification/check").Resolved));
@@ -51,6 +51,7 @@ namespace TelvoNix.Droid.Tests
                 Assert.Equal(true, (bool)Post("hardware", "global", "permission/location/check").Resolved["isEnabled"]);
                 Assert.Equal(55.68, (double)Post("hardware", "global", "geolocation", new { accuracy = 4 }).Resolved["latitude"]);
                 Assert.Equal(12.57, (double)Post("hardware", "global", "placemark", new { latitude = 55.68, longitude = 12.57 }).Resolved["location"]["longitude"]);
+                With("ESSENTIALS_PERMISSION_LOCATIONWHENINUSE", "Denied", () => Assert.Equal("reject", Post("hardware", "global", "geolocation").Kind));
             });
         }
 
@@ -58,12 +59,18 @@ namespace TelvoNix.Droid.Tests
         public void Recent_activities_are_kept_on_pause_paged_and_synced()
         {
             var id = Guid.NewGuid().ToString();
-            Assert.Equal(true, Post("recentActivities", "global", "save", new { uniqueId = id, snapshotName = "R32 slider", timestamp = DateTimeOffset.Now, latitude = 55.68, longitude = 12.57, data = new { refId = "r32" } }).Resolved);
-            Launcher.CallActivityOnPause(MainScreen);
-            Launcher.CallActivityOnResume(MainScreen);
-
-            var byDate = Post("recentActivities", "global", "get-by-date", new { from = DateTime.Now.AddDays(-1), to = DateTime.Now.AddDays(1), pageSize = 10 }).Resolved;
-            Assert.Contains(byDate["data"], x => (string)x["uniqueId"] == id && (string)x["data"]["refId"] == "r32");
+            var timestamp = DateTime.UtcNow;
+            // On a device at UTC+1, with the timestamp in UTC as the page writes it.
+            With("TZ", "Europe/Berlin", () =>
+            {
+                TimeZoneInfo.ClearCachedData();
+                Assert.Equal(true, Post("recentActivities", "global", "save", new { uniqueId = id, snapshotName = "R32 slider", timestamp, latitude = 55.68, longitude = 12.57, data = new { refId = "r32" } }).Resolved);
+                Launcher.CallActivityOnPause(MainScreen);
+                Launcher.CallActivityOnResume(MainScreen);
+                var byDate = Post("recentActivities", "global", "get-by-date", new { from = DateTime.Now.AddDays(-1), to = DateTime.Now.AddDays(1), pageSize = 10 }).Resolved;
+                Assert.Contains(byDate["data"], x => (string)x["uniqueId"] == id && (string)x["data"]["refId"] == "r32" && (DateTimeOffset)x["timestamp"] == timestamp);
+            });
+            TimeZoneInfo.ClearCachedData();
             Assert.Empty(Post("recentActivities", "global", "get-by-date", new { day = DateTime.Now.AddDays(-2) }).Resolved["data"]);
 
             With("ESSENTIALS_LOCATION", "55.681,12.571", () => Assert.Contains(Post("recentActivities", "global", "get-around", new { radiusMeters = 500 }).Resolved["data"], x => (string)x["uniqueId"] == id));
@@ -115,7 +122,9 @@ namespace TelvoNix.Droid.Tests
             var shown = Com.Instabug.Library.Instabug.ShownCount;
             Assert.Equal(true, Post("ui", "global", "feedback").Resolved);
             Assert.Equal(shown + 1, Com.Instabug.Library.Instabug.ShownCount);
+            var intents = Instrumentation.StartedIntents.Count;
             Assert.Equal(true, Post("ui", "global", "open-device-settings").Resolved);
+            Assert.Equal(("android.settings.APPLICATION_DETAILS_SETTINGS", "package:com.telvonix.droid"), (LastIntent(intents).Action, LastIntent(intents).Data.ToString()));
         }
 
         [Fact]
@@ -139,14 +148,14 @@ namespace TelvoNix.Droid.Tests
             File.WriteAllText(Path.Combine(ApiContent, "api", "global", "datasheet.json"), "{\"pages\":2}");
             Assert.Equal(true, Post("ui", "global", "share-file", new { url = "http://localhost:5080/api/global/datasheet", fileName = "datasheet.json", title = "Datasheet" }).Resolved);
             Assert.Equal("{\"pages\":2}", File.ReadAllText(BrateVik.Mobile.Core.App.GetFilePath("shared-files", "datasheet.json")));
-            Assert.EndsWith("/datasheet.json", ((Intent)LastIntent(from).Extras[Intent.ExtraIntent]).Extras[Intent.ExtraStream].ToString());
+            Assert.Equal("content://com.telvonix.droid.fileProvider/shared-files/datasheet.json", ((Intent)LastIntent(from).Extras[Intent.ExtraIntent]).Extras[Intent.ExtraStream].ToString());
         }
 
         [Fact]
         public void A_sub_web_view_hands_its_result_back()
         {
             var opened = Task.Run(() => Post("ui", "global", "open-sub-webview", new { url = "file:///android_asset/web-app/index.html", title = "Help", waitUntilClosed = true }));
-            var sub = WaitFor(() => Instrumentation.Activities.OfType<SubWebActivity>().LastOrDefault(), x => x != null);
+            var sub = WaitFor(() => Instrumentation.Activities.OfType<SubWebActivity>().LastOrDefault(), x => x?.SupportActionBar?.Title != null);
             Assert.Equal("Help", sub.SupportActionBar.Title);
 
             sub.UIWebView.InvokeJavascriptInterface("JsToNativeMessageHandler", "postMessage", "{id: 1, handler: 'activity', scope: 'help', method: 'close', data: {accepted: true}}", "*");

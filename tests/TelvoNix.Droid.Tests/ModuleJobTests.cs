@@ -3,6 +3,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
 using Autofac;
 using BrateVik.Core.RefSlider;
 using BrateVik.Core.RefSlider.Models;
@@ -52,30 +54,34 @@ namespace TelvoNix.Droid.Tests
         }
 
         [Fact]
-        public void A_newer_data_package_is_downloaded_and_swapped_in()
+        public void A_newer_data_package_is_downloaded_swapped_in_and_searched()
         {
-            Assert.Equal(true, Post("http", "low-gwp", "init").Resolved);
-            var folder = Path.Combine(ApiContent, "api", "low-gwp", "db");
-            MakeNewerLowGwpPackage(folder);
+            Assert.Equal(true, Post("http", "spare-parts", "init").Resolved);
+            Assert.Empty(Get("spare-parts", "search", new { keyword = "filter driers" }));
+            var folder = Path.Combine(ApiContent, "api", "spare-parts", "db");
+            MakeNewerPackage(typeof(TelvoNix.SpareParts.SparePartsModule), folder,
+                "INSERT INTO NavigationNodes (Id, Title, Description, Nest, NodeType, UnambiguityParentId) VALUES (9, 'Filter driers', 'Filter driers for liquid lines', 0, 'Category', 2)",
+                "INSERT INTO Urls (Url, NavigationNodeId) VALUES ('/valves/filters', 9)");
 
-            var check = Get("low-gwp", "check-for-updates");
+            var check = Get("spare-parts", "check-for-updates");
             Assert.True((bool)check["canUpdate"]);
             Assert.Equal(new FileInfo(Path.Combine(folder, "data.zip")).Length, (long)check["packageSize"]);
 
-            Assert.Equal(true, Post("http", "low-gwp", "post", new { endpoint = "download-update" }).Resolved);
-            Assert.Equal(2, (int)WaitFor(() => Get("low-gwp", "get-update-task-status"), x => (int)x["state"] != 1)["state"]);
-            Assert.Contains("TXV 9", Get("low-gwp", "ui/valves").Values<JProperty>().Select(x => (string)x.Value["name"]));
-            Assert.False((bool)Get("low-gwp", "check-for-updates")["canUpdate"]);
+            Assert.Equal(true, Post("http", "spare-parts", "post", new { endpoint = "download-update" }).Resolved);
+            Assert.Equal(2, (int)WaitFor(() => Get("spare-parts", "get-update-task-status"), x => (int)x["state"] != 1)["state"]);
+            Assert.Equal("Filter driers", (string)Get("spare-parts", "node", new { url = "/valves/filters" })["title"]);
+            Assert.Equal("/valves/filters", (string)Get("spare-parts", "search", new { keyword = "filter driers" })[0]["url"]);
+            Assert.False((bool)Get("spare-parts", "check-for-updates")["canUpdate"]);
         }
 
-        /// <summary>The embedded package with one more valve and a later tick, as the web API would hold it.</summary>
-        static void MakeNewerLowGwpPackage(string folder)
+        /// <summary>The module's embedded package changed by the statements and with a later tick, as the web API would hold it.</summary>
+        static void MakeNewerPackage(Type module, string folder, params string[] statements)
         {
             var work = Path.Combine(DataDirectory, "package-" + Guid.NewGuid().ToString("N"));
-            using (var embedded = typeof(TelvoNix.LowGwp.LowGwpModule).Assembly.GetEmbededResource("data.zip"))
+            using (var embedded = module.Assembly.GetEmbededResource("data.zip"))
                 new ZipArchive(embedded).ExtractToDirectory(work);
             using (var db = new SQLiteConnection(Path.Combine(work, "data_store.db3")))
-                db.Execute("INSERT INTO valves_refs (ValveId, Valve, OldRefId, OldRef, NewRefId, NewRef) VALUES (?, ?, ?, ?, ?, ?)", "txv-9", "TXV 9", "r404a", "R404A", "r448a", "R448A");
+                foreach (var statement in statements) db.Execute(statement);
             var info = JsonConvert.SerializeObject(new { UpdateDateTick = DateTime.UtcNow.Ticks });
             File.WriteAllText(Path.Combine(work, "data_store.db3.json"), info);
             Directory.CreateDirectory(folder);
@@ -100,7 +106,22 @@ namespace TelvoNix.Droid.Tests
 
             Assert.Contains("dispatch(\"native.host.hardware.magnetic-tool.magnetometer-threshold\",{\"isDcThresholdReached\":true,\"isAcThresholdReached\":false})", scripts);
             Assert.Contains(scripts, x => x.Contains("\"dcMagnitude\":50"));
+        }
+
+        [Fact]
+        public void Magnetic_tool_shares_the_earlier_tools_test_photos()
+        {
             Assert.Equal(false, Get("magnetic-tool", "legacy-tests/is-available"));
+            var photos = Directory.CreateDirectory(Path.Combine(MainApplication.FilesDir.AbsolutePath, "legacy-tests")).FullName;
+            File.WriteAllText(Path.Combine(photos, "test-1.jpg"), "photo");
+            Assert.Equal(true, Get("magnetic-tool", "legacy-tests/is-available"));
+
+            var from = Instrumentation.StartedIntents.Count;
+            Assert.Equal(true, Get("magnetic-tool", "legacy-tests/export"));
+            var shared = (Intent)WaitFor(() => Instrumentation.StartedIntents.Skip(from).LastOrDefault(), x => x != null).Extras[Intent.ExtraIntent];
+            Assert.Equal("content://com.telvonix.droid.fileProvider/cache/legacy-tests.zip", shared.Extras[Intent.ExtraStream].ToString());
+            using var zip = ZipFile.OpenRead(Path.Combine(MainApplication.CacheDir.AbsolutePath, "legacy-tests.zip"));
+            Assert.Equal("test-1.jpg", zip.Entries.Single().FullName);
         }
 
         [Fact]
@@ -113,7 +134,7 @@ namespace TelvoNix.Droid.Tests
             var played = Post("podcast-player", "podcast", "play-audio", new { playlist = new[] { new { id = "ep1", url = "http://localhost:5080/api/podcast/episode-1" } }, playlistIndex = 0 });
 
             Assert.Equal(true, played.Resolved);
-            Assert.Equal(5, (int)JToken.Parse(File.ReadAllText(App.GetFilePath("podcast", "playback.json")))["ep1"]);
+            Assert.Equal(5, WaitFor(() => (int?)JToken.Parse(File.ReadAllText(App.GetFilePath("podcast", "playback.json")))["ep1"], x => x == 5));
         }
 
         [Fact]

@@ -54,9 +54,9 @@ namespace BrateVik.Mobile.Core.Handlers
         [HandlerMethod("save")]
         public Task<JToken> Save(ActivitySnapshot snapshot)
         {
-            if (snapshot?.Id.IsEmpty() != false) throw new HandlerException("uniqueId is required");
             snapshot.Scope = snapshot.Scope.SelfOrDefault(Scope);
-            if (snapshot.Timestamp == default) snapshot.Timestamp = DateTimeOffset.Now;
+            // Kept in the device's local time, as the row stores the local time beside its offset.
+            snapshot.Timestamp = snapshot.Timestamp == default ? DateTimeOffset.Now : snapshot.Timestamp.ToLocalTime();
             lastScopeActivities[snapshot.Scope] = snapshot;
             return Task.FromResult<JToken>(true);
         }

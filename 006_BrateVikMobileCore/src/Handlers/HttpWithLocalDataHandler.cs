@@ -171,6 +171,7 @@ namespace BrateVik.Mobile.Core.Handlers
                 // There is a short time between the delete and the move when no database directory
                 // exists.
                 IOHelper.MoveDirectory(tempRoot, dbRoot);
+                LocalDbReplaced();
                 App.LogInfo($"Updated local database of http handler '{Scope}'");
             }
             catch (Exception ex)
@@ -187,6 +188,13 @@ namespace BrateVik.Mobile.Core.Handlers
 
 
 
+
+        /// <summary>
+        /// Runs once a new local database is in place, for what the handler keeps from the old one.
+        /// </summary>
+        protected virtual void LocalDbReplaced()
+        {
+        }
 
         #region Route Definitions
 

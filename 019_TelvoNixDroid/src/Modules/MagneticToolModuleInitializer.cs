@@ -1,23 +1,49 @@
 using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Hardware;
 using Autofac;
 using Microsoft.Maui.Devices.Sensors;
 using TelvoNix.MagneticTool;
+using TelvoNix.MagneticTool.Legacy;
 using TelvoNix.MagneticTool.MagnitudeCalculations;
 using TelvoNix.MagneticTool.Models;
 
 namespace TelvoNix.MagneticTool.Droid
 {
     /// <summary>
-    /// Registers the device's magnetic-field sensor for the magnetic tool.
+    /// Registers the device's magnetic-field sensor and the export of the earlier tool's test photos
+    /// for the magnetic tool.
     /// </summary>
     public class MagneticToolModuleInitializer : IModuleInitializer
     {
         public void Initialize(ContainerBuilder builder)
         {
             builder.RegisterType<AndroidMagneticSensorService>().As<IMagneticSensorService>().SingleInstance();
+            builder.RegisterType<AndroidLegacyTestPhotosExportService>().As<ILegacyTestPhotosExportService>().SingleInstance();
+        }
+    }
+
+    /// <summary>
+    /// The test photos the earlier magnetic tool kept in the app's files, under "legacy-tests",
+    /// zipped into the cache for sharing.
+    /// </summary>
+    public class AndroidLegacyTestPhotosExportService : ILegacyTestPhotosExportService
+    {
+        private static string PhotosFolder => Path.Combine(Application.Context.FilesDir.AbsolutePath, "legacy-tests");
+
+        public bool IsLegacyPhotosAvailable() => Directory.Exists(PhotosFolder) && Directory.EnumerateFiles(PhotosFolder, "*", SearchOption.AllDirectories).Any();
+
+        public string GetLegacyPhotosFilePath()
+        {
+            var zipFile = Path.Combine(Application.Context.CacheDir.AbsolutePath, "legacy-tests.zip");
+            Directory.CreateDirectory(Path.GetDirectoryName(zipFile));
+            File.Delete(zipFile);
+            ZipFile.CreateFromDirectory(PhotosFolder, zipFile);
+            return zipFile;
         }
     }
 

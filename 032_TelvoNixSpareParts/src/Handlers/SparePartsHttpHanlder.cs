@@ -63,6 +63,14 @@ namespace TelvoNix.SpareParts.Handlers
             return db.Table<Product>().Any() && db.Table<BrateVik.Core.SpareParts.Models.Data.NavigationNode>().Any();
         }
 
+        /// <summary>
+        /// The search index was built from the old database.
+        /// </summary>
+        protected override void LocalDbReplaced()
+        {
+            if (sparePartsProviderCache.IsValueCreated) sparePartsProvider.ClearSearchIndexCache();
+        }
+
         [Route("node", "get", "post")]
         public async Task<JToken> GetNode(HttpRequestDataModel request)
         {

@@ -35,14 +35,17 @@ namespace BrateVik.Mobile.PushNotification.Droid
                 return CrossFirebaseCloudMessaging.Current.SubscribeToTopicAsync(topic)
                     .ContinueWith(t =>
                     {
-                        if (t.IsCompletedSuccessfully) lock (_currentTopics)
+                        if (t.IsCompletedSuccessfully)
                         {
-                            _currentTopics.Add(topic);
-                            var editor = global::Android.App.Application.Context.GetSharedPreferences(_KEY_GROUP_NAME, FileCreationMode.Private).Edit();
-                            // The whole set is rewritten after each change, and Commit writes it
-                            // synchronously.
-                            editor.PutStringSet(_FIREBASE_TOPICS_KEY, _currentTopics);
-                            editor.Commit();
+                            lock (_currentTopics)
+                            {
+                                _currentTopics.Add(topic);
+                                var editor = global::Android.App.Application.Context.GetSharedPreferences(_KEY_GROUP_NAME, FileCreationMode.Private).Edit();
+                                // The whole set is rewritten after each change, and Commit writes it
+                                // synchronously.
+                                editor.PutStringSet(_FIREBASE_TOPICS_KEY, _currentTopics);
+                                editor.Commit();
+                            }
                         }
                         // A cancelled task neither saves the topic nor throws. A failure is
                         // rethrown, so Task.WhenAll reports it.
@@ -63,12 +66,15 @@ namespace BrateVik.Mobile.PushNotification.Droid
                 return CrossFirebaseCloudMessaging.Current.UnsubscribeFromTopicAsync(topic)
                     .ContinueWith(t =>
                     {
-                        if (t.IsCompletedSuccessfully) lock (_currentTopics)
+                        if (t.IsCompletedSuccessfully)
                         {
-                            _currentTopics.Remove(topic);
-                            var editor = global::Android.App.Application.Context.GetSharedPreferences(_KEY_GROUP_NAME, FileCreationMode.Private).Edit();
-                            editor.PutStringSet(_FIREBASE_TOPICS_KEY, _currentTopics);
-                            editor.Commit();
+                            lock (_currentTopics)
+                            {
+                                _currentTopics.Remove(topic);
+                                var editor = global::Android.App.Application.Context.GetSharedPreferences(_KEY_GROUP_NAME, FileCreationMode.Private).Edit();
+                                editor.PutStringSet(_FIREBASE_TOPICS_KEY, _currentTopics);
+                                editor.Commit();
+                            }
                         }
                         if (t.IsFaulted)
                             throw t.Exception;

@@ -8,8 +8,6 @@ public class MagneticToolModule
 {
     private static EmbeddedResourceProvider _Providers;
 
-    public const string Scope = ModuleConstants.SCOPE;
-
     public static Assembly Assembly => typeof(MagneticToolModule).Assembly;
 
     public static EmbeddedResourceProvider Providers => _Providers ??= new EmbeddedResourceProvider(Assembly);

@@ -22,9 +22,6 @@ namespace Android.App
 		public bool Debuggable { get; set; }
 		public bool UsesCleartextTraffic { get; set; }
 		public bool ResizeableActivity { get; set; }
-		public string Label { get; set; }
-		public string Icon { get; set; }
-		public string Theme { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -32,12 +29,9 @@ namespace Android.App
 	{
 		public string Label { get; set; }
 		public string Theme { get; set; }
-		public string Icon { get; set; }
 		public bool MainLauncher { get; set; }
 		public bool Exported { get; set; }
 		public ConfigChanges ConfigurationChanges { get; set; }
-		public Android.Content.PM.LaunchMode LaunchMode { get; set; }
-		public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
 	}
 
 	public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
@@ -363,10 +357,4 @@ namespace Android.Service.Notification
 		public int Id { get; }
 		public App.Notification Notification { get; }
 	}
-}
-
-namespace Android.Content.PM
-{
-	public enum LaunchMode { Multiple, SingleTop, SingleTask, SingleInstance }
-	public enum ScreenOrientation { Unspecified = -1, Portrait = 1 }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Plugin.Firebase.CloudMessaging on a machine with no push service: topic
-// subscriptions are kept in memory, the token is made on this machine, and a notification reaches
+// subscriptions are taken (an empty topic is refused), the token is made on this machine, and a notification reaches
 // the app only when it is handed to OnNotificationReceived or OnNotificationTapped, as the device
 // would hand it on.
 using System;
@@ -43,7 +43,6 @@ namespace Plugin.Firebase.CloudMessaging
 
 		class LocalCloudMessaging : IFirebaseCloudMessaging
 		{
-			readonly HashSet<string> topics = new HashSet<string>();
 			string token;
 
 			public event EventHandler<FCMErrorEventArgs> Error;
@@ -66,15 +65,10 @@ namespace Plugin.Firebase.CloudMessaging
 			public Task SubscribeToTopicAsync(string topic)
 			{
 				if (string.IsNullOrWhiteSpace(topic)) return Fail("A topic must not be empty.");
-				lock (topics) topics.Add(topic);
 				return Task.CompletedTask;
 			}
 
-			public Task UnsubscribeFromTopicAsync(string topic)
-			{
-				lock (topics) topics.Remove(topic);
-				return Task.CompletedTask;
-			}
+			public Task UnsubscribeFromTopicAsync(string topic) => Task.CompletedTask;
 
 			Task Fail(string message)
 			{

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials' Preferences, SecureStorage and FileSystem: values are kept for
+// Stand-in for Xamarin.Essentials' Preferences and FileSystem: values are kept for
 // real in JSON files under the app's data folder (APP_DATA_DIR, else the user's local
 // application data folder).
 using System;

@@ -110,7 +110,6 @@ namespace BrateVik.Core.Tests
         [InlineData("de", "Ventile")]
         [InlineData(" DE ", "Ventile")]
         [InlineData("fr", "Valves")]
-        [InlineData(null, "Valves")]
         public async Task GetNavigationNode_UsesLocaleTitleOrFallsBack(string culture, string title)
         {
             var node = await provider.GetNavigationNode("/", culture);

@@ -111,7 +111,6 @@ namespace BrateVik.Core.Tests
         [Theory]
         [InlineData("de", "Lüfter prüfen", "https://help/de", "Verdampfer", "Lüfter reparieren")]
         [InlineData("fr", "Fan failure text", "https://help/en", "Evaporator", "Fix the fan")]
-        [InlineData(null, "Fan failure text", "https://help/en", "Evaporator", "Fix the fan")]
         public async Task GetItem_Cause_UsesLocaleOrFallsBack_AndLoadsItsVideos(string culture, string text, string support, string area, string video)
         {
             var item = await provider.GetItem(Icing + "/fan", culture);

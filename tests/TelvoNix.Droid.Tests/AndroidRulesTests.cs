@@ -71,19 +71,6 @@ namespace TelvoNix.Droid.Tests
         }
 
         [Fact]
-        public void Notifications_are_cancelled_by_scope()
-        {
-            var alarms = (AlarmManager)MainApplication.GetSystemService(Context.AlarmService);
-            var ids = Enumerable.Range(0, 2).Select(_ => (int)Post("notification", "global", "create", new { headline = "Later", seconds = 60 }).Resolved).ToArray();
-            Assert.Equal(ids.Length, alarms.PendingAlarms.Count(x => ids.Contains(x.Intent.GetIntExtra("NOTIFICATION_ID", -1))));
-
-            Post("notification", "global", "cancel-all");
-
-            WaitFor(() => alarms.PendingAlarms, x => !x.Any(a => ids.Contains(a.Intent.GetIntExtra("NOTIFICATION_ID", -1))));
-            Assert.False(System.IO.File.Exists(BrateVik.Mobile.Core.App.GetFilePath("local-notifications", "localNotificationIds.json")));
-        }
-
-        [Fact]
         public async Task Sign_in_tokens_are_refreshed_and_carry_the_users_claims()
         {
             var screen = MainScreen;

@@ -12,7 +12,7 @@ using static TelvoNix.Droid.Tests.StartedApp;
 
 namespace TelvoNix.Droid.Tests
 {
-    /// <summary>The framework's jobs, from the started app: each message posted as the page posts it.</summary>
+    /// <summary>The framework's jobs and rules, from the started app: each message posted as the page posts it.</summary>
     public class AppJobTests
     {
         static void Offline(Action action)
@@ -122,6 +122,8 @@ namespace TelvoNix.Droid.Tests
 
             Assert.Equal(true, Post("analytics", "low-gwp", "send", new { @event = "Valve-Selected", data = new { valve = "TE 5", count = 2, detail = new { step = 1 } } }).Resolved);
             Assert.Equal("reject", Post("analytics", "low-gwp", "send", new { @event = "bad event!" }).Kind);
+            Assert.Equal("Event Id '9lives' does not match the pattern '^[a-z]([a-z0-9_]{2,39})$'", (string)Post("analytics", "global", "send", new { @event = "9lives", excludePrefix = true }).Value);
+            Assert.Equal("event name is required", (string)Post("analytics", "global", "send", new { @event = " " }).Value);
             Assert.Equal(true, Post("analytics", "global", "set-user-properties", new { properties = new { role = "installer" } }).Resolved);
 
             var (name, parameters) = analytics.LoggedEvents.Skip(before).Single();
@@ -139,7 +141,8 @@ namespace TelvoNix.Droid.Tests
             App.GlobalNavigationHandler.NavigateToRoute("https://any.host/refrigerants/slider?refId=r32#top");
             Assert.DoesNotContain(ScriptsSince(from), x => x.Contains(".navigate"));
 
-            Assert.Equal(true, Post("navigation", "global", "navigation-ready", true).Resolved);
+            // Handler, scope and method are matched ignoring case; the handler's bridge is bound by type.
+            Assert.Equal(true, Post("Navigation", "GLOBAL", "NAVIGATION-READY", true).Resolved);
 
             Assert.Contains("dispatch(\"native.host.ui.global.navigate\",{\"route\":\"/refrigerants/slider?refId=r32\",\"isInternalTraffic\":false})", ScriptsSince(from));
         }
@@ -153,6 +156,27 @@ namespace TelvoNix.Droid.Tests
             Assert.Equal(true, Post("cancel", "global", "cancel", new { ct = "slow-1" }).Resolved);
             Assert.Equal("cancelled", slow.Result.Kind);
             Assert.Equal("reject", Post("cancel", "global", "cancel", new { ct = "slow-1" }).Kind);
+        }
+    
+        [Theory]
+        [InlineData("{id: 3, handler: 'nothing', scope: 'global', method: 'get'}", "reject(\"global\",3,\"No handler is registered as 'nothing.global'.\")")]
+        [InlineData("{id: 4, handler: 'console', scope: 'global', method: 'nothing'}", "reject(\"global\",4,\"Handler does not define method 'nothing'\")")]
+        [InlineData("{id: 0, handler: 'console', scope: 'global', method: 'logInfo'}", "dispatch(\"native.handler.error\",\"missing required arguments 'id'\")")]
+        [InlineData("{not json", "dispatch(\"native.handler.error\",")]
+        public void Messages_the_bridge_cannot_answer_are_rejected_or_reported(string message, string script)
+        {
+            var from = WebView.EvaluatedScripts.Count;
+            WebView.InvokeJavascriptInterface("JsToNativeMessageHandler", "postMessage", message, "*");
+            Assert.StartsWith(script, WaitFor(() => ScriptsSince(from).FirstOrDefault(), x => x != null));
+        }
+
+        [Theory]
+        [InlineData("//evil.example/api", "Protocol-relative URLs are not allowed.")]
+        [InlineData("https://evil.example/api", "Requests to specified hostname are not allowed.")]
+        public void Endpoints_must_lie_under_the_api_host(string endpoint, string error)
+        {
+            Assert.Contains(error, Post("http", "global", "get", new { endpoint }).Value.ToString());
+            Assert.Equal(5, Post("http", "global", "get", new { endpoint = App.Config.BrateVikApiHost + "api/global/modules" }).Resolved.Count());
         }
     }
 }

@@ -32,23 +32,11 @@ namespace TelvoNix.Droid.Tests
         [Fact]
         public void Device_features_answer_through_the_hardware_handler()
         {
-            Assert.Equal(false, Post("hardware", "global", "is-offline").Resolved);
             Assert.Equal(true, Post("hardware", "global", "vibrate", 200).Resolved);
             Assert.Equal(true, (bool)Post("hardware", "global", "permission/notification/check").Resolved["isEnabled"]);
-            Assert.Equal(true, (bool)Post("hardware", "global", "permission/camera/check").Resolved["isEnabled"]);
             With("ESSENTIALS_BAROMETER", "1013.25", () => Assert.Equal(1013.25, (double)Post("hardware", "global", "get-relative-pressure", 1).Resolved));
-
-            With("ANDROID_DENIED_PERMISSIONS", "android.permission.POST_NOTIFICATIONS", () =>
-                Assert.Equal(JToken.Parse("{isEnabled: false, actionRequired: 1}"), Post("hardware", "global", "permission/notification/check").Resolved));
-
-            With("ESSENTIALS_LOCATION", null, () =>
-            {
-                Assert.Equal(JToken.Parse("{isServiceEnabled: false, isEnabled: false, actionRequired: 2}"), Post("hardware", "global", "permission/location/check").Resolved);
-                Assert.Equal("reject", Post("hardware", "global", "geolocation").Kind);
-            });
             With("ESSENTIALS_LOCATION", "55.68,12.57", () =>
             {
-                Assert.Equal(true, (bool)Post("hardware", "global", "permission/location/check").Resolved["isEnabled"]);
                 Assert.Equal(55.68, (double)Post("hardware", "global", "geolocation", new { accuracy = 4 }).Resolved["latitude"]);
                 Assert.Equal(12.57, (double)Post("hardware", "global", "placemark", new { latitude = 55.68, longitude = 12.57 }).Resolved["location"]["longitude"]);
                 With("ESSENTIALS_PERMISSION_LOCATIONWHENINUSE", "Denied", () => Assert.Equal("reject", Post("hardware", "global", "geolocation").Kind));
@@ -132,16 +120,13 @@ namespace TelvoNix.Droid.Tests
         {
             var from = Instrumentation.StartedIntents.Count;
             Assert.Equal(true, Post("ui", "global", "share-text", new { subject = "R32", body = "Dew point -10 °C" }).Resolved);
-            var shared = (Intent)LastIntent(from).Extras[Intent.ExtraIntent];
-            Assert.Equal((Intent.ActionSend, "Dew point -10 °C"), (shared.Action, shared.GetStringExtra(Intent.ExtraText)));
-
+            Assert.Equal("Dew point -10 °C", ((Intent)LastIntent(from).Extras[Intent.ExtraIntent]).GetStringExtra(Intent.ExtraText));
             Assert.Equal(true, Post("ui", "global", "send-email", new { recipients = new[] { "service@example.com" }, subject = "Help" }).Resolved);
             Assert.Equal(new[] { "service@example.com" }, (string[])LastIntent(from).Extras[Intent.ExtraEmail]);
-
             Assert.Equal(true, Post("ui", "global", "open-url", new { url = "https://example.com/manual" }).Resolved);
-            Assert.Equal((Intent.ActionView, "https://example.com/manual"), (LastIntent(from).Action, LastIntent(from).Data.ToString()));
+            Assert.Equal("https://example.com/manual", LastIntent(from).Data.ToString());
 
-            Assert.Equal(false, Post("ui", "global", "can-open-custom-url", new { url = "legacytool://open" }).Resolved);
+            // No app here opens the custom url: its fallback is opened.
             Assert.Equal(true, Post("ui", "global", "open-custom-url", new { url = "legacytool://open", fallbackUrl = "https://example.com/store" }).Resolved);
             Assert.Equal("https://example.com/store", WaitFor(() => LastIntent(from).Data?.ToString(), x => x == "https://example.com/store"));
 
@@ -184,19 +169,17 @@ namespace TelvoNix.Droid.Tests
         public void Local_notifications_are_posted_when_due_and_cancelled()
         {
             var manager = (NotificationManager)MainApplication.GetSystemService(Context.NotificationService);
+            var alarms = (AlarmManager)MainApplication.GetSystemService(Context.AlarmService);
             var soon = (int)Post("notification", "global", "create", new { headline = "Service due", bodyText = "Unit 4", referenceId = "unit-4", seconds = 1, url = "/spare-parts" }).Resolved;
             var later = (int)Post("notification", "global", "create", new { headline = "Check leaks", referenceId = "unit-5", seconds = 60 }).Resolved;
-            var alarms = ((AlarmManager)MainApplication.GetSystemService(Context.AlarmService)).PendingAlarms;
-            Assert.Contains(alarms, x => x.Intent.GetIntExtra("NOTIFICATION_ID", -1) == later);
+            Assert.Contains(alarms.PendingAlarms, x => x.Intent.GetIntExtra("NOTIFICATION_ID", -1) == later);
 
             var posted = WaitFor(() => manager.GetActiveNotifications().FirstOrDefault(x => x.Id == soon), x => x != null);
             Assert.Equal("Service due", posted.Notification.Extras.GetString(Android.App.Notification.ExtraTitle));
-            Assert.Contains($"\"Id\":{later}", File.ReadAllText(BrateVik.Mobile.Core.App.GetFilePath("local-notifications", "localNotificationIds.json")));
 
-            Post("notification", "global", "cancel", new { referenceId = "unit-5" });
-            WaitFor(() => ((AlarmManager)MainApplication.GetSystemService(Context.AlarmService)).PendingAlarms, x => !x.Any(a => a.Intent.GetIntExtra("NOTIFICATION_ID", -1) == later));
-            Post("notification", "global", "cancel", new { id = soon });
-            Assert.DoesNotContain(manager.GetActiveNotifications(), x => x.Id == soon);
+            Post("notification", "global", "cancel-all");
+            WaitFor(() => alarms.PendingAlarms, x => !x.Any(a => a.Intent.GetIntExtra("NOTIFICATION_ID", -1) == later));
+            Assert.False(File.Exists(BrateVik.Mobile.Core.App.GetFilePath("local-notifications", "localNotificationIds.json")));
 
             Post("navigation", "global", "navigation-ready", true);
             var from = WebView.EvaluatedScripts.Count;

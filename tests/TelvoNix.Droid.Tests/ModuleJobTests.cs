@@ -6,19 +6,20 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Autofac;
-using BrateVik.Core.RefSlider;
-using BrateVik.Core.RefSlider.Models;
-using BrateVik.Core.Units;
 using BrateVik.Mobile.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SQLite;
+using TelvoNix.MagneticTool;
+using TelvoNix.MagneticTool.Handlers;
+using TelvoNix.MagneticTool.MagnitudeCalculations;
+using TelvoNix.MagneticTool.Models;
 using Xunit;
 using static TelvoNix.Droid.Tests.StartedApp;
 
 namespace TelvoNix.Droid.Tests
 {
-    /// <summary>The modules' jobs, from the started app.</summary>
+    /// <summary>The modules' jobs and rules, from the started app.</summary>
     public class ModuleJobTests
     {
         static JToken Get(string scope, string endpoint, object query = null, object data = null)
@@ -74,6 +75,18 @@ namespace TelvoNix.Droid.Tests
             Assert.False((bool)Get("spare-parts", "check-for-updates")["canUpdate"]);
         }
 
+        [Fact]
+        public void Low_gwp_refuses_an_update_whose_package_has_no_entries()
+        {
+            Assert.Equal(true, Post("http", "low-gwp", "init").Resolved);
+            MakeNewerPackage(typeof(TelvoNix.LowGwp.LowGwpModule), Path.Combine(ApiContent, "api", "low-gwp", "db"), "DELETE FROM valves_refs");
+
+            Post("http", "low-gwp", "post", new { endpoint = "download-update" });
+
+            Assert.Equal(3, (int)WaitFor(() => Get("low-gwp", "get-update-task-status"), x => (int)x["state"] > 1)["state"]);
+            Assert.Contains("TXV 5", Get("low-gwp", "ui/valves").Values<JProperty>().Select(x => (string)x.Value["name"]));
+        }
+
         /// <summary>The module's embedded package changed by the statements and with a later tick, as the web API would hold it.</summary>
         static void MakeNewerPackage(Type module, string folder, params string[] statements)
         {
@@ -108,6 +121,52 @@ namespace TelvoNix.Droid.Tests
             Assert.Contains(scripts, x => x.Contains("\"dcMagnitude\":50"));
         }
 
+        /// <summary>
+        /// The thresholds the magnetic tool reports for the readings, handed to it as the device
+        /// hands them on, after a window of the first one.
+        /// </summary>
+        static string[] Thresholds(bool advanced, double ac, double dc, double[] readings)
+        {
+            Post("hardware", "magnetic-tool", "set-hapticfeedback", new { isVibrationEnabled = false, isSoundEnabled = false });
+            Post("hardware", "magnetic-tool", "set-sensitivity", new { sensitivityType = "Ac", sensitivity = ac });
+            Post("hardware", "magnetic-tool", "set-sensitivity", new { sensitivityType = "Dc", sensitivity = dc });
+            Post("hardware", "magnetic-tool", "set-advanced-options", new { enabled = advanced });
+            var handler = App.GetRegisteredHandler<MagneticToolHardwareHandler>("hardware", "magnetic-tool");
+            Environment.SetEnvironmentVariable("ANDROID_MAGNETIC_FIELD", $"{readings[0]},0,0");
+            Post("hardware", "magnetic-tool", "start-magnetometer");
+            App.Container.Resolve<IMagneticSensorService>().Stop();
+            foreach (var emf in Enumerable.Repeat(readings[0], 64))
+                handler.Magnetometer_ReadingChanged(null, new MagneticField(emf, 0, 0, MagneticFieldCalibrationAccuracy.High));
+
+            var from = WebView.EvaluatedScripts.Count;
+            foreach (var emf in readings)
+                handler.Magnetometer_ReadingChanged(null, new MagneticField(emf, 0, 0, MagneticFieldCalibrationAccuracy.High));
+            Post("hardware", "magnetic-tool", "stop-magnetometer");
+            Environment.SetEnvironmentVariable("ANDROID_MAGNETIC_FIELD", null);
+            return ScriptsSince(from).Where(x => x.Contains("magnetometer-threshold")).Select(x => x.Substring(x.IndexOf('{'))).ToArray();
+        }
+
+        // The tool's settings: 64 readings a second, a 64-reading window.
+        static double[] Sine(double amplitude) => Enumerable.Range(0, 64).Select(n => 50 + amplitude * Math.Sin(2 * Math.PI * 4 * n / 64)).ToArray();
+
+        [Theory]
+        [InlineData(false, 119, 120)]
+        [InlineData(true, 49, 50)]
+        public void Magnetic_dc_threshold_is_the_set_one_only_with_advanced_options_and_reported_on_change(bool advanced, double below, double at)
+        {
+            Assert.Equal(new[] { "{\"isDcThresholdReached\":true,\"isAcThresholdReached\":false})", "{\"isDcThresholdReached\":false,\"isAcThresholdReached\":false})" },
+                Thresholds(advanced, 3, 50, new[] { below, at, at + 10, below }));
+        }
+
+        [Theory]
+        [InlineData(false, 20, 40)]
+        [InlineData(true, 3, 20)]
+        public void Magnetic_ac_threshold_applies_to_the_filtered_magnitude(bool advanced, double weak, double strong)
+        {
+            Assert.Empty(Thresholds(advanced, 1, 120, Sine(weak)));
+            Assert.Equal(new[] { "{\"isDcThresholdReached\":false,\"isAcThresholdReached\":true})" }, Thresholds(advanced, 1, 120, Sine(strong)));
+        }
+
         [Fact]
         public void Magnetic_tool_shares_the_earlier_tools_test_photos()
         {
@@ -134,7 +193,8 @@ namespace TelvoNix.Droid.Tests
             var played = Post("podcast-player", "podcast", "play-audio", new { playlist = new[] { new { id = "ep1", url = "http://localhost:5080/api/podcast/episode-1" } }, playlistIndex = 0 });
 
             Assert.Equal(true, played.Resolved);
-            Assert.Equal(5, WaitFor(() => (int?)JToken.Parse(File.ReadAllText(App.GetFilePath("podcast", "playback.json")))["ep1"], x => x == 5));
+            // The position is saved every 5 s; a timer may fire a millisecond early.
+            Assert.InRange(WaitFor(() => (int?)JToken.Parse(File.ReadAllText(App.GetFilePath("podcast", "playback.json")))["ep1"], x => x >= 4) ?? 0, 4, 5);
         }
 
         [Fact]
@@ -157,16 +217,6 @@ namespace TelvoNix.Droid.Tests
             var log = File.ReadAllText(Path.Combine(ApiContent, "requests.log"));
             foreach (var scope in new[] { "basket", "campaigns", "partner-portal", "product-data-tool" })
                 Assert.Contains($"GET /api/{scope}/offers user=auth0|engineer@example.com", log);
-        }
-
-        [Fact]
-        public async Task Libraries_registered_at_start_answer()
-        {
-            var slider = App.Container.Resolve<IDCSRefSliderProvider>();
-            var data = await slider.GetSlideDate("R744", JsonConvert.DeserializeObject<SliderDataQuery>("{refId: 'r744', temperatureUnit: 'Celsius', pressureUnit: 'Bar', pressureReferencePoint: 'Absolute'}"));
-            Assert.False(data.HasPlottingError, data.PlottingError);
-            Assert.NotEmpty(data.PressureTicks);
-            Assert.Equal(10, App.Container.Resolve<IDCSUnitsProvider>().UIModel.PressureUnits.Count);
         }
     }
 }

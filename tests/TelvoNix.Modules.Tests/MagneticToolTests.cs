@@ -1,31 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
-using System.Threading.Tasks;
-using BrateVik.Mobile.Core.Handlers;
-using Newtonsoft.Json.Linq;
-using TelvoNix.MagneticTool.Handlers;
 using TelvoNix.MagneticTool.MagnitudeCalculations;
 using TelvoNix.MagneticTool.Models;
 using Xunit;
 
 namespace TelvoNix.Modules.Tests
 {
-    /// <summary>Stands for the page's bridge: keeps the threshold events the handler dispatches.</summary>
-    class RecordingJs : IJsRequestHandler
-    {
-        public List<string> Thresholds { get; } = new List<string>();
-        public IWebViewWrapper WebViewWrapper { get; set; }
-        public Task Respond(string request) => Task.CompletedTask;
-        public void DispatchJsMessage(string eventName) { }
-        public void DispatchJsMessage<T>(string eventName, T data = default)
-        {
-            if (data is MagnetometerThresholdReached x) Thresholds.Add($"dc:{x.IsDcThresholdReached} ac:{x.IsAcThresholdReached}");
-        }
-        public void ExecuteRawJs(string js) { }
-    }
-
     public class MagneticToolTests
     {
         // The tool's settings: 64 readings a second, a 64-reading window padded 16 times.
@@ -62,47 +43,6 @@ namespace TelvoNix.Modules.Tests
             Assert.All(results.Take(63), Assert.Null);
             Assert.Equal(magnitudes[32..511].Max(), results[63].Magnitude, 9);
             Assert.Equal(0, results[127].Magnitude, 9);
-        }
-
-        static async Task<(MagneticToolHardwareHandler, RecordingJs)> Start(bool advanced, double ac, double dc)
-        {
-            var handler = ModulesApp.New<MagneticToolHardwareHandler>();
-            var js = new RecordingJs();
-            await handler.Respond("set-hapticfeedback", JToken.Parse("{isVibrationEnabled: false}"), js);
-            await handler.Respond("set-sensitivity", JToken.FromObject(new { sensitivityType = "Ac", sensitivity = ac }), js);
-            await handler.Respond("set-sensitivity", JToken.FromObject(new { sensitivityType = "Dc", sensitivity = dc }), js);
-            await handler.Respond("set-advanced-options", JToken.FromObject(new { enabled = advanced }), js);
-            Assert.True((bool)await handler.Respond("start-magnetometer", null, js));
-            return (handler, js);
-        }
-
-        [Theory]
-        [InlineData(false, 119, 120)]
-        [InlineData(true, 49, 50)]
-        public async Task Dc_threshold_is_the_set_one_only_with_advanced_options_and_reported_on_change(bool advanced, double below, double at)
-        {
-            var (handler, js) = await Start(advanced, 3, 50);
-
-            foreach (var emf in new[] { below, at, at + 10, below })
-                handler.Magnetometer_ReadingChanged(null, new MagneticField(0, 0, emf, MagneticFieldCalibrationAccuracy.High));
-
-            Assert.Equal(new[] { "dc:True ac:False", "dc:False ac:False" }, js.Thresholds);
-        }
-
-        [Theory]
-        [InlineData(false, 20, 40)]
-        [InlineData(true, 3, 20)]
-        public async Task Ac_threshold_applies_to_the_filtered_magnitude(bool advanced, double weak, double strong)
-        {
-            foreach (var (amplitude, reached) in new[] { (weak, false), (strong, true) })
-            {
-                var (handler, js) = await Start(advanced, 1, 120);
-
-                foreach (var emf in Sine(amplitude))
-                    handler.Magnetometer_ReadingChanged(null, new MagneticField(emf, 0, 0, MagneticFieldCalibrationAccuracy.High));
-
-                Assert.Equal(reached ? new[] { "dc:False ac:True" } : new string[0], js.Thresholds);
-            }
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using System.Threading.Tasks;
 using BrateVik.Mobile.Core.Handlers;
 using BrateVik.Mobile.Core.Models.Hardware;
@@ -28,25 +27,19 @@ namespace BrateVik.Mobile.Core.Services.Hardware
 {
     public interface IVibrator
     {
-        void Cancel();
-        void Vibrate();
         void Vibrate(double duration);
-        void Vibrate(TimeSpan duration);
     }
 
     public interface IGeolocationService
     {
-        bool IsGeolocationServiceEnabled();
         GeolocationPermissionResult CheckPermission();
         Task AskPermission(IJsRequestHandler jsRequestHandler);
-        Task<Location> GetAccurateLocationAsync(CancellationToken cancelToken);
         Task<Location> GetLocationAsync(GeolocationAccuracy desiredAccuracy = GeolocationAccuracy.High, int timeout = 30000);
         Task<Location> GetLastKnownLocationAsync();
     }
 
     public interface IGeocodingService
     {
-        Task<IEnumerable<Location>> GetLocationsAsync(string address);
         Task<IEnumerable<Placemark>> GetPlacemarksAsync(double latitude, double longitude);
         Task<IEnumerable<Placemark>> GetPlacemarksAsync(Location location);
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
 using System.Threading.Tasks;
@@ -16,21 +15,12 @@ namespace BrateVik.Mobile.Core.Services
 
     public interface IFirebaseService
     {
-        void LogEvent(string eventId);
-        void LogEvent(string eventId, string paramName, string value);
-        void LogEvent(string eventId, IDictionary<string, string> parameters);
         void LogEvent(string eventId, JObject parameters);
-        Task<string> GetTokenAsync();
         void SetUserProperty(string name, string value);
     }
 
     public interface IInstabugService : IDisposable
     {
-        event EventHandler OnWillInvoke;
-        event EventHandler OnDidDismiss;
-        Task Invoke();
-        void LogInfo(string info);
-        void LogError(string info);
     }
 
     public interface ISecureStorageService

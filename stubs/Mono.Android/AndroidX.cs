@@ -116,13 +116,12 @@ namespace AndroidX.Core.Content
 	/// </summary>
 	public class FileProvider : ContentProvider
 	{
-		static readonly System.Xml.Linq.XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
-
 		public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
 		{
+			var android = Android.Content.Res.Resources.AndroidNs;
 			var provider = Android.Content.Res.Resources.Manifest.Element("application")?.Elements("provider")
-				.FirstOrDefault(x => (string)x.Attribute(AndroidNs + "name") == "androidx.core.content.FileProvider" && ((string)x.Attribute(AndroidNs + "authorities")).Split(';').Contains(authority));
-			var paths = (string)provider?.Elements("meta-data").FirstOrDefault(x => (string)x.Attribute(AndroidNs + "name") == "android.support.FILE_PROVIDER_PATHS")?.Attribute(AndroidNs + "resource");
+				.FirstOrDefault(x => (string)x.Attribute(android + "name") == "androidx.core.content.FileProvider" && ((string)x.Attribute(android + "authorities")).Split(';').Contains(authority));
+			var paths = (string)provider?.Elements("meta-data").FirstOrDefault(x => (string)x.Attribute(android + "name") == "android.support.FILE_PROVIDER_PATHS")?.Attribute(android + "resource");
 			if (paths == null) throw new Java.Lang.IllegalArgumentException($"Couldn't find meta-data for provider with authority {authority}");
 			var pathsFile = System.IO.Path.Combine(Android.Content.Res.Resources.ResDirectory, "xml", paths.Split('/').Last() + ".xml");
 			foreach (var root in System.Xml.Linq.XDocument.Load(pathsFile).Root.Elements())

@@ -15,7 +15,7 @@ namespace Android.Content.Res
 	public class Resources : Java.Lang.Object
 	{
 		internal static readonly Resources System = new Resources();
-		static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
+		internal static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
 		static readonly object gate = new object();
 		static Dictionary<int, (string Type, string Name)> ids = new Dictionary<int, (string, string)>();
 		static Dictionary<(string Type, string Name), string> values;

@@ -15,13 +15,6 @@ namespace TelvoNix.Droid.Tests
     /// <summary>The framework's jobs and rules, from the started app: each message posted as the page posts it.</summary>
     public class AppJobTests
     {
-        static void Offline(Action action)
-        {
-            Environment.SetEnvironmentVariable("ESSENTIALS_NETWORK_ACCESS", "None");
-            try { action(); }
-            finally { Environment.SetEnvironmentVariable("ESSENTIALS_NETWORK_ACCESS", null); }
-        }
-
         [Fact]
         public void Console_messages_reach_the_app_log()
         {
@@ -82,7 +75,7 @@ namespace TelvoNix.Droid.Tests
             CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
             try
             {
-                Offline(() =>
+                With("ESSENTIALS_NETWORK_ACCESS", "None", () =>
                 {
                     var news = Post("http", "global", "get", new { endpoint = "news" });
                     Assert.Equal(("reject", 408), (news.Kind, (int)news.Value["status"]));

@@ -17,14 +17,6 @@ namespace TelvoNix.Droid.Tests
     /// <summary>The jobs that end on the device (the Android stand-in records what the app asked of it), from the started app.</summary>
     public class DroidJobTests
     {
-        static void With(string setting, string value, Action action)
-        {
-            var before = Environment.GetEnvironmentVariable(setting);
-            Environment.SetEnvironmentVariable(setting, value);
-            try { action(); }
-            finally { Environment.SetEnvironmentVariable(setting, before); }
-        }
-
         static Intent LastIntent(int from) => WaitFor(() => Instrumentation.StartedIntents.Skip(from).LastOrDefault(), x => x != null);
 
         static AlertDialog NewDialog(int from) => WaitFor(() => AlertDialog.Shown.Skip(from).FirstOrDefault(), x => x != null);

@@ -132,9 +132,11 @@ namespace TelvoNix.Droid.Tests
             Post("hardware", "magnetic-tool", "set-sensitivity", new { sensitivityType = "Dc", sensitivity = dc });
             Post("hardware", "magnetic-tool", "set-advanced-options", new { enabled = advanced });
             var handler = App.GetRegisteredHandler<MagneticToolHardwareHandler>("hardware", "magnetic-tool");
-            Environment.SetEnvironmentVariable("ANDROID_MAGNETIC_FIELD", $"{readings[0]},0,0");
-            Post("hardware", "magnetic-tool", "start-magnetometer");
-            App.Container.Resolve<IMagneticSensorService>().Stop();
+            With("ANDROID_MAGNETIC_FIELD", $"{readings[0]},0,0", () =>
+            {
+                Post("hardware", "magnetic-tool", "start-magnetometer");
+                App.Container.Resolve<IMagneticSensorService>().Stop();
+            });
             foreach (var emf in Enumerable.Repeat(readings[0], 64))
                 handler.Magnetometer_ReadingChanged(null, new MagneticField(emf, 0, 0, MagneticFieldCalibrationAccuracy.High));
 
@@ -142,7 +144,6 @@ namespace TelvoNix.Droid.Tests
             foreach (var emf in readings)
                 handler.Magnetometer_ReadingChanged(null, new MagneticField(emf, 0, 0, MagneticFieldCalibrationAccuracy.High));
             Post("hardware", "magnetic-tool", "stop-magnetometer");
-            Environment.SetEnvironmentVariable("ANDROID_MAGNETIC_FIELD", null);
             return ScriptsSince(from).Where(x => x.Contains("magnetometer-threshold")).Select(x => x.Substring(x.IndexOf('{'))).ToArray();
         }
 

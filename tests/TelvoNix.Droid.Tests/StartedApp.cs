@@ -73,6 +73,15 @@ namespace TelvoNix.Droid.Tests
             return value;
         }
 
+        /// <summary>Runs the action with the setting at the value, then puts the setting back.</summary>
+        public static void With(string setting, string value, Action action)
+        {
+            var before = Environment.GetEnvironmentVariable(setting);
+            Environment.SetEnvironmentVariable(setting, value);
+            try { action(); }
+            finally { Environment.SetEnvironmentVariable(setting, before); }
+        }
+
         /// <summary>Scripts evaluated in the web view from the given index on.</summary>
         public static IEnumerable<string> ScriptsSince(int index) => WebView.EvaluatedScripts.Skip(index).Select(x => x.Replace("window.NativeToJsMessageHandler && window.NativeToJsMessageHandler.", ""));
 

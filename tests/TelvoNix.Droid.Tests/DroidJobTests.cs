@@ -45,6 +45,7 @@ namespace TelvoNix.Droid.Tests
             {
                 TimeZoneInfo.ClearCachedData();
                 Assert.Equal(true, Post("recentActivities", "global", "save", new { uniqueId = id, snapshotName = "R32 slider", timestamp, latitude = 55.68, longitude = 12.57, data = new { refId = "r32" } }).Resolved);
+                Assert.Equal("reject", Post("recentActivities", "global", "save", new { snapshotName = "no id", scope = "refrigerants" }).Kind);
                 Launcher.CallActivityOnPause(MainScreen);
                 Launcher.CallActivityOnResume(MainScreen);
                 var byDate = Post("recentActivities", "global", "get-by-date", new { from = DateTime.Now.AddDays(-1), to = DateTime.Now.AddDays(1), pageSize = 10 }).Resolved;

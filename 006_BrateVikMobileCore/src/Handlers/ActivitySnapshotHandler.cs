@@ -54,6 +54,7 @@ namespace BrateVik.Mobile.Core.Handlers
         [HandlerMethod("save")]
         public Task<JToken> Save(ActivitySnapshot snapshot)
         {
+            if (snapshot?.Id.IsEmpty() != false) throw new HandlerException("uniqueId is required");
             snapshot.Scope = snapshot.Scope.SelfOrDefault(Scope);
             // Kept in the device's local time, as the row stores the local time beside its offset.
             snapshot.Timestamp = snapshot.Timestamp == default ? DateTimeOffset.Now : snapshot.Timestamp.ToLocalTime();

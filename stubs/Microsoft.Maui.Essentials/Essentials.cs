@@ -1,7 +1,8 @@
 // Stand-in for Microsoft.Maui.Essentials on a machine with no phone: the main thread runs the
-// action at once, app and device information come from the running program, the sensor speed is
-// a plain enum, and SecureStorage keeps its values for real in a JSON file under the app's data
-// folder (APP_DATA_DIR, else the user's local application data folder).
+// action at once, the app's package name comes from the Android stand-in's application context,
+// the platform is Android, the sensor speed is a plain enum, and SecureStorage keeps its values
+// for real in a JSON file under the app's data folder (APP_DATA_DIR, else the user's local
+// application data folder).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,12 +32,12 @@ namespace Microsoft.Maui.ApplicationModel
 
 	public static class AppInfo
 	{
-		class EntryAppInfo : IAppInfo
+		class ContextAppInfo : IAppInfo
 		{
-			public string PackageName => (System.Reflection.Assembly.GetEntryAssembly() ?? typeof(AppInfo).Assembly).GetName().Name.ToLowerInvariant();
+			public string PackageName => Android.App.Application.Context.PackageName;
 		}
 
-		public static IAppInfo Current { get; } = new EntryAppInfo();
+		public static IAppInfo Current { get; } = new ContextAppInfo();
 	}
 }
 

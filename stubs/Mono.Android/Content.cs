@@ -2,8 +2,8 @@
 // stand-in system services; permissions are granted unless listed in the setting
 // ANDROID_DENIED_PERMISSIONS (comma separated); shared preferences are kept in JSON files under
 // the app's data folder (APP_DATA_DIR, else the user's local application data folder); content
-// URIs are routed by authority to the app's [ContentProvider] classes; the package name is the
-// manifest's.
+// URIs are routed by authority to the app's [ContentProvider] classes; the package name, version
+// and label are the manifest's.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -46,6 +46,7 @@ namespace Android.Content
 		public virtual Resources Resources => Resources.System;
 		public virtual ContentResolver ContentResolver => ContentResolver.Instance;
 		public virtual PackageManager PackageManager => PackageManager.Instance;
+		public virtual ApplicationInfo ApplicationInfo => new ApplicationInfo();
 		public virtual string PackageName => (string)Resources.Manifest.Attribute("package");
 		/// <summary>The app's data folder itself, which is where Essentials' FileSystem keeps the app's files as well.</summary>
 		public virtual Java.IO.File FilesDir => new Java.IO.File(DataDirectory);
@@ -413,6 +414,13 @@ namespace Android.Content.PM
 	{
 		public string PackageName { get; set; }
 		public string VersionName { get; set; }
+		public long LongVersionCode { get; set; }
+	}
+
+	/// <summary>The application element of the manifest: its label, resolved from the string resources.</summary>
+	public class ApplicationInfo : Java.Lang.Object
+	{
+		public string LoadLabel(PackageManager pm) => Resources.Resolve((string)Resources.Manifest.Element("application")?.Attribute(Resources.AndroidNs + "label"));
 	}
 
 	public class ResolveInfo : Java.Lang.Object
@@ -432,6 +440,14 @@ namespace Android.Content.PM
 
 		public bool HasSystemFeature(string name) => name == FeatureWebview;
 
+		/// <summary>Only the app itself is installed: its version is the manifest's.</summary>
+		public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+		{
+			var manifest = Resources.Manifest;
+			if (packageName != (string)manifest.Attribute("package")) throw new NameNotFoundException(packageName);
+			return new PackageInfo { PackageName = packageName, VersionName = (string)manifest.Attribute(Resources.AndroidNs + "versionName"), LongVersionCode = (long?)manifest.Attribute(Resources.AndroidNs + "versionCode") ?? 0 };
+		}
+
 		public ResolveInfo ResolveActivity(Intent intent, PackageInfoFlags flags)
 		{
 			if (intent.Component != null) return new ResolveInfo(intent.Component.FullName);
@@ -440,6 +456,11 @@ namespace Android.Content.PM
 		}
 
 		public ResolveInfo ResolveActivity(Intent intent, ResolveInfoFlags flags) => ResolveActivity(intent, PackageInfoFlags.Activities);
+
+		public class NameNotFoundException : Java.Lang.Throwable
+		{
+			public NameNotFoundException(string name) : base(name) { }
+		}
 
 		public class ResolveInfoFlags : Java.Lang.Object
 		{

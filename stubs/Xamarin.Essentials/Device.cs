@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Essentials' device APIs on a machine with no phone: the main thread runs the
-// action at once; app and device information come from the running program; permissions answer
-// from the setting ESSENTIALS_PERMISSION_<NAME> or ESSENTIALS_PERMISSIONS (default Granted); the
+// action at once; app information comes from the Android stand-in's application context (the
+// manifest and its string resources), device information from the running program; permissions
+// answer from the setting ESSENTIALS_PERMISSION_<NAME> or ESSENTIALS_PERMISSIONS (default Granted); the
 // location comes from ESSENTIALS_LOCATION ("latitude,longitude"), else location is not enabled,
 // and is refused while the LocationWhenInUse permission is not granted; vibration does nothing; the
 // barometer reads ESSENTIALS_BAROMETER (hPa), else there is none; the app's settings page is
@@ -25,16 +26,16 @@ namespace Xamarin.Essentials
 
 	public static class AppInfo
 	{
-		static System.Reflection.AssemblyName Entry => (System.Reflection.Assembly.GetEntryAssembly() ?? typeof(AppInfo).Assembly).GetName();
-		public static string Name => Entry.Name;
-		public static string PackageName => Entry.Name.ToLowerInvariant();
-		public static string VersionString => Entry.Version?.ToString(3);
-		public static string BuildString => Entry.Version?.Build.ToString();
+		static Android.Content.Context Context => Android.App.Application.Context;
+		static Android.Content.PM.PackageInfo Package => Context.PackageManager.GetPackageInfo(PackageName, 0);
+		public static string Name => Context.ApplicationInfo.LoadLabel(Context.PackageManager);
+		public static string PackageName => Context.PackageName;
+		public static string VersionString => Package.VersionName;
+		public static string BuildString => Package.LongVersionCode.ToString(CultureInfo.InvariantCulture);
 		public static void ShowSettingsUI()
 		{
-			var context = Android.App.Application.Context;
-			var intent = new Android.Content.Intent(Android.Provider.Settings.ActionApplicationDetailsSettings, Android.Net.Uri.Parse("package:" + context.PackageName));
-			context.StartActivity(intent.AddFlags(Android.Content.ActivityFlags.NewTask));
+			var intent = new Android.Content.Intent(Android.Provider.Settings.ActionApplicationDetailsSettings, Android.Net.Uri.Parse("package:" + PackageName));
+			Context.StartActivity(intent.AddFlags(Android.Content.ActivityFlags.NewTask));
 		}
 	}
 

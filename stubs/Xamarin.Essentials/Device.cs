@@ -1,8 +1,8 @@
 // Stand-in for Xamarin.Essentials' device APIs on a machine with no phone: the main thread runs the
 // action at once; app information comes from the Android stand-in's application context (the
 // manifest and its string resources), device information from the running program; permissions
-// answer from the setting ESSENTIALS_PERMISSION_<NAME> or ESSENTIALS_PERMISSIONS (default Granted); the
-// location comes from ESSENTIALS_LOCATION ("latitude,longitude"), else location is not enabled,
+// answer from the setting ESSENTIALS_PERMISSION_<NAME> or ESSENTIALS_PERMISSIONS (default Granted);
+// the location comes from ESSENTIALS_LOCATION ("latitude,longitude"), else location is not enabled,
 // and is refused while the LocationWhenInUse permission is not granted; vibration does nothing; the
 // barometer reads ESSENTIALS_BAROMETER (hPa), else there is none; the app's settings page is
 // started as Android's app-details intent; the network access comes from ESSENTIALS_NETWORK_ACCESS

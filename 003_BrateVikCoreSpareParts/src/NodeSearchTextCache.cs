@@ -5,6 +5,7 @@ using BrateVik.Core.SpareParts.Models.DataQuery;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace BrateVik.Core.SpareParts
@@ -21,6 +22,8 @@ namespace BrateVik.Core.SpareParts
         private readonly bool cacheAllCultures;
 
         private readonly CacheProvider<Dictionary<string, NodeSearchTextData[]>> cache;
+
+        private readonly SemaphoreSlim searchLock = new SemaphoreSlim(1, 1);
 
         public string CurrentCulture { get; private set; }
 
@@ -56,20 +59,28 @@ namespace BrateVik.Core.SpareParts
         {
             culture = TidyCulture(culture);
 
-            // Must run before reading the cache, since the expiry check compares CurrentCulture
-            // with LoadedCulture.
-            SetCurrentLangugae(culture);
-                       
-            var options = await cache.GetCacheAsync();
+            await searchLock.WaitAsync();
+            try
+            {
+                // Must run before reading the cache, since the expiry check compares CurrentCulture
+                // with LoadedCulture.
+                SetCurrentLangugae(culture);
 
-            // In single-culture mode the dictionary holds exactly one entry, the loaded culture.
-            if (!cacheAllCultures) { return options.Values.First(); }
+                var options = await cache.GetCacheAsync();
 
-            // Unknown cultures fall back to the "en" entry, which the loader always adds in
-            // all-cultures mode.
-            if (!options.TryGetValue(culture, out NodeSearchTextData[] searchItems)) { searchItems = options["en"]; }
+                // In single-culture mode the dictionary holds exactly one entry, the loaded culture.
+                if (!cacheAllCultures) { return options.Values.First(); }
 
-            return searchItems;
+                // Unknown cultures fall back to the "en" entry, which the loader always adds in
+                // all-cultures mode.
+                if (!options.TryGetValue(culture, out NodeSearchTextData[] searchItems)) { searchItems = options["en"]; }
+
+                return searchItems;
+            }
+            finally
+            {
+                searchLock.Release();
+            }
         }
 
         public void Clear()

@@ -26,7 +26,11 @@ namespace TelvoNix.Droid.Tests
         {
             Assert.Equal(true, Post("hardware", "global", "vibrate", 200).Resolved);
             Assert.Equal(true, (bool)Post("hardware", "global", "permission/notification/check").Resolved["isEnabled"]);
-            With("ESSENTIALS_BAROMETER", "1013.25", () => Assert.Equal(1013.25, (double)Post("hardware", "global", "get-relative-pressure", 1).Resolved));
+            With("ESSENTIALS_BAROMETER", "1013.25", () =>
+            {
+                Assert.Equal(1013.25, (double)Post("hardware", "global", "get-relative-pressure", 1).Resolved);
+                Assert.Equal(1013.25, (double)Post("hardware", "global", "get-relative-pressure").Resolved);
+            });
             With("ESSENTIALS_LOCATION", "55.68,12.57", () =>
             {
                 Assert.Equal(55.68, (double)Post("hardware", "global", "geolocation", new { accuracy = 4 }).Resolved["latitude"]);

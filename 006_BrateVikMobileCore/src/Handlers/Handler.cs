@@ -131,6 +131,11 @@ namespace BrateVik.Mobile.Core.Handlers
                     return cancellationToken;
                 }
 
+                if ((request == null || request.Type == JTokenType.Null) && param.HasDefaultValue)
+                {
+                    return param.DefaultValue;
+                }
+
                 // assume this is json from the webview
                 var arg = request?.ToObject(argType);
 

@@ -161,7 +161,8 @@ namespace BrateVik.Mobile.Core.Handlers
             // get first placemark as result
             var result = await GeocodingService.GetPlacemarksAsync(location.Latitude, location.Longitude);
             // Returns null JSON when no placemark is found.
-            return JToken.FromObject(result.FirstOrDefault(), App.CamelCaseJsonSerializer);
+            var placemark = result.FirstOrDefault();
+            return placemark == null ? JValue.CreateNull() : JToken.FromObject(placemark, App.CamelCaseJsonSerializer);
         }
 
         [HandlerMethod("current-placemark")]
@@ -176,7 +177,8 @@ namespace BrateVik.Mobile.Core.Handlers
                     var location = await GeolocationService.GetLocationAsync(Xamarin.Essentials.GeolocationAccuracy.High, 30000);
                     // get geocode
                     var placemarks = await GeocodingService.GetPlacemarksAsync(location);
-                    tcs.TrySetResult(JToken.FromObject(placemarks.FirstOrDefault(), App.CamelCaseJsonSerializer));
+                    var placemark = placemarks.FirstOrDefault();
+                    tcs.TrySetResult(placemark == null ? JValue.CreateNull() : JToken.FromObject(placemark, App.CamelCaseJsonSerializer));
                 }
                 catch (FeatureNotSupportedException fnsEx)
                 {

@@ -275,10 +275,11 @@ namespace BrateVik.Mobile.Core.Handlers
                     this.UpdateTaskState = UpdateTaskState.Started;
                     UpdateDownloadTaskProgress = 0;
 
-                    UpdateDownloadCancellationTokenSource = new CancellationTokenSource();
+                    var cancellationSource = new CancellationTokenSource();
+                    UpdateDownloadCancellationTokenSource = cancellationSource;
                     try
                     {
-                        var linkedCancellation = CancellationTokenSource.CreateLinkedTokenSource(UpdateDownloadCancellationTokenSource.Token, backgroundCanellationToken);
+                        var linkedCancellation = CancellationTokenSource.CreateLinkedTokenSource(cancellationSource.Token, backgroundCanellationToken);
 
                         var cancelationToken = linkedCancellation.Token;
                         using (var file = new FileStream(tempFileName, FileMode.Create, FileAccess.Write))
@@ -315,8 +316,8 @@ namespace BrateVik.Mobile.Core.Handlers
                     {
                         // The temp archive is deleted in every outcome; the source is cleared so
                         // the next request does not cancel a finished task.
-                        UpdateDownloadCancellationTokenSource.Dispose();
-                        UpdateDownloadCancellationTokenSource = null;
+                        Interlocked.CompareExchange(ref UpdateDownloadCancellationTokenSource, null, cancellationSource);
+                        cancellationSource.Dispose();
                         IOHelper.DeleteFileIfExists(tempFileName);
                     }
                 }, scope: $"ContentUpdate_{IOScope}_{DateTime.Now.Ticks}");

@@ -132,13 +132,20 @@ namespace BrateVik.Mobile.Core.Handlers
                 throw new HandlerException("Protocol-relative URLs are not allowed. Please define endpoint's protocol to 'http' or 'https'");
             }
             var isFullyQualified = endpoint.StartsWith("http://", comparer) || endpoint.StartsWith("https://", comparer);
-            // The check is a plain case-insensitive prefix match on ApiHost, so a host value
-            // without a trailing slash also accepts longer host names that begin with it.
-            if (isFullyQualified && !endpoint.StartsWith(ApiHost, comparer))
+            // The endpoint must start with ApiHost and have the same scheme, host and port.
+            if (isFullyQualified && !IsOnApiHost(endpoint))
             {
                 throw new HandlerException("Requests to specified hostname are not allowed.");
             }
             return isFullyQualified;
+        }
+
+        private bool IsOnApiHost(string endpoint)
+        {
+            return endpoint.StartsWith(ApiHost, StringComparison.OrdinalIgnoreCase)
+                && Uri.TryCreate(endpoint, UriKind.Absolute, out var target)
+                && Uri.TryCreate(ApiHost, UriKind.Absolute, out var api)
+                && Uri.Compare(target, api, UriComponents.SchemeAndServer, UriFormat.Unescaped, StringComparison.OrdinalIgnoreCase) == 0;
         }
 
 
@@ -377,6 +384,10 @@ namespace BrateVik.Mobile.Core.Handlers
                         // can copy them into its error model.
                         throw html;
                     }
+                    catch (OperationCanceledException)
+                    {
+                        throw;
+                    }
                     catch (Exception ex)
                     {
                         status = HttpStatusCode.InternalServerError;
@@ -403,6 +414,7 @@ namespace BrateVik.Mobile.Core.Handlers
 
                     var httpResponse = await (customHttpClient ?? HttpClient).SendAsync(httpRequest, cancellationToken);
                     var responseContent = await httpResponse.Content.ReadAsStringAsync();
+                    status = httpResponse.StatusCode;
 
                     // An empty body leaves data as JSON null; a non-empty body that is not JSON
                     // makes JToken.Parse throw, and that error is wrapped by the outer catch.
@@ -416,7 +428,6 @@ namespace BrateVik.Mobile.Core.Handlers
                         return data;
                     }
 
-                    status = httpResponse.StatusCode;
                     if (status == HttpStatusCode.MethodNotAllowed)
                     {
                         App.DebugOutput(() => $"Http: External Route faile: {httpRequest.Method} - {httpMethod}: {httpRequest.RequestUri}");

@@ -67,7 +67,7 @@ namespace BrateVik.Mobile.Core
             IProgress<float> progress, CancellationToken cancellationToken = default)
         {
             using HttpResponseMessage response = await client.GetAsync(requestUri,
-                HttpCompletionOption.ResponseHeadersRead);
+                HttpCompletionOption.ResponseHeadersRead, cancellationToken);
 
             long? contentLength = response.Content.Headers.ContentLength;
 
@@ -85,7 +85,7 @@ namespace BrateVik.Mobile.Core
             // without progress.
             if (progress is null || contentLength == null)
             {
-                await download.CopyToAsync(destination);
+                await download.CopyToAsync(destination, 81920, cancellationToken);
                 return;
             }
 

@@ -33,9 +33,9 @@ namespace BrateVik.Mobile.Core.Models.Store
         [JsonIgnore]
         public DateTime TimestampDateTime
         {
-            // Returns local wall-clock time, so a row read back into a device with a different
-            // zone still pairs with its stored offset only if both setters run.
-            get => Timestamp.LocalDateTime;
+            // Returns the clock time in the timestamp's own offset, so a row read back into a device
+            // with a different zone still pairs with its stored offset only if both setters run.
+            get => Timestamp.DateTime;
             set
             {
                 _timestampDateTime = value;

@@ -86,7 +86,7 @@ namespace BrateVik.Mobile.Core.Providers
         /// </summary>
         public string GetLabel(string path, string defaultValue = null)
         {
-            return Locale.SelectToken(path)?.ToString()
+            return (Locale.SelectToken(path)?.ToString())
                 .SelfOrDefault(defaultValue)
                 .SelfOrDefault(() => $"[{path.Split('.').LastOrDefault()}]");
         }
@@ -140,8 +140,8 @@ namespace BrateVik.Mobile.Core.Providers
                 {
                     using (var zipArchive = new ZipArchive(compressedStream, ZipArchiveMode.Read))
                     {
-                        var basePathResource = basePath + ".json";
-                        var customPathResource = cusPath + ".json";
+                        var basePathResource = basePath.ToLower() + ".json";
+                        var customPathResource = cusPath.ToLower() + ".json";
 
                         foreach (var zipEntry in zipArchive.Entries)
                         {

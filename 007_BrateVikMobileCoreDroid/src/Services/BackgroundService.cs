@@ -58,10 +58,16 @@ namespace BrateVik.Mobile.Core.Droid.Services
                 {
                     // Setting this flag stops the watchdog loop below.
                     taskEnded = true;
-                    wakeLock.Release();
-                    // Nulled so the watchdog's null-conditional Cancel skips a disposed source.
-                    cancellationTokenSource?.Dispose();
-                    cancellationTokenSource = null;
+                    lock (wakeLock)
+                    {
+                        if (wakeLock.IsHeld)
+                            wakeLock.Release();
+                        // Nulled so the watchdog's null-conditional Cancel skips a disposed source.
+                        cancellationTokenSource?.Dispose();
+                        cancellationTokenSource = null;
+                    }
+                    if (onEnded != null)
+                        await onEnded.Invoke();
                 }
             });
 
@@ -80,8 +86,12 @@ namespace BrateVik.Mobile.Core.Droid.Services
                         {
                             taskExpired = true;
                             onExpiring?.Invoke();
-                            cancellationTokenSource?.Cancel();
-                            wakeLock.Release();
+                            lock (wakeLock)
+                            {
+                                cancellationTokenSource?.Cancel();
+                                if (wakeLock.IsHeld)
+                                    wakeLock.Release();
+                            }
                         }
                     }
                 }

@@ -16,7 +16,7 @@ namespace BrateVik.Mobile.Core.Droid.Services
         private FirebaseAnalytics FirebaseAnalyticsInstance => FirebaseAnalytics.GetInstance(Android.App.Application.Context);
 
         public void LogEvent(string eventId)
-            => this.LogEvent(eventId, null as string, null);
+            => this.LogEvent(eventId, null as JObject);
 
         public void LogEvent(string eventId, string paramName, string value)
         {

@@ -20,7 +20,7 @@ namespace BrateVik.Mobile.Core.Droid.Services
         public Android.App.Application Context { get; set; }
 
         /// <summary>
-        /// Starts true, so a check made before any request reports OpenSettings.
+        /// Starts true, so a check made before any request reports Request.
         /// </summary>
         private bool ShouldShowRequestPermissionRationale = true;
 
@@ -49,7 +49,7 @@ namespace BrateVik.Mobile.Core.Droid.Services
             // returned at a time.
             if (!permissionGranted)
             {
-                result.ActionRequired = ShouldShowRequestPermissionRationale ? GeolocationPermissionAction.OpenSettings : GeolocationPermissionAction.Request;
+                result.ActionRequired = ShouldShowRequestPermissionRationale ? GeolocationPermissionAction.Request : GeolocationPermissionAction.OpenSettings;
             }
             else if (!isServiceEnabled)
             {

@@ -6,6 +6,7 @@ using Android.App;
 using Android.Content;
 using AndroidX.AppCompat.App;
 using BrateVik.Mobile.Core.Droid.WebActivity;
+using BrateVik.Mobile.Core.Models.Hardware;
 using BrateVik.Mobile.PushNotification;
 using Newtonsoft.Json.Linq;
 using Plugin.Firebase.CloudMessaging;
@@ -26,6 +27,12 @@ namespace TelvoNix.Droid.Tests
         {
             Assert.Equal(true, Post("hardware", "global", "vibrate", 200).Resolved);
             Assert.Equal(true, (bool)Post("hardware", "global", "permission/notification/check").Resolved["isEnabled"]);
+            // A permission not granted yet, which the user can still be asked for: the page is told to request it.
+            With("ANDROID_DENIED_PERMISSIONS", "android.permission.POST_NOTIFICATIONS,android.permission.ACCESS_FINE_LOCATION", () =>
+            {
+                Assert.Equal((int)NotificationPermissionAction.Request, (int)Post("hardware", "global", "permission/notification/check").Resolved["actionRequired"]);
+                Assert.Equal((int)GeolocationPermissionAction.Request, (int)Post("hardware", "global", "permission/location/check").Resolved["actionRequired"]);
+            });
             With("ESSENTIALS_BAROMETER", "1013.25", () =>
             {
                 Assert.Equal(1013.25, (double)Post("hardware", "global", "get-relative-pressure", 1).Resolved);

@@ -22,7 +22,7 @@ namespace BrateVik.Mobile.Core.Droid.Services
     {
         /// <summary>
         /// Starts true only where the runtime permission exists, so a first check on Android 13+
-        /// before any request reports OpenSettings. The static field is set before any instance, so
+        /// before any request reports Request. The static field is set before any instance, so
         /// this reads its final value.
         /// </summary>
         private bool ShouldShowRequestPermissionRationale = PostNotificationsRequired;
@@ -67,7 +67,7 @@ namespace BrateVik.Mobile.Core.Droid.Services
             }
             else
             {
-                result.ActionRequired = ShouldShowRequestPermissionRationale ? Models.Hardware.NotificationPermissionAction.OpenSettings : Models.Hardware.NotificationPermissionAction.Request;
+                result.ActionRequired = ShouldShowRequestPermissionRationale ? Models.Hardware.NotificationPermissionAction.Request : Models.Hardware.NotificationPermissionAction.OpenSettings;
                 result.IsEnabled = false;
             }
 

@@ -47,7 +47,8 @@ namespace BrateVik.Mobile.Core.Droid.Utils
         .TrimEnd('/');
       var isWebUrlValid = Uri.TryCreate(webUrlString, UriKind.Absolute, out var webUrl);
 
-      if (isWebUrlValid && (@urlWithoutAnchor.StartsWith(webUrl.GetLeftPart(UriPartial.Authority), StringComparison.OrdinalIgnoreCase)))
+      if (isWebUrlValid && Uri.TryCreate(@urlWithoutAnchor, UriKind.Absolute, out var requestUri)
+        && string.Equals(requestUri.GetLeftPart(UriPartial.Authority), webUrl.GetLeftPart(UriPartial.Authority), StringComparison.OrdinalIgnoreCase))
       {
         return false;
       }

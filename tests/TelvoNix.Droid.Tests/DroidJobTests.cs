@@ -89,6 +89,14 @@ namespace TelvoNix.Droid.Tests
             Assert.Equal("Delete", dialog.GetButton(AlertDialog.ButtonNeutral).Text);
             dialog.GetButton(AlertDialog.ButtonNegative).PerformClick();
             Assert.Equal(false, confirm.Result.Resolved);
+
+            // Dismissed with the back key or a tap outside, as a dialog with no button clicked.
+            alert = Task.Run(() => Post("ui", "global", "alert", new { message = "Saved" }));
+            NewDialog(dialogs + 2).Dismiss();
+            Assert.Equal(true, alert.Result.Resolved);
+            confirm = Task.Run(() => Post("activity", "global", "confirm", new { message = "Delete?" }));
+            NewDialog(dialogs + 3).Dismiss();
+            Assert.Equal(false, confirm.Result.Resolved);
         }
 
         [Fact]

@@ -231,7 +231,7 @@ namespace BrateVik.Mobile.Core.Droid.Utils
         Destructive = true
       };
 
-      var openSettings = await this.BaseWebActivity.Confirm(model);
+      var openSettings = await this.BaseWebActivity.Confirm(model, resultOnDismiss: true);
 
       if (openSettings == false)
       {

@@ -639,7 +639,7 @@ namespace BrateVik.Mobile.Core.Droid.WebActivity
             {
                 try
                 {
-                    ShowAlert(model, () => tcs.TrySetResult(true), null);
+                    ShowAlert(model, () => tcs.TrySetResult(true), () => tcs.TrySetResult(true));
                 }
                 catch (Exception e)
                 {
@@ -676,7 +676,7 @@ namespace BrateVik.Mobile.Core.Droid.WebActivity
             return await Confirm(model);
         }
 
-		public Task<bool> Confirm(UIRequestConfirmModel model)
+		public Task<bool> Confirm(UIRequestConfirmModel model, bool resultOnDismiss = false)
         {
             var tcs = new TaskCompletionSource<bool>();
             this.RunOnUiThread(() =>
@@ -715,6 +715,8 @@ namespace BrateVik.Mobile.Core.Droid.WebActivity
                         {
                             tcs.TrySetResult(false);
                         });
+
+                        builder.SetOnDismissListener(new DialogInterfaceOnDismissListener(() => tcs.TrySetResult(resultOnDismiss)));
 
                         builder.Show();
                     }

@@ -51,7 +51,7 @@ namespace BrateVik.Mobile.DIP {
                     }
 
                     // Expiration is the earlier of the access and identity token expirations.
-                    return cache?.Expiration < DateTime.UtcNow.AddMinutes(-2);
+                    return cache?.Expiration < DateTime.UtcNow.AddMinutes(2);
                 }
             };
 
@@ -179,7 +179,7 @@ namespace BrateVik.Mobile.DIP {
                     // invalid result.
                     authTokens = await tcs.Task;
                     var userInfo = GetUserInfoFromToken(authTokens);
-                    await StoreRefreshToken(authTokens.RefreshToken, userInfo.IdentityId);
+                    await StoreRefreshToken(authTokens.RefreshToken ?? await GetStoredRefreshToken(), userInfo.IdentityId);
 
                     runtimeAuthTokens = new RuntimeAuthTokens(authTokens);
                 }

@@ -185,13 +185,24 @@ namespace BrateVik.Mobile.DIP.Droid
 
             async Task DoLogin()
             {
-                var result = await action(auth0Client, ctc.Token);
-                // The flag is set before the result so a timeout that wakes up now returns without
-                // failing the task.
-                taskCompleted = true;
-                tcs.TrySetResult(result);
-                activity.OnResumed -= ResumeAuthEvent;
-                ctc.Dispose();
+                try
+                {
+                    var result = await action(auth0Client, ctc.Token);
+                    // The flag is set before the result so a timeout that wakes up now returns without
+                    // failing the task.
+                    taskCompleted = true;
+                    tcs.TrySetResult(result);
+                }
+                catch (Exception ex)
+                {
+                    taskCompleted = true;
+                    tcs.TrySetException(ex);
+                }
+                finally
+                {
+                    activity.OnResumed -= ResumeAuthEvent;
+                    ctc.Dispose();
+                }
             }
 
             activity.OnResumed += ResumeAuthEvent;

@@ -61,7 +61,9 @@ public class UniversalKeyValueProviderDatabase : SQLiteOpenHelper
         }
 
         // With force false, writing an unchanged value returns 0 and keeps the old timestamp.
-        var existingValues = GetKeyValue(key).ToDictionary().Values;
+        var cursor = GetKeyValue(key);
+        var existingValues = cursor.ToDictionary().Values.ToList();
+        cursor.Close();
 
         if (!force && existingValues.Any() && existingValues.First().value == value)
         {

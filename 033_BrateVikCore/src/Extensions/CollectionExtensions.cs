@@ -42,10 +42,10 @@ namespace BrateVik.Core.Extensions {
 
         /// <summary>
         /// Each value is wrapped as a parameter after the wildcards are added, so with prefix and
-        /// suffix "ab" becomes a LIKE on "%ab%". An empty sequence yields "()".
+        /// suffix "ab" becomes a LIKE on "%ab%". An empty sequence yields "(false)".
         /// </summary>
         public static string ToSqlLikeQuery<T>(this IEnumerable<T> refs, string col, bool prefix = false, bool suffix = false) {
-            string refStr = null;
+            string refStr = "false";
 
             // Count() enumerates the sequence once here and again in the join below.
             if (refs.Count() != 0) {

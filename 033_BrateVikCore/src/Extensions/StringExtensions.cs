@@ -62,7 +62,7 @@ namespace BrateVik.Core.Extensions
 
             baseUrl = baseUrl.Trim('/');
 
-            return baseUrl + relativeUrl;
+            return baseUrl + "/" + relativeUrl.TrimStart('/');
         }
 
         public static string SafeToUpper(this string str, string defaultValue = null)
@@ -201,16 +201,17 @@ namespace BrateVik.Core.Extensions
         {
             if (string.IsNullOrWhiteSpace(s)) return s;
 
-            // The loop reapplies substitution until the text stops changing, so values that
-            // contain placeholders get expanded too. Unknown keys become "#MISSING", or stay as
+            // The loop reapplies substitution until the text stops changing, for at most one pass
+            // more than there are keys, so values that contain placeholders get expanded too.
+            // Unknown keys become "#MISSING", or stay as
             // written when keepOriginal is set; either way a later pass sees no change and the
             // loop ends.
             var regex = new Regex(@"\{" + Regex.Escape(prefix) + "(?<key>.+?)\\}");
             var original = s;
-            while (true)
+            for (var pass = 0; pass <= (data?.Count ?? 0); pass++)
             {
                 var result = regex.Replace(original, m =>
-                    data.TryGetValue(m.Groups["key"].Value, out var value) ? value.ToString() :
+                    data.TryGetValue(m.Groups["key"].Value, out var value) ? value?.ToString() ?? string.Empty :
                         keepOriginal ? m.Value : "#MISSING");
 
                 if (result == original) break;
@@ -320,7 +321,7 @@ namespace BrateVik.Core.Extensions
                 text += "." + extension?.Trim('.');
             }
 
-            return Regex.Replace(text, @"\" + replaceWith + "+", replaceWith);
+            return Regex.Replace(text, "(?:" + Regex.Escape(replaceWith) + ")+", replaceWith);
         }
 
         public static string ToInvariantString(this IFormattable formattable)
@@ -372,9 +373,14 @@ namespace BrateVik.Core.Extensions
                 throw new ArgumentNullException(nameof(baseUrl));
             }
 
+            var basePath = string.Empty;
+            var port = -1;
             if (Uri.IsWellFormedUriString(baseUrl, UriKind.Absolute))
             {
-                baseUrl = new Uri(baseUrl).Authority;
+                var baseUri = new Uri(baseUrl);
+                baseUrl = baseUri.Host;
+                port = baseUri.IsDefaultPort ? -1 : baseUri.Port;
+                basePath = baseUri.AbsolutePath.TrimEnd('/');
             }
 
             // The scheme is always https, whatever the base said.
@@ -382,7 +388,8 @@ namespace BrateVik.Core.Extensions
             {
                 Scheme = "https",
                 Host = baseUrl.Trim().TrimEnd('/'),
-                Path = path
+                Port = port,
+                Path = basePath + "/" + path?.TrimStart('/')
             };
 
             return url.Uri.ToString();

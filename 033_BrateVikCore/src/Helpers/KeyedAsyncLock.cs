@@ -13,6 +13,8 @@ namespace BrateVik.Core.Helpers
 
 		private Dictionary<string, AsyncLock> _callLocks = new Dictionary<string, AsyncLock>();
 
+		private Dictionary<string, int> _callCounts = new Dictionary<string, int>();
+
 		public async Task UsingLock(string key, Func<Task> action)
 		{
 			await UsingLock(key, async () =>
@@ -36,8 +38,7 @@ namespace BrateVik.Core.Helpers
 			}
 			finally
 			{
-				// Removes the key even while other callers still wait on its lock, so a later
-				// caller can create a new lock and run alongside them.
+				// Removes the key only once no other caller still holds or waits on its lock.
 				await DisposeLock(key);
 			}
 
@@ -54,6 +55,9 @@ namespace BrateVik.Core.Helpers
 				// lock.
 				if (!_callLocks.TryGetValue(key, out callLock))
 					callLock = _callLocks[key] = new AsyncLock(1, 1);
+				int count;
+				_callCounts.TryGetValue(key, out count);
+				_callCounts[key] = count + 1;
 			}
 
 			return callLock;
@@ -63,7 +67,16 @@ namespace BrateVik.Core.Helpers
 		{
 			using (await _gate.LockAsync())
 			{
-				_callLocks.Remove(key);
+				int count;
+				if (_callCounts.TryGetValue(key, out count) && count > 1)
+				{
+					_callCounts[key] = count - 1;
+				}
+				else
+				{
+					_callCounts.Remove(key);
+					_callLocks.Remove(key);
+				}
 			}
 		}
 	}

@@ -26,9 +26,9 @@ namespace BrateVik.Core.JsonConverters
             // Nullable targets are unwrapped, so decimal? and double? are handled too.
             objectType = Nullable.GetUnderlyingType(objectType) ?? objectType;
 
-            return objectType.IsAssignableFrom(typeof(decimal))
-                || objectType.IsAssignableFrom(typeof(double))
-                || objectType.IsAssignableFrom(typeof(float));
+            return objectType == typeof(decimal)
+                || objectType == typeof(double)
+                || objectType == typeof(float);
         }
 
         public override object ReadJson(
@@ -49,7 +49,12 @@ namespace BrateVik.Core.JsonConverters
                 return Convert.ChangeType(lng, underlyingType ?? objectType);
             }
 
-            var str = (string)reader.Value;
+            if (reader.Value is decimal dec)
+            {
+                return Convert.ChangeType(dec, underlyingType ?? objectType);
+            }
+
+            var str = Convert.ToString(reader.Value, CultureInfo.InvariantCulture);
             // "1,5" becomes "1.5"; a string with a thousands comma such as "1,234.5" will not
             // parse.
             str = str?.Trim().Replace(',', '.');

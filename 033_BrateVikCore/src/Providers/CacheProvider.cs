@@ -85,7 +85,8 @@ namespace BrateVik.Core.Providers
 					OnCacheLoaded?.Invoke(this, _Cache);
 				}
 			}
-			return _Cache;
+			lock (_LoadLock)
+				return _Cache;
 		}
 
 		public async Task<CachedType> GetCacheAsync()
@@ -111,7 +112,8 @@ namespace BrateVik.Core.Providers
 					OnCacheLoaded?.Invoke(this, _Cache);
 				}
 			}
-			return _Cache;
+			using (await _AsyncLoadLock.LockAsync())
+				return _Cache;
 		}
 
 		public bool IsExpired()

@@ -20,7 +20,7 @@ namespace BrateVik.Core.Refrigerants.Fluids
         /// <summary>
         /// critical pressure
         /// </summary>
-        public const double pcr = 2.2064E+9; // [Pa] 
+        public const double pcr = 2.2064E+7; // [Pa] 
 
         /// <summary>
         /// critical temperature

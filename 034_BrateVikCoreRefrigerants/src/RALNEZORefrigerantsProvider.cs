@@ -134,7 +134,8 @@ namespace BrateVik.Core.Refrigerants
         /// <summary>
         /// Cached refrigerants because otherwise the sort order picks from a randomize library
         /// </summary>
-        private Lazy<CacheProvider<UIModel>> UIModelCache => new Lazy<CacheProvider<UIModel>>(() => new CacheProvider<UIModel>(() => {
+        private Lazy<CacheProvider<UIModel>> uiModelCache;
+        private Lazy<CacheProvider<UIModel>> UIModelCache => uiModelCache ?? (uiModelCache = new Lazy<CacheProvider<UIModel>>(() => new CacheProvider<UIModel>(() => {
             
             // Names and ids are paired by array index, so the two navigator arrays must have the
             // same length and order.
@@ -163,7 +164,7 @@ namespace BrateVik.Core.Refrigerants
             {
                 Refrigerants = refrigerants
             };
-        }));
+        })));
         #endregion
     }
 }

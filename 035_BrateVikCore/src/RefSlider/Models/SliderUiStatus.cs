@@ -17,10 +17,12 @@ namespace BrateVik.Core.RefSlider.Models
         public float PositionOfHandle { get => _PositionOfHandle; set => _PositionOfHandle = Math.Max(0f, Math.Min(1f, value)); }
 
         [JsonProperty("pressure")]
-        public string PressureInput { get; set; }
+        public string PressureInput { get => _PressureInput; set { _PressureInput = value; _Pressure = null; } }
+        string _PressureInput;
 
         [JsonProperty("temperature")]
-        public string TemperatureInput { get; set; }
+        public string TemperatureInput { get => _TemperatureInput; set { _TemperatureInput = value; _Temperature = null; } }
+        string _TemperatureInput;
 
         /// <summary>
         /// Caches the parsed input. The Pressure setter rewrites the text and clears the cache, so

@@ -40,8 +40,8 @@ namespace BrateVik.Core.Units.Helpers
         public static double GetAltitudeFromAtmosphericPressure(double atmosphericPressureInPascal)
         {
             // Inverse of the altitude formula: 0.190262... is 1/5.2559. 101325 Pa gives 0 m. A
-            // pressure of zero gives infinity, and a negative pressure gives NaN.
-            double x = (Math.Pow((PressureAtSeaLevel / atmosphericPressureInPascal), 0.190262371810727) - 1) * AssumedTemperatureAtSeaLevel / TemperatureLapseRate;
+            // pressure of zero gives about 44330.8 m, and a negative pressure gives NaN.
+            double x = (1 - Math.Pow((atmosphericPressureInPascal / PressureAtSeaLevel), 0.190262371810727)) * AssumedTemperatureAtSeaLevel / TemperatureLapseRate;
             return Math.Round(x, 1);
         }
     }

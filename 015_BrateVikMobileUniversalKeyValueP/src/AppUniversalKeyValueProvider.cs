@@ -71,8 +71,12 @@ public class AppUniversalKeyValueProvider : UniversalKeyValueProvider
     /// Takes the first row of the cursor; for an item URI the primary key allows at most one row.
     /// </summary>
     private static (string value, DateTime timestamp) GetValue(Android.Net.Uri uri)
-        => UniversalKeyValueProviderHelper.ToDictionary(ContentResolver.Query(uri, null, null, null, null))
-            .Values.FirstOrDefault();
+    {
+        var cursor = ContentResolver.Query(uri, null, null, null, null);
+        var values = UniversalKeyValueProviderHelper.ToDictionary(cursor).Values;
+        cursor?.Close();
+        return values.FirstOrDefault();
+    }
 
     public static string GetStringResource(int resource) => Application.Context.Resources.GetString(resource);
 }

@@ -85,8 +85,8 @@ namespace BrateVik.Mobile.Core.Providers
             if (_LoadFunction is null)
                 throw new Exception("Synchronous load function was not provided");
 
-            // Checked outside the lock to keep the fast path lock-free, then again inside so
-            // concurrent callers load only once.
+            // Checked outside the lock, then again inside so concurrent callers load only once;
+            // the value is read under the lock, so a reload in progress is not seen half done.
             if (IsExpired())
             {
                 lock (_LoadLock)
@@ -103,7 +103,8 @@ namespace BrateVik.Mobile.Core.Providers
                 }
             }
 
-            return _Cache;
+            lock (_LoadLock)
+                return _Cache;
         }
 
         /// <summary>
@@ -129,7 +130,8 @@ namespace BrateVik.Mobile.Core.Providers
                 }
             }
 
-            return _Cache;
+            using (await _AsycLoadLock.LockAsync())
+                return _Cache;
         }
 
         /// <summary>

@@ -2,64 +2,64 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Dravavex.Android.Binding
+namespace Instabug.Android.Binding
 {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='ReportType']"
-	[global::Android.Runtime.Register ("com/example/dravavexwrapper/ReportType", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='ReportType']"
+	[global::Android.Runtime.Register ("com/example/instabugwrapper/ReportType", DoNotGenerateAcw=true)]
 	public sealed class ReportType : global::Java.Lang.Enum
 	{
 
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='ReportType']/field[@name='BUG']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='ReportType']/field[@name='BUG']"
 		[Register ("BUG")]
-		public static global::Dravavex.Android.Binding.ReportType Bug {
+		public static global::Instabug.Android.Binding.ReportType Bug {
 			// Each read fetches the Java enum constant afresh through JNI; GetObject takes over
 			// the returned local reference and reuses an existing managed peer for that Java
 			// instance when one is registered.
 			get {
 				// The id is the Java field name, a dot, then its JNI type signature; renaming
 				// either side on the Java enum breaks this lookup at run time, not at build time.
-				const string __id = "BUG.Lcom/example/dravavexwrapper/ReportType;";
+				const string __id = "BUG.Lcom/example/instabugwrapper/ReportType;";
 				var __obj = _members.StaticFields.GetObjectValue (__id);
 				// TransferLocalRef hands ownership of the local reference to the managed wrapper,
 				// so the caller must not delete __obj's handle again.
-				return global::Java.Lang.Object.GetObject<global::Dravavex.Android.Binding.ReportType> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Instabug.Android.Binding.ReportType> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
 			}
 		}
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='ReportType']/field[@name='FEEDBACK']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='ReportType']/field[@name='FEEDBACK']"
 		[Register ("FEEDBACK")]
-		public static global::Dravavex.Android.Binding.ReportType Feedback {
+		public static global::Instabug.Android.Binding.ReportType Feedback {
 			// Same pattern as Bug: field name plus JNI signature, with the local reference handed
 			// to the wrapper.
 			get {
-				const string __id = "FEEDBACK.Lcom/example/dravavexwrapper/ReportType;";
+				const string __id = "FEEDBACK.Lcom/example/instabugwrapper/ReportType;";
 				var __obj = _members.StaticFields.GetObjectValue (__id);
-				return global::Java.Lang.Object.GetObject<global::Dravavex.Android.Binding.ReportType> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Instabug.Android.Binding.ReportType> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
 			}
 		}
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='ReportType']/field[@name='OTHER']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='ReportType']/field[@name='OTHER']"
 		[Register ("OTHER")]
-		public static global::Dravavex.Android.Binding.ReportType Other {
+		public static global::Instabug.Android.Binding.ReportType Other {
 			// Same pattern as Bug; the property order here is alphabetical and says nothing about
 			// the Java ordinal.
 			get {
-				const string __id = "OTHER.Lcom/example/dravavexwrapper/ReportType;";
+				const string __id = "OTHER.Lcom/example/instabugwrapper/ReportType;";
 				var __obj = _members.StaticFields.GetObjectValue (__id);
-				return global::Java.Lang.Object.GetObject<global::Dravavex.Android.Binding.ReportType> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Instabug.Android.Binding.ReportType> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
 			}
 		}
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='ReportType']/field[@name='QUESTION']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='ReportType']/field[@name='QUESTION']"
 		[Register ("QUESTION")]
-		public static global::Dravavex.Android.Binding.ReportType Question {
+		public static global::Instabug.Android.Binding.ReportType Question {
 			// Same pattern as Bug; comparing constants by ordinal or name goes through the Java
 			// side, not this property order.
 			get {
-				const string __id = "QUESTION.Lcom/example/dravavexwrapper/ReportType;";
+				const string __id = "QUESTION.Lcom/example/instabugwrapper/ReportType;";
 				var __obj = _members.StaticFields.GetObjectValue (__id);
-				return global::Java.Lang.Object.GetObject<global::Dravavex.Android.Binding.ReportType> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Instabug.Android.Binding.ReportType> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
 			}
 		}
 
@@ -115,7 +115,7 @@ namespace Dravavex.Android.Binding
 		/// </summary>
 		internal ReportType (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='ReportType']/method[@name='getEntries' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='ReportType']/method[@name='getEntries' and count(parameter)=0]"
 		public static unsafe global::Kotlin.Enums.IEnumEntries Entries {
 			// Maps to the static getEntries method that Kotlin generates for every enum class.
 			[Register ("getEntries", "()Lkotlin/enums/EnumEntries;", "")]
@@ -133,13 +133,13 @@ namespace Dravavex.Android.Binding
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='ReportType']/method[@name='valueOf' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
-		[Register ("valueOf", "(Ljava/lang/String;)Lcom/example/dravavexwrapper/ReportType;", "")]
-		public static unsafe global::Dravavex.Android.Binding.ReportType ValueOf (string value)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='ReportType']/method[@name='valueOf' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		[Register ("valueOf", "(Ljava/lang/String;)Lcom/example/instabugwrapper/ReportType;", "")]
+		public static unsafe global::Instabug.Android.Binding.ReportType ValueOf (string value)
 		{
 			// The Java valueOf matches on the exact constant name, so "BUG" works and "Bug" does
 			// not; an unknown name raises IllegalArgumentException from Java.
-			const string __id = "valueOf.(Ljava/lang/String;)Lcom/example/dravavexwrapper/ReportType;";
+			const string __id = "valueOf.(Ljava/lang/String;)Lcom/example/instabugwrapper/ReportType;";
 
 			// The string is copied into a new Java string as a JNI local reference; the finally
 			// block below releases it even when valueOf throws.
@@ -149,25 +149,25 @@ namespace Dravavex.Android.Binding
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 				__args [0] = new JniArgumentValue (native_value);
 				var __rm = _members.StaticMethods.InvokeObjectMethod (__id, __args);
-				return global::Java.Lang.Object.GetObject<global::Dravavex.Android.Binding.ReportType> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Instabug.Android.Binding.ReportType> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				// Only the argument reference is deleted here; the returned reference already
 				// belongs to the wrapper.
 				JNIEnv.DeleteLocalRef (native_value);
 			}
 		}
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='ReportType']/method[@name='values' and count(parameter)=0]"
-		[Register ("values", "()[Lcom/example/dravavexwrapper/ReportType;", "")]
-		public static unsafe global::Dravavex.Android.Binding.ReportType[] Values ()
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='ReportType']/method[@name='values' and count(parameter)=0]"
+		[Register ("values", "()[Lcom/example/instabugwrapper/ReportType;", "")]
+		public static unsafe global::Instabug.Android.Binding.ReportType[] Values ()
 		{
 			// Java's values() returns a fresh array every time, so changing the returned C# array
 			// does not affect the enum.
-			const string __id = "values.()[Lcom/example/dravavexwrapper/ReportType;";
+			const string __id = "values.()[Lcom/example/instabugwrapper/ReportType;";
 			try {
 				var __rm = _members.StaticMethods.InvokeObjectMethod (__id, null);
 				// JNIEnv.GetArray copies the Java array into a managed ReportType[] and takes over
 				// the local array reference.
-				return (global::Dravavex.Android.Binding.ReportType[]) JNIEnv.GetArray (__rm.Handle, JniHandleOwnership.TransferLocalRef, typeof (global::Dravavex.Android.Binding.ReportType));
+				return (global::Instabug.Android.Binding.ReportType[]) JNIEnv.GetArray (__rm.Handle, JniHandleOwnership.TransferLocalRef, typeof (global::Instabug.Android.Binding.ReportType));
 			} finally {
 			}
 		}
@@ -176,11 +176,11 @@ namespace Dravavex.Android.Binding
 		/// One lookup table per Java class, shared by every member of ReportType; the class name
 		/// here has to match the Register attribute.
 		/// </summary>
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/example/dravavexwrapper/ReportType", typeof (ReportType));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/example/instabugwrapper/ReportType", typeof (ReportType));
 
 
-		// Metadata.xml XPath class reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='ReportType.Companion']"
-		[global::Android.Runtime.Register ("com/example/dravavexwrapper/ReportType$Companion", DoNotGenerateAcw=true)]
+		// Metadata.xml XPath class reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='ReportType.Companion']"
+		[global::Android.Runtime.Register ("com/example/instabugwrapper/ReportType$Companion", DoNotGenerateAcw=true)]
 		public sealed class Companion : global::Java.Lang.Object
 		{
 			/// <summary>
@@ -229,9 +229,9 @@ namespace Dravavex.Android.Binding
 			/// Kept separate from the outer _members so companion calls resolve against
 			/// ReportType$Companion.
 			/// </summary>
-			static readonly JniPeerMembers _members = new XAPeerMembers ("com/example/dravavexwrapper/ReportType$Companion", typeof (Companion));
+			static readonly JniPeerMembers _members = new XAPeerMembers ("com/example/instabugwrapper/ReportType$Companion", typeof (Companion));
 
-			// Metadata.xml XPath constructor reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='ReportType.Companion']/constructor[@name='ReportType.Companion' and count(parameter)=1 and parameter[1][@type='kotlin.jvm.internal.DefaultConstructorMarker']]"
+			// Metadata.xml XPath constructor reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='ReportType.Companion']/constructor[@name='ReportType.Companion' and count(parameter)=1 and parameter[1][@type='kotlin.jvm.internal.DefaultConstructorMarker']]"
 			[Register (".ctor", "(Lkotlin/jvm/internal/DefaultConstructorMarker;)V", "")]
 			public unsafe Companion (global::Kotlin.Jvm.Internal.DefaultConstructorMarker _constructor_marker)
 				: base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
@@ -261,8 +261,8 @@ namespace Dravavex.Android.Binding
 				}
 			}
 
-			// Metadata.xml XPath class reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='ReportType.Companion.WhenMappings']"
-			[global::Android.Runtime.Register ("com/example/dravavexwrapper/ReportType$Companion$WhenMappings", DoNotGenerateAcw=true)]
+			// Metadata.xml XPath class reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='ReportType.Companion.WhenMappings']"
+			[global::Android.Runtime.Register ("com/example/instabugwrapper/ReportType$Companion$WhenMappings", DoNotGenerateAcw=true)]
 			public sealed class WhenMappings : global::Java.Lang.Object
 			{
 				/// <summary>
@@ -307,15 +307,15 @@ namespace Dravavex.Android.Binding
 				/// <summary>
 				/// The nested name adds a further $WhenMappings to the companion's Java class name.
 				/// </summary>
-				static new readonly JniPeerMembers _members = new XAPeerMembers ("com/example/dravavexwrapper/ReportType$Companion$WhenMappings", typeof (WhenMappings));
+				static new readonly JniPeerMembers _members = new XAPeerMembers ("com/example/instabugwrapper/ReportType$Companion$WhenMappings", typeof (WhenMappings));
 
 			}
 
 		}
 
 
-		// Metadata.xml XPath class reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='ReportType.WhenMappings']"
-		[global::Android.Runtime.Register ("com/example/dravavexwrapper/ReportType$WhenMappings", DoNotGenerateAcw=true)]
+		// Metadata.xml XPath class reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='ReportType.WhenMappings']"
+		[global::Android.Runtime.Register ("com/example/instabugwrapper/ReportType$WhenMappings", DoNotGenerateAcw=true)]
 		public sealed class WhenMappings : global::Java.Lang.Object
 		{
 			/// <summary>
@@ -361,7 +361,7 @@ namespace Dravavex.Android.Binding
 			/// The Java class name has to match the Register attribute on this class, or lookups
 			/// fail at run time.
 			/// </summary>
-			static new readonly JniPeerMembers _members = new XAPeerMembers ("com/example/dravavexwrapper/ReportType$WhenMappings", typeof (WhenMappings));
+			static new readonly JniPeerMembers _members = new XAPeerMembers ("com/example/instabugwrapper/ReportType$WhenMappings", typeof (WhenMappings));
 
 		}
 

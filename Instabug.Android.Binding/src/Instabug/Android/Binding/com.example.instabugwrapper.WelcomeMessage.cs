@@ -2,10 +2,10 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Dravavex.Android.Binding
+namespace Instabug.Android.Binding
 {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='WelcomeMessage']"
-	[global::Android.Runtime.Register ("com/example/dravavexwrapper/WelcomeMessage", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='WelcomeMessage']"
+	[global::Android.Runtime.Register ("com/example/instabugwrapper/WelcomeMessage", DoNotGenerateAcw=true)]
 	public sealed class WelcomeMessage : global::Java.Lang.Enum
 	{
 
@@ -56,7 +56,7 @@ namespace Dravavex.Android.Binding
 		/// </summary>
 		internal WelcomeMessage (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='WelcomeMessage']/method[@name='getEntries' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='WelcomeMessage']/method[@name='getEntries' and count(parameter)=0]"
 		public static unsafe global::Kotlin.Enums.IEnumEntries Entries {
 			// Maps to the static getEntries method that Kotlin generates for enum classes.
 			[Register ("getEntries", "()Lkotlin/enums/EnumEntries;", "")]
@@ -71,13 +71,13 @@ namespace Dravavex.Android.Binding
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='WelcomeMessage']/method[@name='valueOf' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
-		[Register ("valueOf", "(Ljava/lang/String;)Lcom/example/dravavexwrapper/WelcomeMessage;", "")]
-		public static unsafe global::Dravavex.Android.Binding.WelcomeMessage ValueOf (string value)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='WelcomeMessage']/method[@name='valueOf' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		[Register ("valueOf", "(Ljava/lang/String;)Lcom/example/instabugwrapper/WelcomeMessage;", "")]
+		public static unsafe global::Instabug.Android.Binding.WelcomeMessage ValueOf (string value)
 		{
 			// The Java valueOf matches on the exact constant name; an unknown name raises
 			// IllegalArgumentException from Java.
-			const string __id = "valueOf.(Ljava/lang/String;)Lcom/example/dravavexwrapper/WelcomeMessage;";
+			const string __id = "valueOf.(Ljava/lang/String;)Lcom/example/instabugwrapper/WelcomeMessage;";
 
 			// The string becomes a JNI local reference, which the finally block releases even when
 			// valueOf throws.
@@ -88,21 +88,21 @@ namespace Dravavex.Android.Binding
 				var __rm = _members.StaticMethods.InvokeObjectMethod (__id, __args);
 				// The returned reference goes to the wrapper, so only native_value is deleted
 				// below.
-				return global::Java.Lang.Object.GetObject<global::Dravavex.Android.Binding.WelcomeMessage> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Instabug.Android.Binding.WelcomeMessage> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_value);
 			}
 		}
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='WelcomeMessage']/method[@name='values' and count(parameter)=0]"
-		[Register ("values", "()[Lcom/example/dravavexwrapper/WelcomeMessage;", "")]
-		public static unsafe global::Dravavex.Android.Binding.WelcomeMessage[] Values ()
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='WelcomeMessage']/method[@name='values' and count(parameter)=0]"
+		[Register ("values", "()[Lcom/example/instabugwrapper/WelcomeMessage;", "")]
+		public static unsafe global::Instabug.Android.Binding.WelcomeMessage[] Values ()
 		{
-			const string __id = "values.()[Lcom/example/dravavexwrapper/WelcomeMessage;";
+			const string __id = "values.()[Lcom/example/instabugwrapper/WelcomeMessage;";
 			try {
 				var __rm = _members.StaticMethods.InvokeObjectMethod (__id, null);
 				// Copies the fresh Java array into a managed array and takes over the local array
 				// reference.
-				return (global::Dravavex.Android.Binding.WelcomeMessage[]) JNIEnv.GetArray (__rm.Handle, JniHandleOwnership.TransferLocalRef, typeof (global::Dravavex.Android.Binding.WelcomeMessage));
+				return (global::Instabug.Android.Binding.WelcomeMessage[]) JNIEnv.GetArray (__rm.Handle, JniHandleOwnership.TransferLocalRef, typeof (global::Instabug.Android.Binding.WelcomeMessage));
 			} finally {
 			}
 		}
@@ -111,49 +111,49 @@ namespace Dravavex.Android.Binding
 		/// The lookup table for the outer WelcomeMessage class; State below has its own table for
 		/// the $State class.
 		/// </summary>
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/example/dravavexwrapper/WelcomeMessage", typeof (WelcomeMessage));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/example/instabugwrapper/WelcomeMessage", typeof (WelcomeMessage));
 
 
-		// Metadata.xml XPath class reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='WelcomeMessage.State']"
-		[global::Android.Runtime.Register ("com/example/dravavexwrapper/WelcomeMessage$State", DoNotGenerateAcw=true)]
+		// Metadata.xml XPath class reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='WelcomeMessage.State']"
+		[global::Android.Runtime.Register ("com/example/instabugwrapper/WelcomeMessage$State", DoNotGenerateAcw=true)]
 		public sealed class State : global::Java.Lang.Enum
 		{
 
 
-			// Metadata.xml XPath field reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='WelcomeMessage.State']/field[@name='BETA']"
+			// Metadata.xml XPath field reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='WelcomeMessage.State']/field[@name='BETA']"
 			[Register ("BETA")]
-			public static global::Dravavex.Android.Binding.WelcomeMessage.State Beta {
+			public static global::Instabug.Android.Binding.WelcomeMessage.State Beta {
 				// The constant is read through JNI on every access; the wrapper takes over the
 				// local reference and may be an existing peer.
 				get {
 					// Field name plus JNI signature, with a $ for the nested State class; both
 					// have to match the Java side.
-					const string __id = "BETA.Lcom/example/dravavexwrapper/WelcomeMessage$State;";
+					const string __id = "BETA.Lcom/example/instabugwrapper/WelcomeMessage$State;";
 					var __obj = _members.StaticFields.GetObjectValue (__id);
-					return global::Java.Lang.Object.GetObject<global::Dravavex.Android.Binding.WelcomeMessage.State> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
+					return global::Java.Lang.Object.GetObject<global::Instabug.Android.Binding.WelcomeMessage.State> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
 				}
 			}
 
-			// Metadata.xml XPath field reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='WelcomeMessage.State']/field[@name='DISABLED']"
+			// Metadata.xml XPath field reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='WelcomeMessage.State']/field[@name='DISABLED']"
 			[Register ("DISABLED")]
-			public static global::Dravavex.Android.Binding.WelcomeMessage.State Disabled {
+			public static global::Instabug.Android.Binding.WelcomeMessage.State Disabled {
 				get {
 					// Same pattern as Beta; the order here is alphabetical and says nothing about
 					// the Java ordinal.
-					const string __id = "DISABLED.Lcom/example/dravavexwrapper/WelcomeMessage$State;";
+					const string __id = "DISABLED.Lcom/example/instabugwrapper/WelcomeMessage$State;";
 					var __obj = _members.StaticFields.GetObjectValue (__id);
-					return global::Java.Lang.Object.GetObject<global::Dravavex.Android.Binding.WelcomeMessage.State> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
+					return global::Java.Lang.Object.GetObject<global::Instabug.Android.Binding.WelcomeMessage.State> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
 				}
 			}
 
-			// Metadata.xml XPath field reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='WelcomeMessage.State']/field[@name='LIVE']"
+			// Metadata.xml XPath field reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='WelcomeMessage.State']/field[@name='LIVE']"
 			[Register ("LIVE")]
-			public static global::Dravavex.Android.Binding.WelcomeMessage.State Live {
+			public static global::Instabug.Android.Binding.WelcomeMessage.State Live {
 				get {
 					// Same pattern as Beta: field name plus the nested class's JNI signature.
-					const string __id = "LIVE.Lcom/example/dravavexwrapper/WelcomeMessage$State;";
+					const string __id = "LIVE.Lcom/example/instabugwrapper/WelcomeMessage$State;";
 					var __obj = _members.StaticFields.GetObjectValue (__id);
-					return global::Java.Lang.Object.GetObject<global::Dravavex.Android.Binding.WelcomeMessage.State> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
+					return global::Java.Lang.Object.GetObject<global::Instabug.Android.Binding.WelcomeMessage.State> (__obj.Handle, JniHandleOwnership.TransferLocalRef);
 				}
 			}
 
@@ -203,7 +203,7 @@ namespace Dravavex.Android.Binding
 			/// </summary>
 			internal State (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
-			// Metadata.xml XPath method reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='WelcomeMessage.State']/method[@name='getEntries' and count(parameter)=0]"
+			// Metadata.xml XPath method reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='WelcomeMessage.State']/method[@name='getEntries' and count(parameter)=0]"
 			public static unsafe global::Kotlin.Enums.IEnumEntries Entries {
 				// Kotlin's generated getEntries for State: every constant, in declaration order.
 				[Register ("getEntries", "()Lkotlin/enums/EnumEntries;", "")]
@@ -217,13 +217,13 @@ namespace Dravavex.Android.Binding
 				}
 			}
 
-			// Metadata.xml XPath method reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='WelcomeMessage.State']/method[@name='valueOf' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
-			[Register ("valueOf", "(Ljava/lang/String;)Lcom/example/dravavexwrapper/WelcomeMessage$State;", "")]
-			public static unsafe global::Dravavex.Android.Binding.WelcomeMessage.State ValueOf (string value)
+			// Metadata.xml XPath method reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='WelcomeMessage.State']/method[@name='valueOf' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+			[Register ("valueOf", "(Ljava/lang/String;)Lcom/example/instabugwrapper/WelcomeMessage$State;", "")]
+			public static unsafe global::Instabug.Android.Binding.WelcomeMessage.State ValueOf (string value)
 			{
 				// Matches the exact constant name such as "LIVE"; an unknown name raises
 				// IllegalArgumentException from Java.
-				const string __id = "valueOf.(Ljava/lang/String;)Lcom/example/dravavexwrapper/WelcomeMessage$State;";
+				const string __id = "valueOf.(Ljava/lang/String;)Lcom/example/instabugwrapper/WelcomeMessage$State;";
 
 				// The JNI local reference for the argument is released in the finally block,
 				// whatever happens.
@@ -232,20 +232,20 @@ namespace Dravavex.Android.Binding
 					JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 					__args [0] = new JniArgumentValue (native_value);
 					var __rm = _members.StaticMethods.InvokeObjectMethod (__id, __args);
-					return global::Java.Lang.Object.GetObject<global::Dravavex.Android.Binding.WelcomeMessage.State> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+					return global::Java.Lang.Object.GetObject<global::Instabug.Android.Binding.WelcomeMessage.State> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 				} finally {
 					JNIEnv.DeleteLocalRef (native_value);
 				}
 			}
-			// Metadata.xml XPath method reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='WelcomeMessage.State']/method[@name='values' and count(parameter)=0]"
-			[Register ("values", "()[Lcom/example/dravavexwrapper/WelcomeMessage$State;", "")]
-			public static unsafe global::Dravavex.Android.Binding.WelcomeMessage.State[] Values ()
+			// Metadata.xml XPath method reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='WelcomeMessage.State']/method[@name='values' and count(parameter)=0]"
+			[Register ("values", "()[Lcom/example/instabugwrapper/WelcomeMessage$State;", "")]
+			public static unsafe global::Instabug.Android.Binding.WelcomeMessage.State[] Values ()
 			{
-				const string __id = "values.()[Lcom/example/dravavexwrapper/WelcomeMessage$State;";
+				const string __id = "values.()[Lcom/example/instabugwrapper/WelcomeMessage$State;";
 				try {
 					var __rm = _members.StaticMethods.InvokeObjectMethod (__id, null);
 					// Each call returns a new managed copy of the Java values() array.
-					return (global::Dravavex.Android.Binding.WelcomeMessage.State[]) JNIEnv.GetArray (__rm.Handle, JniHandleOwnership.TransferLocalRef, typeof (global::Dravavex.Android.Binding.WelcomeMessage.State));
+					return (global::Instabug.Android.Binding.WelcomeMessage.State[]) JNIEnv.GetArray (__rm.Handle, JniHandleOwnership.TransferLocalRef, typeof (global::Instabug.Android.Binding.WelcomeMessage.State));
 				} finally {
 				}
 			}
@@ -253,11 +253,11 @@ namespace Dravavex.Android.Binding
 			/// <summary>
 			/// The class name has to match the Register attribute on State.
 			/// </summary>
-			static readonly JniPeerMembers _members = new XAPeerMembers ("com/example/dravavexwrapper/WelcomeMessage$State", typeof (State));
+			static readonly JniPeerMembers _members = new XAPeerMembers ("com/example/instabugwrapper/WelcomeMessage$State", typeof (State));
 
 
-			// Metadata.xml XPath class reference: path="/api/package[@name='com.example.dravavexwrapper']/class[@name='WelcomeMessage.State.WhenMappings']"
-			[global::Android.Runtime.Register ("com/example/dravavexwrapper/WelcomeMessage$State$WhenMappings", DoNotGenerateAcw=true)]
+			// Metadata.xml XPath class reference: path="/api/package[@name='com.example.instabugwrapper']/class[@name='WelcomeMessage.State.WhenMappings']"
+			[global::Android.Runtime.Register ("com/example/instabugwrapper/WelcomeMessage$State$WhenMappings", DoNotGenerateAcw=true)]
 			public sealed class WhenMappings : global::Java.Lang.Object
 			{
 				/// <summary>
@@ -303,7 +303,7 @@ namespace Dravavex.Android.Binding
 				/// The class name has to match the Register attribute on this class, or lookups
 				/// fail at run time.
 				/// </summary>
-				static readonly JniPeerMembers _members = new XAPeerMembers ("com/example/dravavexwrapper/WelcomeMessage$State$WhenMappings", typeof (WhenMappings));
+				static readonly JniPeerMembers _members = new XAPeerMembers ("com/example/instabugwrapper/WelcomeMessage$State$WhenMappings", typeof (WhenMappings));
 
 			}
 

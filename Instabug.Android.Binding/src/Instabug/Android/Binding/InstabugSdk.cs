@@ -7,7 +7,7 @@ using Java.Lang;
 using Java.Util;
 using Kotlin.Jvm.Internal;
 
-namespace Dravavex.Android.Binding;
+namespace Instabug.Android.Binding;
 
 /// <summary>
 /// Managed peer of the Java class with the same name. DoNotGenerateAcw keeps the build from

@@ -3,7 +3,7 @@ using Android.Runtime;
 using Java.Interop;
 using Java.Lang;
 
-namespace Dravavex.Android.Binding;
+namespace Instabug.Android.Binding;
 
 /// <summary>
 /// Invoker for IOnInvokeCallback. Reference handling and lifetime match the dismiss invoker.

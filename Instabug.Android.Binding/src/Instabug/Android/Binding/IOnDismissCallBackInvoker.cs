@@ -3,7 +3,7 @@ using Android.Runtime;
 using Java.Interop;
 using Java.Lang;
 
-namespace Dravavex.Android.Binding;
+namespace Instabug.Android.Binding;
 
 /// <summary>
 /// Wraps a Java object that implements IOnDismissCallBack, so managed code can call it as the

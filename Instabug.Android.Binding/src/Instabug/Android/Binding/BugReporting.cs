@@ -1,4 +1,4 @@
-namespace Dravavex.Android.Binding {
+namespace Instabug.Android.Binding {
 	[global::Android.Runtime.Register ("com/example/instabugwrapper/BugReporting", DoNotGenerateAcw=true)]
 	public sealed partial class BugReporting : global::Java.Lang.Object {
 		/// <summary>
@@ -46,7 +46,7 @@ namespace Dravavex.Android.Binding {
 		/// Must name the exact JNI class path; every method ID below is looked up against this
 		/// class, so a mismatch fails at the first call rather than at load time.
 		/// </summary>
-		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/example/instabugwrapper/BugReporting", typeof (global::Dravavex.Android.Binding.BugReporting));
+		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/example/instabugwrapper/BugReporting", typeof (global::Instabug.Android.Binding.BugReporting));
 
 		[global::Android.Runtime.Register (".ctor", "()V", "")]
 		public unsafe BugReporting () : base (IntPtr.Zero, global::Android.Runtime.JniHandleOwnership.DoNotTransfer)
@@ -95,7 +95,7 @@ namespace Dravavex.Android.Binding {
 		}
 
 		[global::Android.Runtime.Register ("setFloatingButtonEdge", "(Lcom/example/instabugwrapper/InstabugFloatingButtonEdge;)V", "")]
-		public static unsafe void SetFloatingButtonEdge (global::Dravavex.Android.Binding.InstabugFloatingButtonEdge instabugFloatingButtonEdge)
+		public static unsafe void SetFloatingButtonEdge (global::Instabug.Android.Binding.InstabugFloatingButtonEdge instabugFloatingButtonEdge)
 		{
 			const string __id = "setFloatingButtonEdge.(Lcom/example/instabugwrapper/InstabugFloatingButtonEdge;)V";
 			try {
@@ -122,7 +122,7 @@ namespace Dravavex.Android.Binding {
 		}
 
 		[global::Android.Runtime.Register ("setInvocationEvents", "([Lcom/example/instabugwrapper/InstabugInvocationEvent;)V", "")]
-		public static unsafe void SetInvocationEvents (params global::Dravavex.Android.Binding.InstabugInvocationEvent[] instabugInvocationEvents)
+		public static unsafe void SetInvocationEvents (params global::Instabug.Android.Binding.InstabugInvocationEvent[] instabugInvocationEvents)
 		{
 			const string __id = "setInvocationEvents.([Lcom/example/instabugwrapper/InstabugInvocationEvent;)V";
 			// Builds a Java array from the managed one. With a null params array this is expected
@@ -147,7 +147,7 @@ namespace Dravavex.Android.Binding {
 		}
 
 		[global::Android.Runtime.Register ("setOnDismissCallback", "(Lcom/example/instabugwrapper/IOnDismissCallBack;)V", "")]
-		public static unsafe void SetOnDismissCallback (global::Dravavex.Android.Binding.IOnDismissCallBack onDismissCallback)
+		public static unsafe void SetOnDismissCallback (global::Instabug.Android.Binding.IOnDismissCallBack onDismissCallback)
 		{
 			const string __id = "setOnDismissCallback.(Lcom/example/instabugwrapper/IOnDismissCallBack;)V";
 			try {
@@ -162,7 +162,7 @@ namespace Dravavex.Android.Binding {
 		}
 
 		[global::Android.Runtime.Register ("setOnInvokeCallback", "(Lcom/example/instabugwrapper/IOnInvokeCallback;)V", "")]
-		public static unsafe void SetOnInvokeCallback (global::Dravavex.Android.Binding.IOnInvokeCallback onInvokeCallback)
+		public static unsafe void SetOnInvokeCallback (global::Instabug.Android.Binding.IOnInvokeCallback onInvokeCallback)
 		{
 			const string __id = "setOnInvokeCallback.(Lcom/example/instabugwrapper/IOnInvokeCallback;)V";
 			try {
@@ -188,7 +188,7 @@ namespace Dravavex.Android.Binding {
 		/// once the Java method returns.
 		/// </summary>
 		[global::Android.Runtime.Register ("showWrapper", "(Lcom/example/instabugwrapper/ReportType;)V", "")]
-		public static unsafe void ShowWrapper (global::Dravavex.Android.Binding.ReportType reportType)
+		public static unsafe void ShowWrapper (global::Instabug.Android.Binding.ReportType reportType)
 		{
 			const string __id = "showWrapper.(Lcom/example/instabugwrapper/ReportType;)V";
 			try {
@@ -234,7 +234,7 @@ namespace Dravavex.Android.Binding {
 			/// </summary>
 			internal Companion (IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
-			static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/example/instabugwrapper/BugReporting$Companion", typeof (global::Dravavex.Android.Binding.BugReporting.Companion));
+			static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/example/instabugwrapper/BugReporting$Companion", typeof (global::Instabug.Android.Binding.BugReporting.Companion));
 
 			/// <summary>
 			/// The Kotlin synthetic constructor takes a DefaultConstructorMarker that is only there
@@ -287,7 +287,7 @@ namespace Dravavex.Android.Binding {
 			}
 
 			[global::Android.Runtime.Register ("setFloatingButtonEdge", "(Lcom/example/instabugwrapper/InstabugFloatingButtonEdge;)V", "")]
-			public unsafe void SetFloatingButtonEdge (global::Dravavex.Android.Binding.InstabugFloatingButtonEdge instabugFloatingButtonEdge)
+			public unsafe void SetFloatingButtonEdge (global::Instabug.Android.Binding.InstabugFloatingButtonEdge instabugFloatingButtonEdge)
 			{
 				const string __id = "setFloatingButtonEdge.(Lcom/example/instabugwrapper/InstabugFloatingButtonEdge;)V";
 				try {
@@ -309,7 +309,7 @@ namespace Dravavex.Android.Binding {
 			}
 
 			[global::Android.Runtime.Register ("setInvocationEvents", "([Lcom/example/instabugwrapper/InstabugInvocationEvent;)V", "")]
-			public unsafe void SetInvocationEvents (params global::Dravavex.Android.Binding.InstabugInvocationEvent[] instabugInvocationEvents)
+			public unsafe void SetInvocationEvents (params global::Instabug.Android.Binding.InstabugInvocationEvent[] instabugInvocationEvents)
 			{
 				const string __id = "setInvocationEvents.([Lcom/example/instabugwrapper/InstabugInvocationEvent;)V";
 				IntPtr native_instabugInvocationEvents = global::Android.Runtime.JNIEnv.NewArray (instabugInvocationEvents);
@@ -330,7 +330,7 @@ namespace Dravavex.Android.Binding {
 			}
 
 			[global::Android.Runtime.Register ("setOnDismissCallback", "(Lcom/example/instabugwrapper/IOnDismissCallBack;)V", "")]
-			public unsafe void SetOnDismissCallback (global::Dravavex.Android.Binding.IOnDismissCallBack onDismissCallback)
+			public unsafe void SetOnDismissCallback (global::Instabug.Android.Binding.IOnDismissCallBack onDismissCallback)
 			{
 				const string __id = "setOnDismissCallback.(Lcom/example/instabugwrapper/IOnDismissCallBack;)V";
 				try {
@@ -343,7 +343,7 @@ namespace Dravavex.Android.Binding {
 			}
 
 			[global::Android.Runtime.Register ("setOnInvokeCallback", "(Lcom/example/instabugwrapper/IOnInvokeCallback;)V", "")]
-			public unsafe void SetOnInvokeCallback (global::Dravavex.Android.Binding.IOnInvokeCallback onInvokeCallback)
+			public unsafe void SetOnInvokeCallback (global::Instabug.Android.Binding.IOnInvokeCallback onInvokeCallback)
 			{
 				const string __id = "setOnInvokeCallback.(Lcom/example/instabugwrapper/IOnInvokeCallback;)V";
 				try {
@@ -365,7 +365,7 @@ namespace Dravavex.Android.Binding {
 			}
 
 			[global::Android.Runtime.Register ("showWrapper", "(Lcom/example/instabugwrapper/ReportType;)V", "")]
-			public unsafe void ShowWrapper (global::Dravavex.Android.Binding.ReportType reportType)
+			public unsafe void ShowWrapper (global::Instabug.Android.Binding.ReportType reportType)
 			{
 				const string __id = "showWrapper.(Lcom/example/instabugwrapper/ReportType;)V";
 				try {

@@ -85,9 +85,9 @@ namespace BrateVik.Mobile.Core.Handlers
     {
         public JsRequestCancellationHandler CancellationHandler { get; }
 
-        public JsRequestHandler(IWebViewWrapper uIHandler)
+        public JsRequestHandler(IWebViewWrapper webViewWrapper)
         {
-            WebViewWrapper = uIHandler;
+            WebViewWrapper = webViewWrapper;
             CancellationHandler = new JsRequestCancellationHandler();
         }
 

@@ -384,7 +384,7 @@ namespace BrateVik.Core.Refrigerants
                         }
                         else
                         {
-                            double x2 = 2 * y;
+                            double y2 = 2 * y;
                             for (int i = 0; i < NC0; i++)
                             {
                                 c0[i] = coeffs[i][-2 + NC1];
@@ -399,7 +399,7 @@ namespace BrateVik.Core.Refrigerants
                                 for (int m = 0; m < NC0; m++)
                                 {
                                     c0[m] = coeffs[m][-j + NC1] - c1[m];
-                                    c1[m] = new_out[m] + c1[m] * x2;
+                                    c1[m] = new_out[m] + c1[m] * y2;
                                 }
                             }
                         }

@@ -65,12 +65,12 @@ namespace BrateVik.Core.RefSlider
             // The temperature range runs from the saturation temperature at the hinted min
             // pressure to the hinted max temperature. The pressure range is derived back from
             // those temperatures, so both scales cover the same span.
-            GetTemperature(refrigerant.HintMinPressureInPascal, out var pMin);
+            GetTemperature(refrigerant.HintMinPressureInPascal, out var minKelvin);
             maxTemperatureKelvin = refrigerant.HintMaxTemperatureInKelvin;
-            minTemperatureKelvin = pMin;
+            minTemperatureKelvin = minKelvin;
 
 
-            GetPressure(pMin, out var minP);
+            GetPressure(minKelvin, out var minP);
             GetPressure(maxTemperatureKelvin, out var maxP);
 
             minPressurePascal = minP;
@@ -81,7 +81,7 @@ namespace BrateVik.Core.RefSlider
             minPressure = pressureUnit.FromSI(minP) - pressureReference;
             maxPressure = pressureUnit.FromSI(maxP) - pressureReference;
 
-            minTemperature = MathHelper.Round(temperatureUnit.FromSI(pMin), 5);
+            minTemperature = MathHelper.Round(temperatureUnit.FromSI(minKelvin), 5);
             maxTemperature = MathHelper.Round(temperatureUnit.FromSI(maxTemperatureKelvin), 5);
 
             minTempView = minTemperature;
@@ -355,29 +355,29 @@ namespace BrateVik.Core.RefSlider
         private SliderTemperatureTick GetTemperatureTick(double temp, SliderTickSizes? sliderTickSizes = default)
         {
             temp = MathHelper.Round(temp, 5);
-            float pixelNumber, position;
+            float percentage, pixel;
 
             // The bounds check uses the view limits. For pressure ticks, it uses the pressure
             // bounds passed in, so secondary units use their own range.
             if (temp >= minTempView && temp <= maxTempView)
             {
-                position = GetTemperaturePixelPosition(temp, out pixelNumber);
+                pixel = GetTemperaturePixelPosition(temp, out percentage);
             }
             else if (temp < minTempView)
             {
-                pixelNumber = -1;
-                position = 0;
+                percentage = -1;
+                pixel = 0;
             }
             else
             {
-                pixelNumber = 101;
-                position = pixelSize;
+                percentage = 101;
+                pixel = pixelSize;
             }
 
             return new SliderTemperatureTick()
             {
-                Position = pixelNumber,
-                PositionPixel = position,
+                Position = percentage,
+                PositionPixel = pixel,
                 Value = temp,
                 Size = sliderTickSizes
             };
@@ -389,32 +389,32 @@ namespace BrateVik.Core.RefSlider
         {
             pr = MathHelper.Round(pr, 5);
             double v;
-            float pixelNumber, position;
+            float percentage, pixel;
 
             if (pr >= minPressure && pr <= maxPressure)
             {
                 // Pressure ticks are placed by their saturation temperature, so every scale shares
                 // the temperature-linear pixel axis.
                 v = ToTemperature(pressureUnit, pr);
-                position = GetTemperaturePixelPosition(v, out pixelNumber);
+                pixel = GetTemperaturePixelPosition(v, out percentage);
             }
             else if (pr < minPressure)
             {
                 v = minTemperature;
-                pixelNumber = -1;
-                position = 0;
+                percentage = -1;
+                pixel = 0;
             }
             else
             {
                 v = maxTemperature;
-                pixelNumber = 101;
-                position = pixelSize;
+                percentage = 101;
+                pixel = pixelSize;
             }
 
             return new SliderPressureTick()
             {
-                Position = pixelNumber,
-                PositionPixel = position,
+                Position = percentage,
+                PositionPixel = pixel,
                 Temperature = MathHelper.Round(v, 5),
                 Value = pr,
                 Size = sliderTickSizes
@@ -439,9 +439,9 @@ namespace BrateVik.Core.RefSlider
 
                 // The step is ten to the power CountZeros of the value span. If one step from max
                 // already lands on min, the step is divided by ten so the span yields inner ticks.
-                var strCount = MathHelper.CountZeros(maxTick.Value - minTick.Value);
+                var zeros = MathHelper.CountZeros(maxTick.Value - minTick.Value);
                 var divider = 10;
-                var divisionNum = Math.Pow(divider, strCount);
+                var divisionNum = Math.Pow(divider, zeros);
                 if (MathHelper.Round(maxTick.Value - divisionNum, 5) == minTick.Value)
                 {
                     divisionNum = MathHelper.Round(divisionNum / divider, 5);

@@ -42,11 +42,11 @@ namespace BrateVik.Core.Helpers
 			var sign = Math.Sign(num);
 			var zeros = CountZeros(num);
 
-			var tmp = (Math.Pow(10, zeros) * sign);
+			var powerOfTen = (Math.Pow(10, zeros) * sign);
 
 			// Gives the nearest power of ten past the value in the chosen direction: 250 up gives
 			// 1000 and 250 down gives 100.
-			return (tmp == num) ? num : ((up ^ sign == 1) ? tmp : (tmp * 10));
+			return (powerOfTen == num) ? num : ((up ^ sign == 1) ? powerOfTen : (powerOfTen * 10));
 		}
 
 		public static double CopySign(double x, double y)

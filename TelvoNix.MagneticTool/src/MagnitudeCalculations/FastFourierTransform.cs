@@ -83,9 +83,9 @@ public class FastFourierTransform
         {
             var swapWith = BitReverse(j, bits);
             if (swapWith <= j) continue;
-            var temp2 = buffer[j];
+            var swapped = buffer[j];
             buffer[j] = buffer[swapWith];
-            buffer[swapWith] = temp2;
+            buffer[swapWith] = swapped;
         }
 
         // Stage sizes double from 2 up to the full buffer length.

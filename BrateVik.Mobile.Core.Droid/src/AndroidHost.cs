@@ -31,7 +31,7 @@ namespace BrateVik.Mobile.Core.Droid
         public static Application Context => _context ?? throw new NullReferenceException("Configs are not initialized. Android host has to be Initialize before trying accessing context.");
 
         private IFirebaseService _FirebaseService;
-        private IInstabugService _IInstabugService;
+        private IInstabugService _InstabugService;
         private IHardwareService _Hardware;
         private IBackgroundService _BackgroundService;
         private IUIService _UIService;
@@ -86,7 +86,7 @@ namespace BrateVik.Mobile.Core.Droid
         /// </summary>
         public IFirebaseService FirebaseService => _FirebaseService ??= new Services.FirebaseService();
 
-        public IInstabugService InstabugService => _IInstabugService ??= new Services.InstabugService();
+        public IInstabugService InstabugService => _InstabugService ??= new Services.InstabugService();
 
         /// <summary>
         /// Reads the static Context, so this throws if Initialize has not run yet.

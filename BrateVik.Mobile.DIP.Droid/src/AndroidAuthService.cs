@@ -154,7 +154,7 @@ namespace BrateVik.Mobile.DIP.Droid
             // use it.
             var auth0Client = GetAuth0Client(activity);
 
-            var ctc = new CancellationTokenSource();
+            var cts = new CancellationTokenSource();
 
             var tcs = new TaskCompletionSource<T>();
 
@@ -173,21 +173,21 @@ namespace BrateVik.Mobile.DIP.Droid
                     if (taskCompleted)
                         return;
 
-                    // TrySetException is used because DoLogin may have set the result in the
+                    // TrySetException is used because RunAction may have set the result in the
                     // meantime; whichever finishes first decides the outcome.
                     tcs.TrySetException(new AuthenticationException("User didn't complete Auth0 flow or flow failed."));
                     // Cancelling the token makes the pending login or logout call in the action
                     // stop waiting on the browser.
-                    ctc.Cancel();
-                    ctc.Dispose();
+                    cts.Cancel();
+                    cts.Dispose();
                 });
             }
 
-            async Task DoLogin()
+            async Task RunAction()
             {
                 try
                 {
-                    var result = await action(auth0Client, ctc.Token);
+                    var result = await action(auth0Client, cts.Token);
                     // The flag is set before the result so a timeout that wakes up now returns without
                     // failing the task.
                     taskCompleted = true;
@@ -201,12 +201,12 @@ namespace BrateVik.Mobile.DIP.Droid
                 finally
                 {
                     activity.OnResumed -= ResumeAuthEvent;
-                    ctc.Dispose();
+                    cts.Dispose();
                 }
             }
 
             activity.OnResumed += ResumeAuthEvent;
-            Task.Factory.StartNew(DoLogin);
+            Task.Factory.StartNew(RunAction);
             return tcs.Task;
         }
 

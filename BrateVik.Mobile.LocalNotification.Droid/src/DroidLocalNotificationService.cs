@@ -106,8 +106,8 @@ namespace BrateVik.Mobile.LocalNotification.Droid
 
                 // Only entries in the given scope are cancelled, but the whole saved list is
                 // cleared afterwards, including entries of other scopes.
-                foreach (var referenceId in items.Where(x => x.Scope == scope).Select(x => x.Id))
-                    Cancel(referenceId);
+                foreach (var id in items.Where(x => x.Scope == scope).Select(x => x.Id))
+                    Cancel(id);
 
                 await LocalNotificationHelper.ClearAllSavedNotifications();
             });

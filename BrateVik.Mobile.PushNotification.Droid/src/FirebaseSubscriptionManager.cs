@@ -25,9 +25,9 @@ namespace BrateVik.Mobile.PushNotification.Droid
         /// </summary>
         public string[] SubscribedTopics { get { lock (_currentTopics) return _currentTopics.ToArray(); } }
 
-        public Task SubscribeToTopicsAsync(string[] topics) => Task.WhenAll(topics.Select(t => SubscribeToTopicsAsync(t)));
+        public Task SubscribeToTopicsAsync(string[] topics) => Task.WhenAll(topics.Select(t => SubscribeToTopicAsync(t)));
 
-        Task SubscribeToTopicsAsync(string topic)
+        Task SubscribeToTopicAsync(string topic)
         {
             // A topic already recorded locally skips the network call and completes at once, so
             // repeating a subscribe costs nothing.

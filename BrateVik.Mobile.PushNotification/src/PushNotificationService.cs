@@ -41,15 +41,15 @@ namespace BrateVik.Mobile.PushNotification
 		public static void CheckIfCloudMessagingIsValidAsync()
 		{
 			// Failures of the validity check are only logged, never rethrown to the caller.
-			CrossFirebaseCloudMessaging.Current.CheckIfValidAsync().ContinueWith(async res =>
+			CrossFirebaseCloudMessaging.Current.CheckIfValidAsync().ContinueWith(async task =>
 			{
 				try
 				{
-					await res;
+					await task;
 				}
-				catch (Exception s)
+				catch (Exception ex)
 				{
-					App.DebugOutput($"FCM CheckIfValidAsync Error: {s.Message}");
+					App.DebugOutput($"FCM CheckIfValidAsync Error: {ex.Message}");
 				}
 			});
 		}

@@ -21,14 +21,14 @@ public class UniversalKeyValueHandler : StoreHandler
     {
         // The host opts in by implementing IUniversalKeyValueProviderHost; any other host, or a
         // null service, ends in the exception below.
-        IUniversalKeyValueProviderService? handler = (App.Host as IUniversalKeyValueProviderHost)?.UniversalKeyValueProviderService;
+        IUniversalKeyValueProviderService? service = (App.Host as IUniversalKeyValueProviderHost)?.UniversalKeyValueProviderService;
 
-        if (handler == null)
+        if (service == null)
         {
             throw new InvalidOperationException("UniversalKeyValueProvider is not defined.");
         }
 
-        return handler;
+        return service;
     }
 
     /// <summary>

@@ -17,7 +17,7 @@ namespace BrateVik.Mobile.Core.Droid.Services
         {
             this.action = action;
         }
-        public void Call(OnSdkDismissCallbackDismissType p0, OnSdkDismissCallbackReportType p1)
+        public void Call(OnSdkDismissCallbackDismissType dismissType, OnSdkDismissCallbackReportType reportType)
         {
             action?.Invoke();
         }

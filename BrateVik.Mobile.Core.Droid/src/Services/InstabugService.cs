@@ -172,21 +172,21 @@ namespace BrateVik.Mobile.Core.Droid.Services
         /// </summary>
         private static async Task<bool> ExeOnMainThread(Action action)
         {
-            var tsc = new TaskCompletionSource<bool>();
+            var tcs = new TaskCompletionSource<bool>();
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 try
                 {
                     action();
-                    tsc.SetResult(true);
+                    tcs.SetResult(true);
                 }
                 catch (Exception e)
                 {
-                    tsc.SetException(e);
+                    tcs.SetException(e);
                 }
             });
 
-            await tsc.Task;
+            await tcs.Task;
             return true;
         }
     }

@@ -27,7 +27,7 @@ namespace BrateVik.Mobile.Core.Droid.Services
         /// </summary>
         private bool ShouldShowRequestPermissionRationale = PostNotificationsRequired;
 
-        private string LocationPermission => Android.Manifest.Permission.PostNotifications;
+        private string NotificationPermission => Android.Manifest.Permission.PostNotifications;
 
         /// <summary>
         /// Android 13 (API 33) added the POST_NOTIFICATIONS runtime permission. Older versions have
@@ -39,7 +39,7 @@ namespace BrateVik.Mobile.Core.Droid.Services
         {
             if (PostNotificationsRequired)
             {
-                var result = await jsRequestHandler.GetActivity().RequestPermissionAsync(LocationPermission);
+                var result = await jsRequestHandler.GetActivity().RequestPermissionAsync(NotificationPermission);
                 // Remembered so that a later CheckNotificationPermission can choose between
                 // OpenSettings and Request.
                 ShouldShowRequestPermissionRationale = result?.FirstOrDefault()?.ShouldShowRationale == true;

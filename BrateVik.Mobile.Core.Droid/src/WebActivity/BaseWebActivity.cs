@@ -179,16 +179,16 @@ namespace BrateVik.Mobile.Core.Droid.WebActivity
 
 		#region Keyboard Handling Code
 
-        public double ConvertPixelToDp(float dp)
+        public double ConvertPixelToDp(float px)
 		{
 			double density = Resources.DisplayMetrics.Density;
-			return dp / density;
+			return px / density;
 		}
 
-		public double ConvertDpToPixel(float px)
+		public double ConvertDpToPixel(float dp)
 		{
 			double scale = Resources.DisplayMetrics.Density;
-			return Math.Round(px * scale, 2);
+			return Math.Round(dp * scale, 2);
 		}
 
 		#endregion

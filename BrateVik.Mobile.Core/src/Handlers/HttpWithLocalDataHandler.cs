@@ -320,7 +320,7 @@ namespace BrateVik.Mobile.Core.Handlers
                         cancellationSource.Dispose();
                         IOHelper.DeleteFileIfExists(tempFileName);
                     }
-                }, scope: $"ContentUpdate_{IOScope}_{DateTime.Now.Ticks}");
+                }, taskName: $"ContentUpdate_{IOScope}_{DateTime.Now.Ticks}");
 
             }
             catch

@@ -373,16 +373,16 @@ namespace BrateVik.Mobile.Core.Handlers
                         var invokeResult = await route.Invoke(this, request, cancellationToken, jsRequestHandler);
                         return invokeResult;
                     }
-                    catch (RouteHandlerException html)
+                    catch (RouteHandlerException routeException)
                     {
-                        status = html.StatueCode;
-                        if (html.Data != null)
+                        status = routeException.StatueCode;
+                        if (routeException.Data != null)
                         {
-                            data = JToken.FromObject(html.Data);
+                            data = JToken.FromObject(routeException.Data);
                         }
                         // The status and data are recorded before rethrowing so the outer catch
                         // can copy them into its error model.
-                        throw html;
+                        throw routeException;
                     }
                     catch (OperationCanceledException)
                     {

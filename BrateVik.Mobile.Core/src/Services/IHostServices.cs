@@ -10,7 +10,7 @@ namespace BrateVik.Mobile.Core.Services
 {
     public interface IBackgroundService
     {
-        Task RunAsync(Func<CancellationToken, Task> action, Func<Task> onEnded = null, Func<Task> onExpiring = null, Action<Exception> onError = null, string scope = null);
+        Task RunAsync(Func<CancellationToken, Task> action, Func<Task> onEnded = null, Func<Task> onExpiring = null, Action<Exception> onError = null, string taskName = null);
     }
 
     public interface IFirebaseService

@@ -44,7 +44,7 @@ namespace BrateVik.Mobile.DIP.Handlers {
         /// An alias, so pages that call either route name get the same result.
         /// </summary>
         [HandlerMethod("getAccessToken")]
-        public async Task<JToken> GetAccessToken1(JToken request) => await GetAccessToken(request);
+        public async Task<JToken> GetAccessTokenAlias(JToken request) => await GetAccessToken(request);
 
         [HandlerMethod("get-access-token")]
         public async Task<JToken> GetAccessToken(JToken request) {

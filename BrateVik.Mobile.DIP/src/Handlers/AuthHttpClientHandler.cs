@@ -15,9 +15,9 @@ namespace BrateVik.Mobile.DIP.Handlers {
 
             // This can trigger a token refresh, and that refresh takes the auth lock.
             var runtimeAuthTokens = await AuthService.Current?.GetRuntimeAuthTokens();
-            string accessToken = null;
-            if (runtimeAuthTokens?.TryGetIdentityToken(out accessToken) == true) {
-                request.Headers.Add("Authorization", $"Bearer {accessToken}");
+            string identityToken = null;
+            if (runtimeAuthTokens?.TryGetIdentityToken(out identityToken) == true) {
+                request.Headers.Add("Authorization", $"Bearer {identityToken}");
             }
 
             return await base.SendAsync(request, cancellationToken).ConfigureAwait(false);

@@ -124,9 +124,7 @@ namespace BrateVik.Core.SpareParts
 
             // Each culture gets its own rows plus the shared rows with an empty Lang; a row tagged
             // "De" matches no key, since only the keys are lowered.
-            var result = langs.ToDictionary(x => x, x => nodeSearchTextItem.Where(y => y.Lang.IsEmpty() || y.Lang == x).ToArray());
-
-            return result;
+            return langs.ToDictionary(x => x, x => nodeSearchTextItem.Where(y => y.Lang.IsEmpty() || y.Lang == x).ToArray());
         }
 
         /// <summary>

@@ -83,7 +83,7 @@ namespace BrateVik.Core.SpareParts
             // Ranking puts substring matches in the title first, then the description, then the
             // indexed text, and uses the fuzzy score only to break ties. Each result is mapped
             // back to its hit by id, so every returned id must come from hits.
-            var items = result.Select(x => new
+            return result.Select(x => new
             {
                 item = x,
                 hit = hits.First(y => y.Value.Id == x.Id)
@@ -94,8 +94,6 @@ namespace BrateVik.Core.SpareParts
             .ThenByDescending(x => x.hit.Score)
             .Select(x => x.item)
             .ToArray();
-
-            return items;
         }
 
         /// <summary>
@@ -245,12 +243,10 @@ namespace BrateVik.Core.SpareParts
 
             culture = (culture?.Trim().ToLower()).SelfOrDefault(Constants.DefaultCulture);
 
-            var query = Constants.NodesQuery
+            return Constants.NodesQuery
                 .Replace("{URL}", EscapeSqlLiteral(nodeUrl))
                 .Replace("{CHILD_URL}", nodeUrl == "/" ? string.Empty : EscapeSqlLiteral(nodeUrl))
                 .Replace("{CULTURE}", EscapeSqlLiteral(culture));
-
-            return query;
         }
 
         /// <summary>

@@ -42,8 +42,7 @@ namespace BrateVik.Core.Helpers
 			// again.
 			if (!(codeNumbers is CodeNumberIdList))
 			{
-				IEnumerable<string> codeIds = new CodeNumberIdList(codeNumbers);
-				return codeIds;
+				return new CodeNumberIdList(codeNumbers);
 			}
 
 			return codeNumbers;

@@ -137,9 +137,7 @@ namespace BrateVik.Mobile.Core.Handlers
                 }
 
                 // assume this is json from the webview
-                var arg = request?.ToObject(argType);
-
-                return arg;
+                return request?.ToObject(argType);
             }).ToArray();
 
             return await ((Task<JToken>)method.Invoke(handler, args));

@@ -57,8 +57,7 @@ namespace BrateVik.Mobile.Core.Handlers
         {
             // A null or empty dbFileName falls back to the handler's default db path.
             dbFileName = dbFileName.SelfOrDefault(GetDbFullFileName());
-            var db = new SQLiteConnection(dbFileName, true);
-            return db;
+            return new SQLiteConnection(dbFileName, true);
         }
 
         /// <summary>
@@ -73,8 +72,7 @@ namespace BrateVik.Mobile.Core.Handlers
         public virtual SQLiteAsyncConnection GetAsyncDbConnection(string dbFileName)
         {
             dbFileName = dbFileName.SelfOrDefault(GetDbFullFileName());
-            var db = new SQLiteAsyncConnection(dbFileName, true);
-            return db;
+            return new SQLiteAsyncConnection(dbFileName, true);
         }
 
         /// <summary>

@@ -242,8 +242,7 @@ namespace BrateVik.Mobile.Core.Handlers
                 // When "id" is missing, onBoardingPageId stays null and is passed on as null.
                 request.QueryParams.TryGetValue("id", out onBoardingPageId);
                 provider.SetCultureAndPath(request.GetCulture(), onBoardingPageId);
-                var data = await Task.FromResult(provider.Locale);
-                return data;
+                return provider.Locale;
             }
         }
 
@@ -266,11 +265,10 @@ namespace BrateVik.Mobile.Core.Handlers
                 QueryParams = queryParams
             });
 
-            var data = await Task.FromResult(JObject.FromObject(new
+            return JObject.FromObject(new
             {
                 url = urlBiulder.Uri.ToString()
-            }));
-            return data;
+            });
         }
         #endregion
 

@@ -22,8 +22,7 @@ namespace BrateVik.Mobile.Core.Helpers
 
             try
             {
-                JToken json = JsonConvert.DeserializeObject<JToken>(content);
-                return json;
+                return JsonConvert.DeserializeObject<JToken>(content);
             }
             catch (Exception e)
             {

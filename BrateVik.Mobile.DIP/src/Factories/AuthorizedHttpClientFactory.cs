@@ -10,8 +10,7 @@ namespace BrateVik.Mobile.DIP.Factories
         /// </summary>
         public static HttpClient GetHttpClient()
         {
-            var httpClient = new HttpClient(new AuthHttpClientHandler());
-            return httpClient;
+            return new HttpClient(new AuthHttpClientHandler());
         }
     }
 }

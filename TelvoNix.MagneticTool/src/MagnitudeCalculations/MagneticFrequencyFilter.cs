@@ -56,12 +56,10 @@ public class MagneticFrequencyFilter
             // The range excludes maxIndex. If the spectrum is too short, Max on an empty list
             // throws.
             var magnitude = magnitudes.Length > maxIndex ? magnitudes.Skip(minIndex).Take(maxIndex - minIndex).ToList().Max() : new List<double>(0).Max();
-            var filterResult = new FilterResult
+            return new FilterResult
             {
                 Magnitude = magnitude
             };
-
-            return filterResult;
         }
     }
 

@@ -56,8 +56,7 @@ namespace BrateVik.Mobile.Core.Models.Store
                     value = $"\"{v.Trim('"').Trim('\\').Trim('"')}\"";
                     break;
             }
-            var token = JsonConvert.DeserializeObject<JToken>(value);
-            return token;
+            return JsonConvert.DeserializeObject<JToken>(value);
         }
 
         public static string SerializeValue(JToken value)
@@ -68,8 +67,7 @@ namespace BrateVik.Mobile.Core.Models.Store
                 return null;
             }
 
-            var serializedValue = JsonConvert.SerializeObject(value);
-            return serializedValue;
+            return JsonConvert.SerializeObject(value);
         }
     }
 }

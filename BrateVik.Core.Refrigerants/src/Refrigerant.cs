@@ -85,7 +85,7 @@ namespace BrateVik.Core.Refrigerants
                     // dew point.
                     _BubbleCalculationPointEnabled = !string.IsNullOrWhiteSpace(Fluid) && BubbleCalculationPointEnabledExp.IsMatch(Fluid);
                 }
-                return (bool)_BubbleCalculationPointEnabled == true;
+                return _BubbleCalculationPointEnabled == true;
             }
         }
 
@@ -97,7 +97,7 @@ namespace BrateVik.Core.Refrigerants
 
             // Standard atmosphere, so the boil temperature is the saturation temperature at 101325
             // Pa absolute.
-            double pa = 101325.0D;
+            double pa = Units.Helpers.PressureHelper.PressureAtSeaLevel;
 
             if (BubbleCalculationPointEnabled)
                 this.T_B_p(ref pa, out result);
@@ -135,7 +135,7 @@ namespace BrateVik.Core.Refrigerants
         {
             // Atmospheric means the reading is gauge pressure, so one standard atmosphere is
             // added; Absolute adds nothing.
-            var ambientPressureInPascal = pressureReferencePoint == Units.PressureReferencePoint.Atmospheric ? 101325.0 : 0;
+            var ambientPressureInPascal = pressureReferencePoint == Units.PressureReferencePoint.Atmospheric ? Units.Helpers.PressureHelper.PressureAtSeaLevel : 0;
             return GetTemperature(pressureInPascal, out temperatureInKelvin, pressureCalculationPoint, ambientPressureInPascal);
         }
 
@@ -188,7 +188,7 @@ namespace BrateVik.Core.Refrigerants
 
         public bool GetPressure(double temperatureInKelvin, out double pressureInPascal, Units.PressureCalculationPoint pressureCalculationPoint, Units.PressureReferencePoint pressureReferencePoint)
         {
-            var ambientPressureInPascal = pressureReferencePoint == Units.PressureReferencePoint.Atmospheric ? 101325.0 : 0;
+            var ambientPressureInPascal = pressureReferencePoint == Units.PressureReferencePoint.Atmospheric ? Units.Helpers.PressureHelper.PressureAtSeaLevel : 0;
             return GetPressure(temperatureInKelvin, out pressureInPascal, pressureCalculationPoint, ambientPressureInPascal);
         }
 
@@ -407,9 +407,7 @@ namespace BrateVik.Core.Refrigerants
 
                     for (int l = 0; l < NC0; l++)
                         new_out[l] = c0[l] + c1[l] * y;
-                    var ret = evaluate_cheb_1d(_x_start, _x_halfwidth, ref new_out, ref x_, out z);
-
-                    return ret;
+                    return evaluate_cheb_1d(_x_start, _x_halfwidth, ref new_out, ref x_, out z);
                 }
             }
         }

@@ -210,7 +210,7 @@ namespace BrateVik.Core.Refrigerants.Fluids
             b_pow = T; 
             for (int i = 0; i < 5; ++i)
             {
-                hO += mh_cp[i] * b_pow / ((double)(1.0 + i));
+                hO += mh_cp[i] * b_pow / (1.0 + i);
                 b_pow *= T;
             }
             hO += mh_cp[5] * log(T);

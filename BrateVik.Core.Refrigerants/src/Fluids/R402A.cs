@@ -321,7 +321,7 @@ namespace BrateVik.Core.Refrigerants.Fluids
 
 			// Extended EOS terms
 			double z7 = mh_alpha*v;
-			if (mh_extended && (z7 < (double)40))
+			if (mh_extended && (z7 < 40))
 			{
 				double z8 = exp(-z7);
 				double z3 = 1/mh_alpha*(z8 - mh_cdot*(1 + 1/mh_alpha*z8));
@@ -391,7 +391,7 @@ namespace BrateVik.Core.Refrigerants.Fluids
 
 			// Extended EOS terms
 			double z7 = mh_alpha*v;
-			if (mh_extended && (z7 < (double)40))
+			if (mh_extended && (z7 < 40))
 			{
 				double z8 = exp(-z7);
 				double z3 = 1/mh_alpha*(z8 - mh_cdot*(1 + 1/mh_alpha*z8));

@@ -324,7 +324,7 @@ namespace BrateVik.Core.Refrigerants.Fluids
                 double bnd_d = (bnd_p - bnd_i) / 0.004511372909164491;
                 // The first six passes (iter 0..5) take only a quarter step to damp overshoot from
                 // a far start value. Later passes take full Newton steps.
-                double eps_limit = ((double)iter > 5.0) ? 1.0 : 0.25;
+                double eps_limit = (iter > 5.0) ? 1.0 : 0.25;
                 T_p = Ti - eps_limit * (bnd_i - p_sat) / bnd_d;
                 // Convergence needs both the relative change in T and the pressure residual to
                 // fall below 1e-9.
@@ -354,7 +354,7 @@ namespace BrateVik.Core.Refrigerants.Fluids
                 double bnd_p;
                 bnd_p_T_D(T_p, out bnd_p);
                 double bnd_d = (bnd_p - bnd_i) / 0.004511372909164491;
-                double eps_limit = ((double)iter > 5.0) ? 1.0 : 0.25;
+                double eps_limit = (iter > 5.0) ? 1.0 : 0.25;
                 T_p = Ti - eps_limit * (bnd_i - p_sat) / bnd_d;
                 if (rel_diff(ref Ti, ref T_p) < rel_diff_limit && rel_diff(ref bnd_i, ref p_sat) < rel_diff_limit)
                 {

@@ -310,7 +310,7 @@ namespace BrateVik.Core.Refrigerants.Fluids
                 double bnd_d = (bnd_p - bnd_i) / 0.005186525;
                 // Passes 0..5 take a quarter step to damp early overshoot. From pass 6 on, full
                 // Newton steps are taken.
-                double eps_limit = ((double)iter > 5.0) ? 1.0 : 0.25;
+                double eps_limit = (iter > 5.0) ? 1.0 : 0.25;
                 T_p = Ti - eps_limit * (bnd_i - p_sat) / bnd_d;
                 // Both the relative change in T and the relative pressure residual must drop below
                 // 1e-9.
@@ -340,7 +340,7 @@ namespace BrateVik.Core.Refrigerants.Fluids
                 double bnd_p;
                 bnd_p_T_D(T_p, out bnd_p);
                 double bnd_d = (bnd_p - bnd_i) / 0.005186525;
-                double eps_limit = ((double)iter > 5.0) ? 1.0 : 0.25;
+                double eps_limit = (iter > 5.0) ? 1.0 : 0.25;
                 T_p = Ti - eps_limit * (bnd_i - p_sat) / bnd_d;
                 if (rel_diff(ref Ti, ref T_p) < rel_diff_limit && rel_diff(ref bnd_i, ref p_sat) < rel_diff_limit)
                 {

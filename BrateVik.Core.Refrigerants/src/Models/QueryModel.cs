@@ -85,7 +85,7 @@ namespace BrateVik.Core.Refrigerants.Models
         }
 
         [JsonProperty("ambientPressureInPascal")]
-        public double AmbientPressureInPascal { get; set; } = 101325;
+        public double AmbientPressureInPascal { get; set; } = PressureHelper.PressureAtSeaLevel;
 
         [JsonProperty("gaugeType")]
         [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
@@ -126,7 +126,7 @@ namespace BrateVik.Core.Refrigerants.Models
                 // The offset between standard and local atmosphere. At ambient 90000 Pa it is
                 // 11325, and a mechanical gauge scales it to 2265, giving a relative pressure of
                 // 99060 Pa.
-                this.GaugePressureCompensationInPascal = Math.Round(101325 - this.AmbientPressureInPascal);
+                this.GaugePressureCompensationInPascal = Math.Round(PressureHelper.PressureAtSeaLevel - this.AmbientPressureInPascal);
                 if (GaugeType == GaugeType.Dry)
                 {
                     //Nothing
@@ -135,7 +135,7 @@ namespace BrateVik.Core.Refrigerants.Models
                 {
                     this.GaugePressureCompensationInPascal *= 0.2;
                 }
-                this.GaugeRelativePressure = 101325 - this.GaugePressureCompensationInPascal;
+                this.GaugeRelativePressure = PressureHelper.PressureAtSeaLevel - this.GaugePressureCompensationInPascal;
             }
             else
             {

@@ -26,7 +26,7 @@ namespace BrateVik.Mobile.Core.Droid.Services
                 _InBackground = value;
                 // The timestamp is cleared when the app returns to the foreground, so the expiry
                 // timer only counts continuous background time.
-                _InBackgroundSince = value ? (DateTime?)DateTime.Now : null;
+                _InBackgroundSince = value ? DateTime.Now : null;
             }
         }
 

@@ -63,7 +63,7 @@ namespace BrateVik.Mobile.Core.Droid.Services
         {
             // LocationManager.IsLocationEnabled exists from API 28. Older versions read the secure
             // LocationMode setting instead.
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 28)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.P)
             {
                 try
                 {

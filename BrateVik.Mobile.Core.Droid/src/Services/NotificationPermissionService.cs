@@ -33,7 +33,7 @@ namespace BrateVik.Mobile.Core.Droid.Services
         /// Android 13 (API 33) added the POST_NOTIFICATIONS runtime permission. Older versions have
         /// no prompt to show.
         /// </summary>
-        private static bool PostNotificationsRequired = (int)Android.OS.Build.VERSION.SdkInt >= 33;
+        private static bool PostNotificationsRequired = Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Tiramisu;
 
         public async Task<bool> AskNotificationPermission(IJsRequestHandler jsRequestHandler)
         {

@@ -280,7 +280,7 @@ namespace BrateVik.Mobile.Core.Droid.WebActivity
 			if (SubActivityCompletionSources.ContainsKey(requestCode))
 			{
 				JToken result = null;
-				if ((int)resultCode == -1) //RESULT_OK = -1
+				if (resultCode == Result.Ok)
 				{
 					string resultJson = data.GetStringExtra("resultJson");
 					if (resultJson.IsNotEmpty())
@@ -874,8 +874,7 @@ namespace BrateVik.Mobile.Core.Droid.WebActivity
             Android.Content.Intent resultIntent = new Android.Content.Intent();
             resultIntent.PutExtra("resultJson", (result ?? JValue.CreateNull()).ToString());
 
-            var activityResult = -1; // AppCompatActivity.RESULT_OK;
-            SetResult((Result)activityResult, resultIntent); // Up-cast to Result to fix error from ambiguous reference.
+            SetResult(Result.Ok, resultIntent);
             Finish();
 
             return Task.FromResult(JToken.FromObject(true));

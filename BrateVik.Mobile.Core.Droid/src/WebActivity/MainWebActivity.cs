@@ -24,7 +24,7 @@ namespace BrateVik.Mobile.Core.Droid.WebActivity
     {
       SetTheme(Resource.Style.AppTheme_MainActivity);
 
-      if ((int)Build.VERSION.SdkInt >= 21)
+      if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
       {
         var color = Resources.GetString(Resource.Color.navigationBarColor);
         Window.SetStatusBarColor(Android.Graphics.Color.ParseColor(color));

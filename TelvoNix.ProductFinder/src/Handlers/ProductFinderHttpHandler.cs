@@ -48,7 +48,7 @@ namespace TelvoNix.ProductFinder.Handlers
                 return await Send("get", request, bypassInternalRoutes: true);
             }
             // The bool result is returned as a JSON true or false token.
-            return (JToken)(await CheckTroubleshooterItemExists(request));
+            return await CheckTroubleshooterItemExists(request);
         }
     }
 }

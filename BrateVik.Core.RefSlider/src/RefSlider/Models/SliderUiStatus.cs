@@ -44,7 +44,7 @@ namespace BrateVik.Core.RefSlider.Models
                 // "1.234.5", fails to parse and yields null.
                 input = input.Trim().Replace(",", ".");
                 if (double.TryParse(input, NumberStyles.Any, CultureInfo.InvariantCulture, out double value))
-                { return (double?)value; }
+                { return value; }
             }
 
             return null;

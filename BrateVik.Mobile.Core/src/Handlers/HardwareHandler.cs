@@ -4,6 +4,7 @@ using BrateVik.Mobile.Core.Services;
 using BrateVik.Mobile.Core.Services.Hardware;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -160,8 +161,15 @@ namespace BrateVik.Mobile.Core.Handlers
         {
             // get first placemark as result
             var result = await GeocodingService.GetPlacemarksAsync(location.Latitude, location.Longitude);
-            // Returns null JSON when no placemark is found.
-            var placemark = result.FirstOrDefault();
+            return FirstPlacemark(result);
+        }
+
+        /// <summary>
+        /// The first placemark as JSON, or null JSON when none is found.
+        /// </summary>
+        private static JToken FirstPlacemark(IEnumerable<Placemark> placemarks)
+        {
+            var placemark = placemarks.FirstOrDefault();
             return placemark == null ? JValue.CreateNull() : JToken.FromObject(placemark, App.CamelCaseJsonSerializer);
         }
 
@@ -177,8 +185,7 @@ namespace BrateVik.Mobile.Core.Handlers
                     var location = await GeolocationService.GetLocationAsync(Xamarin.Essentials.GeolocationAccuracy.High, 30000);
                     // get geocode
                     var placemarks = await GeocodingService.GetPlacemarksAsync(location);
-                    var placemark = placemarks.FirstOrDefault();
-                    tcs.TrySetResult(placemark == null ? JValue.CreateNull() : JToken.FromObject(placemark, App.CamelCaseJsonSerializer));
+                    tcs.TrySetResult(FirstPlacemark(placemarks));
                 }
                 catch (FeatureNotSupportedException fnsEx)
                 {

@@ -62,7 +62,7 @@ public class UniversalKeyValueProviderDatabase : SQLiteOpenHelper
 
         // With force false, writing an unchanged value returns 0 and keeps the old timestamp.
         var cursor = GetKeyValue(key);
-        var existingValues = cursor.ToDictionary().Values.ToList();
+        var existingValues = cursor.ToDictionary().Values;
         cursor.Close();
 
         if (!force && existingValues.Any() && existingValues.First().value == value)

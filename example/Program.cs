@@ -9,7 +9,7 @@ using TelvoNix.Droid;
 using TelvoNix.Droid.Activities;
 
 // Does Android's part and no more: creates the app and calls OnCreate, starts the main activity,
-// then posts each line of standard input (one bridge message as JSON) to the web view's
+// waits for its page to load, then posts each line of standard input (one bridge message as JSON) to the web view's
 // JsToNativeMessageHandler as the page does, and prints each script the app evaluates in the web
 // view, and each dialog, intent and notification the app shows, starts or posts.
 var instrumentation = new Instrumentation();
@@ -44,6 +44,7 @@ var records = new Timer(_ =>
 		if (printed.Add(key)) lock (Console.Out) Console.WriteLine(text);
 }, null, 0, 100);
 
+while (webView.Progress < 100) Thread.Sleep(50);
 string line;
 while ((line = Console.ReadLine()) != null)
 {

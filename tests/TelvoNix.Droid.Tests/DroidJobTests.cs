@@ -152,8 +152,14 @@ namespace TelvoNix.Droid.Tests
         public void A_sub_web_view_hands_its_result_back()
         {
             var opened = Task.Run(() => Post("ui", "global", "open-sub-webview", new { url = "file:///android_asset/web-app/index.html", title = "Help", waitUntilClosed = true }));
-            var sub = WaitFor(() => Instrumentation.Activities.OfType<SubWebActivity>().LastOrDefault(), x => x?.SupportActionBar?.Title != null);
+            var sub = WaitFor(() => Instrumentation.Activities.OfType<SubWebActivity>().LastOrDefault(), x => x?.SupportActionBar?.Title != null && x.UIWebView.Progress == 100);
             Assert.Equal("Help", sub.SupportActionBar.Title);
+
+            // A page of another origin that the sub web view is led to gets no answer.
+            sub.UIWebView.LoadUrl("http://localhost:5080/api/global/region-info");
+            sub.UIWebView.InvokeJavascriptInterface("JsToNativeMessageHandler", "postMessage", "{id: 1, handler: 'activity', scope: 'help', method: 'close', data: {accepted: false}}", "*");
+            Assert.False(opened.Wait(500));
+            sub.UIWebView.GoBack();
 
             sub.UIWebView.InvokeJavascriptInterface("JsToNativeMessageHandler", "postMessage", "{id: 1, handler: 'activity', scope: 'help', method: 'close', data: {accepted: true}}", "*");
 

@@ -47,6 +47,8 @@ namespace TelvoNix.Droid.Tests
             MainApplication = (MainApp)Instrumentation.NewApplication(typeof(MainApp), null);
             Launcher.CallApplicationOnCreate(MainApplication);
             MainScreen = (MainActivity)Launcher.StartActivitySync(new Intent(MainApplication, typeof(MainActivity)));
+            // The page posts messages once it has loaded.
+            WaitFor(() => WebView.Progress, x => x == 100);
         }
 
         static bool Try(Func<bool> check)

@@ -8,9 +8,9 @@ namespace BrateVik.Mobile.Core.Droid.Utils
 {
   public class JsInterface : Object
   {
-    private IWebViewWrapper WebViewWrapper { get; }
+    private IAndroidWebViewWrapper WebViewWrapper { get; }
 
-    public JsInterface(IWebViewWrapper webViewWrapper)
+    public JsInterface(IAndroidWebViewWrapper webViewWrapper)
     {
       this.WebViewWrapper = webViewWrapper;
     }
@@ -19,10 +19,22 @@ namespace BrateVik.Mobile.Core.Droid.Utils
     [JavascriptInterface]
     public void postMessage(string message, string targetOrigin)
     {
-      // XML Http Request responds on a non UI-Thread. So we can to give the control back to the webview by spinning off the async task
-      Task.Factory.StartNew(async () =>
+      // Only a page at the origin the web view was opened with reaches native code; the page's
+      // URL can only be read on the UI thread.
+      this.WebViewWrapper.UIWebView.Post(() =>
       {
-        await this.WebViewWrapper.JsRequestHandler.Respond(message);
+        if (System.Uri.TryCreate(this.WebViewWrapper.UIWebView.Url, System.UriKind.Absolute, out var pageUri) == false
+          || System.Uri.TryCreate(this.WebViewWrapper.WebViewUrl, System.UriKind.Absolute, out var webUri) == false
+          || string.Equals(pageUri.GetLeftPart(System.UriPartial.Authority), webUri.GetLeftPart(System.UriPartial.Authority), System.StringComparison.OrdinalIgnoreCase) == false)
+        {
+          return;
+        }
+
+        // XML Http Request responds on a non UI-Thread. So we can to give the control back to the webview by spinning off the async task
+        Task.Factory.StartNew(async () =>
+        {
+          await this.WebViewWrapper.JsRequestHandler.Respond(message);
+        });
       });
     }
   }

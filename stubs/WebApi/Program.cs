@@ -9,7 +9,7 @@
 // and for any other path serves the JSON document it was given for it (content/<path>.json; with
 // ?delayMs=N after N ms, as a slow network would), or stores what is posted to it
 // (content/posted/<path>/) and answers it back. Each request is logged to content/requests.log with
-// the user named by its bearer token ("-" without one).
+// the user named by its bearer token and the audience the token was issued for ("-" without one).
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -20,14 +20,16 @@ var content = Path.GetFullPath(builder.Configuration["content"] ?? Path.Combine(
 
 app.Use(async (context, next) =>
 {
-	var user = "-";
+	var (user, audience) = ("-", "-");
 	var bearer = context.Request.Headers.Authorization.ToString();
 	if (bearer.StartsWith("Bearer ") && bearer.Split('.') is { Length: 3 } parts)
 	{
 		var payload = parts[1].Replace('-', '+').Replace('_', '/');
-		user = JsonNode.Parse(Convert.FromBase64String(payload.PadRight(payload.Length + (4 - payload.Length % 4) % 4, '=')))?["sub"]?.GetValue<string>() ?? "?";
+		var claims = JsonNode.Parse(Convert.FromBase64String(payload.PadRight(payload.Length + (4 - payload.Length % 4) % 4, '=')));
+		user = claims?["sub"]?.GetValue<string>() ?? "?";
+		audience = claims?["aud"]?.ToString() ?? "?";
 	}
-	lock (content) File.AppendAllText(Path.Combine(content, "requests.log"), $"{context.Request.Method} {context.Request.Path}{context.Request.QueryString} user={user}{Environment.NewLine}");
+	lock (content) File.AppendAllText(Path.Combine(content, "requests.log"), $"{context.Request.Method} {context.Request.Path}{context.Request.QueryString} user={user} aud={audience}{Environment.NewLine}");
 	await next();
 });
 

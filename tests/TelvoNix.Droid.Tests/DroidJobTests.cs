@@ -177,7 +177,7 @@ namespace TelvoNix.Droid.Tests
             Assert.NotEmpty((string)Post("auth", "global", "get-access-token").Resolved["accessToken"]);
 
             Post("http", "ambassador", "get", new { endpoint = "profile" });
-            Assert.Contains("GET /api/ambassador/profile user=auth0|engineer@example.com", File.ReadAllText(Path.Combine(ApiContent, "requests.log")));
+            Assert.Contains("GET /api/ambassador/profile user=auth0|engineer@example.com aud=http://localhost:5080/api", File.ReadAllText(Path.Combine(ApiContent, "requests.log")));
 
             Assert.Equal(true, Post("auth", "global", "logout").Resolved);
             Assert.Equal("reject", Post("auth", "global", "get-access-token").Kind);

@@ -15,9 +15,9 @@ namespace BrateVik.Mobile.DIP.Handlers {
 
             // This can trigger a token refresh, and that refresh takes the auth lock.
             var runtimeAuthTokens = await AuthService.Current?.GetRuntimeAuthTokens();
-            string identityToken = null;
-            if (runtimeAuthTokens?.TryGetIdentityToken(out identityToken) == true) {
-                request.Headers.Add("Authorization", $"Bearer {identityToken}");
+            string accessToken = null;
+            if (runtimeAuthTokens?.TryGetAccessToken(out accessToken) == true) {
+                request.Headers.Add("Authorization", $"Bearer {accessToken}");
             }
 
             return await base.SendAsync(request, cancellationToken).ConfigureAwait(false);

@@ -66,11 +66,18 @@ public class FastFourierTransform
             }
         }
 
-        // The result is the raw packed transform; no step splits it back into a real-input
-        // spectrum.
         var buffer = even.Zip(odd, (r, i) => new Complex(r, i)).ToArray();
         FFT(buffer);
-        return buffer;
+
+        // Splits the packed transform into the spectrum of the real samples: the transforms of
+        // the even and odd samples, joined with the twiddle factor, give bins 0 to length / 2 - 1.
+        return Enumerable.Range(0, buffer.Length).Select(k =>
+        {
+            var mirrored = Complex.Conjugate(buffer[(buffer.Length - k) % buffer.Length]);
+            var evenSpectrum = (buffer[k] + mirrored) / 2;
+            var oddSpectrum = (buffer[k] - mirrored) / (2 * Complex.ImaginaryOne);
+            return evenSpectrum + Complex.FromPolarCoordinates(1, -2 * Math.PI * k / length) * oddSpectrum;
+        }).ToArray();
     }
 
     private void FFT(Complex[] buffer)

@@ -104,12 +104,13 @@ namespace BrateVik.Mobile.LocalNotification.Droid
             {
                 var items = await LocalNotificationHelper.GetSavedNotificationIdsAsync();
 
-                // Only entries in the given scope are cancelled, but the whole saved list is
-                // cleared afterwards, including entries of other scopes.
+                // Only entries in the given scope are cancelled; the saved list is cleared and the
+                // entries of other scopes are saved again.
                 foreach (var id in items.Where(x => x.Scope == scope).Select(x => x.Id))
                     Cancel(id);
 
                 await LocalNotificationHelper.ClearAllSavedNotifications();
+                await LocalNotificationHelper.PersistNotificationIds(items.Where(x => x.Scope != scope).ToArray());
             });
         }
 

@@ -7,6 +7,7 @@ using Android.Content;
 using AndroidX.AppCompat.App;
 using BrateVik.Mobile.Core.Droid.WebActivity;
 using BrateVik.Mobile.Core.Models.Hardware;
+using BrateVik.Mobile.LocalNotification;
 using BrateVik.Mobile.PushNotification;
 using Newtonsoft.Json.Linq;
 using Plugin.Firebase.CloudMessaging;
@@ -198,6 +199,17 @@ namespace TelvoNix.Droid.Tests
             Post("notification", "global", "cancel-all");
             WaitFor(() => alarms.PendingAlarms, x => !x.Any(a => a.Intent.GetIntExtra("NOTIFICATION_ID", -1) == later));
             Assert.False(File.Exists(BrateVik.Mobile.Core.App.GetFilePath("local-notifications", "localNotificationIds.json")));
+
+            // Another scope's record outlives this scope's cancel-all, so its own cancel-all still finds it.
+            var service = ((ILocalNotificationHost)BrateVik.Mobile.Core.App.Host).LocalNotificationService;
+            string Saved() => string.Join(",", LocalNotificationHelper.GetSavedNotificationIdsAsync().Result?.Select(x => x.ReferenceId).OrderBy(x => x) ?? Enumerable.Empty<string>());
+            var other = service.Create("Valve shipped", "Order 7", "order-7", "spare-parts", timerSec: 60);
+            Post("notification", "global", "create", new { headline = "Check leaks", referenceId = "unit-6", seconds = 60 });
+            Assert.Equal("order-7,unit-6", WaitFor(Saved, x => x == "order-7,unit-6"));
+            Post("notification", "global", "cancel-all");
+            Assert.Equal("order-7", WaitFor(Saved, x => x == "order-7"));
+            service.CancelAll("spare-parts");
+            Assert.DoesNotContain(WaitFor(() => alarms.PendingAlarms, x => !x.Any(a => a.Intent.GetIntExtra("NOTIFICATION_ID", -1) == other)), a => a.Intent.GetIntExtra("NOTIFICATION_ID", -1) == other);
 
             Post("navigation", "global", "navigation-ready", true);
             var from = WebView.EvaluatedScripts.Count;

@@ -90,8 +90,8 @@ namespace BrateVik.Core.Extensions {
         }
 
         /// <summary>
-        /// Values are passed as parameters rather than inlined. With no values the result is
-        /// "(false)", so IN matches nothing and NOT IN also matches nothing.
+        /// Values are passed as parameters rather than inlined. With no values IN gives "(false)",
+        /// matching nothing, and NOT IN gives "(true)", matching every row.
         /// </summary>
         public static string ToSqlInQuery(this IEnumerable<string> refs, string col, bool notIn = false) {
             if (refs.Count() != 0) {
@@ -99,7 +99,7 @@ namespace BrateVik.Core.Extensions {
                 string not = notIn ? "NOT" : string.Empty;
                 return string.Format("{0} {1} IN ({2})", col, not, refStr);
             } else {
-                return "(false)";
+                return notIn ? "(true)" : "(false)";
             }
         }
 

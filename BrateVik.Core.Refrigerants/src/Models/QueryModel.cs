@@ -11,7 +11,8 @@ namespace BrateVik.Core.Refrigerants.Models
         public QueryModel() { }
 
         /// <summary>
-        /// The arguments are applied in order, then derived values are computed.
+        /// The arguments are applied in order, the altitude before the ambient pressure, then
+        /// derived values are computed.
         /// secondaryPressureUnits is not stored.
         /// </summary>
         public QueryModel(
@@ -27,10 +28,9 @@ namespace BrateVik.Core.Refrigerants.Models
             TemperatureUnit = temperatureUnit;
             PressureUnit = pressureUnit;
             PressureReferencePoint = pressureReferencePoint;
-            AmbientPressureInPascal = ambientPressureInPascal;
+            // The altitude is read back from the ambient pressure, which is kept as given.
             AltitudeInMeter = altitudeInMeter;
-            // AltitudeInMeter is assigned after AmbientPressureInPascal and overwrites it when
-            // set; a null altitude sets ambient to 0.
+            AmbientPressureInPascal = ambientPressureInPascal;
             GaugeType = gaugeType;
             PressureCalculationPoint = pressureCalculationPoint;
             DeriveValues();

@@ -31,10 +31,10 @@ namespace BrateVik.Mobile.LocalNotification.Droid
         private readonly Type mainActivityType;
         private readonly Color notificationColor;
         /// <summary>
-        /// A new channel id is generated for each instance, so every service instance creates and
-        /// posts to its own channel.
+        /// One channel id for every instance, so each start finds the channel that the last one
+        /// created, with the user's settings for it.
         /// </summary>
-        private readonly string NOTIFICATION_CHANNEL_ID = Guid.NewGuid().ToString();
+        private readonly string NOTIFICATION_CHANNEL_ID = "BrateVik.Mobile.LocalNotification.Droid.NOTIFICATION_CHANNEL";
         private readonly int iconResourceId = -1;
 
         private Lazy<NotificationManager> notificationManager = new Lazy<NotificationManager>(() =>

@@ -8,6 +8,7 @@ using AndroidX.AppCompat.App;
 using BrateVik.Mobile.Core.Droid.WebActivity;
 using BrateVik.Mobile.Core.Models.Hardware;
 using BrateVik.Mobile.LocalNotification;
+using BrateVik.Mobile.LocalNotification.Droid;
 using BrateVik.Mobile.PushNotification;
 using Newtonsoft.Json.Linq;
 using Plugin.Firebase.CloudMessaging;
@@ -210,6 +211,12 @@ namespace TelvoNix.Droid.Tests
             Assert.Equal("order-7", WaitFor(Saved, x => x == "order-7"));
             service.CancelAll("spare-parts");
             Assert.DoesNotContain(WaitFor(() => alarms.PendingAlarms, x => !x.Any(a => a.Intent.GetIntExtra("NOTIFICATION_ID", -1) == other)), a => a.Intent.GetIntExtra("NOTIFICATION_ID", -1) == other);
+
+            // A later start posts to the same channel.
+            var restarted = new DroidLocalNotificationService(MainApplication, typeof(TelvoNix.Droid.Activities.MainActivity));
+            var again = restarted.Create("Service due", "Unit 4", "unit-4", "global");
+            Assert.Equal(posted.Notification.ChannelId, manager.GetActiveNotifications().First(x => x.Id == again).Notification.ChannelId);
+            restarted.Cancel(again);
 
             Post("navigation", "global", "navigation-ready", true);
             var from = WebView.EvaluatedScripts.Count;

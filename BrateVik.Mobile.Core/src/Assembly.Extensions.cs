@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 
@@ -19,9 +20,24 @@ namespace BrateVik.Mobile.Core
             return GetEmbededJson(assembly, Constants.ResourceNames.UI);
         }
 
+        /// <summary>
+        /// The locale resource is a zip of one JSON file per culture (e.g. "en.json"); each file's
+        /// content is put under its name without ".json".
+        /// </summary>
         public static JObject GetLocaleResources(this Assembly assembly)
         {
-            return GetEmbededJson(assembly, Constants.ResourceNames.Locale);
+            var locales = new JObject();
+            using (var zipArchive = new ZipArchive(assembly.GetEmbededResource(Constants.ResourceNames.Locale), ZipArchiveMode.Read))
+            {
+                foreach (var zipEntry in zipArchive.Entries)
+                {
+                    using (var reader = new StreamReader(zipEntry.Open()))
+                    {
+                        locales[Path.GetFileNameWithoutExtension(zipEntry.Name)] = JToken.Parse(reader.ReadToEnd());
+                    }
+                }
+            }
+            return locales;
         }
         /// <summary>
         /// Parses the whole resource as one JSON object.

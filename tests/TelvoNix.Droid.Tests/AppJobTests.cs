@@ -43,6 +43,7 @@ namespace TelvoNix.Droid.Tests
             Assert.Matches("^[0-9a-f-]{36}$", (string)ui["activityToken"]);
 
             Assert.Equal("Select file", (string)Post("http", "global", "get", new { endpoint = "locale", @params = new { culture = "de" } }).Resolved["labels"]["file-upload"]["file-input-upload-file"]);
+            Assert.Equal("Select file", (string)typeof(MainApp).Assembly.GetLocaleResources()["en"]["labels"]["file-upload"]["file-input-upload-file"]);
 
             var onboarding = Post("http", "global", "get", new { endpoint = "on-boarding", @params = new { id = "startup-page", culture = "de" } }).Resolved;
             Assert.Equal("Willkommen", (string)onboarding["title"]);

@@ -375,6 +375,8 @@ namespace BrateVik.Core.Extensions
 
             var basePath = string.Empty;
             var port = -1;
+            // A base without a scheme is read as https, so a path in it stays a path.
+            if (!Uri.IsWellFormedUriString(baseUrl, UriKind.Absolute)) baseUrl = "https://" + baseUrl;
             if (Uri.IsWellFormedUriString(baseUrl, UriKind.Absolute))
             {
                 var baseUri = new Uri(baseUrl);

@@ -25,13 +25,15 @@ namespace BrateVik.Mobile.PushNotification.Droid
         /// </summary>
         public string[] SubscribedTopics { get { lock (_currentTopics) return _currentTopics.ToArray(); } }
 
+        private static bool IsSubscribed(string topic) { lock (_currentTopics) return _currentTopics.Contains(topic); }
+
         public Task SubscribeToTopicsAsync(string[] topics) => Task.WhenAll(topics.Select(t => SubscribeToTopicAsync(t)));
 
         Task SubscribeToTopicAsync(string topic)
         {
             // A topic already recorded locally skips the network call and completes at once, so
             // repeating a subscribe costs nothing.
-            if (!_currentTopics.Contains(topic))
+            if (!IsSubscribed(topic))
                 return CrossFirebaseCloudMessaging.Current.SubscribeToTopicAsync(topic)
                     .ContinueWith(t =>
                     {
@@ -62,7 +64,7 @@ namespace BrateVik.Mobile.PushNotification.Droid
         {
             // Only topics recorded here are unsubscribed. Any other topic completes without a
             // call.
-            if (_currentTopics.Contains(topic))
+            if (IsSubscribed(topic))
                 return CrossFirebaseCloudMessaging.Current.UnsubscribeFromTopicAsync(topic)
                     .ContinueWith(t =>
                     {

@@ -124,6 +124,10 @@ namespace TelvoNix.Droid.Tests
             var shown = Com.Instabug.Library.Instabug.ShownCount;
             Assert.Equal(true, Post("ui", "global", "feedback").Resolved);
             Assert.Equal(shown + 1, Com.Instabug.Library.Instabug.ShownCount);
+            var willInvoke = 0;
+            ((BrateVik.Mobile.Core.Droid.Services.InstabugService)BrateVik.Mobile.Core.App.Host.InstabugService).OnWillInvoke += (sender, e) => willInvoke++;
+            Assert.Equal(true, Post("ui", "global", "report-bug").Resolved);
+            Assert.Equal(1, willInvoke);
             var intents = Instrumentation.StartedIntents.Count;
             Assert.Equal(true, Post("ui", "global", "open-device-settings").Resolved);
             Assert.Equal(("android.settings.APPLICATION_DETAILS_SETTINGS", "package:com.telvonix.droid"), (LastIntent(intents).Action, LastIntent(intents).Data.ToString()));

@@ -47,12 +47,12 @@ namespace BrateVik.Mobile.Core.Droid.Services
 
             BugReporting.SetOnDismissCallback(new InstabugCallback(() =>
             {
-                OnInstabugWillInvoke?.Invoke(null, null);
+                OnInstabugDidDismiss?.Invoke(null, null);
             }));
 
             BugReporting.SetOnInvokeCallback(new InstabugCallback(() =>
             {
-                OnInstabugDidDismiss?.Invoke(null, null);
+                OnInstabugWillInvoke?.Invoke(null, null);
             }));
         }
 
